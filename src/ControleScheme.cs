@@ -1,0 +1,8 @@
+/// <summary>
+/// Ways of picking up and holding objects.
+/// </summary>
+public enum ControleScheme
+{
+    ClassicHold,
+    TriggerPickup,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// AnyController matches either hand.
+/// </summary>
+public enum Controller
+{
+	None,
+	LeftController,
+	RightController,
+	AnyController
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// How items are spread.
+/// </summary>
+public enum Distribution
+{
+	Classic,
+	Even
+}

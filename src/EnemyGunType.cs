@@ -1,0 +1,9 @@
+/// <summary>
+/// Enemy weapon kinds.
+/// </summary>
+public enum EnemyGunType
+{
+	Pistol,
+	Shotgun,
+	MachineGun
+}

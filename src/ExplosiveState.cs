@@ -1,0 +1,10 @@
+/// <summary>
+/// Explosive lifecycle, starting from None.
+/// </summary>
+public enum ExplosiveState
+{
+    None,
+    Armed,
+    Exploding,
+    Ended
+}

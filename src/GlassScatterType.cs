@@ -1,0 +1,9 @@
+/// <summary>
+/// Glass shatter spread pattern.
+/// </summary>
+public enum GlassScatterType
+{
+	None,
+	Planar,
+	Radial
+}

@@ -1,0 +1,19 @@
+using System;
+using MapFx.Position;
+using UnityEngine;
+using RootMotion.FinalIK;
+using Random = UnityEngine.Random;
+
+    /// <summary>
+    /// Has no behaviour.
+    /// </summary>
+    public class HandVR : MonoBehaviour
+    {
+        void Start()
+        {
+        }
+
+        void Update()
+        {
+        }
+    }

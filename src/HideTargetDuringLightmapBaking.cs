@@ -1,0 +1,9 @@
+using PrefabMan;
+using UnityEditor;
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class HideTargetDuringLightmapBaking : MonoBehaviour
+{
+    public GameObject target;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Highlight look for interactive objects.
+/// </summary>
+public enum InteractiveObjectHighlightStyle
+{
+    Terminal,
+	Gold
+}

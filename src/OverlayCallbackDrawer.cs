@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Optional overlay draw callback.
+/// </summary>
+public enum OverlayCallbackDrawer
+{
+    None,
+    BlitScreen
+};

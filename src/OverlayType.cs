@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Overlay content kinds.
+/// </summary>
+public enum OverlayType
+{
+    Text,
+    Image,
+    Movie,
+    TextMeshPro
+}

@@ -1,0 +1,25 @@
+using Utilities.CameraEffects;
+using UnityEngine;
+
+public class TeleportTrigger : MonoBehaviour
+{
+	public Transform Target;
+
+	public Transform LookTarget;
+
+	public string Notification = string.Empty;
+
+	private void OnTriggerEnter(Collider col)
+	{
+		if (col.gameObject.CompareTag("Player"))
+		{
+			// Plays on every player entry, because this trigger is never destroyed.
+			MonoBehaviourSingleton<CameraEffectsManager>.Instance["StaticPunch"].Play();
+			// An empty notification plays only the effect.
+			if (Notification != string.Empty)
+			{
+				TextManager.DisplayQuick(Notification, 0.4f);
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UniversalDeathTrigger : MonoBehaviour
+{
+	private void OnTriggerEnter(Collider col)
+	{
+	}
+}
