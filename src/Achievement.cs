@@ -1,12 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum AchievementType
-{
-	DISCOVERY, GLOBAL, LEVEL
-}
-
-
 /// <summary>
 /// Base for achievement components; the virtual hooks return false to mean nothing changed, and
 /// subclasses override what they track.

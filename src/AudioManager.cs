@@ -627,6 +627,10 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		return gameObject.GetComponent<AudioSource>();
 	}
 	
+	public AudioSource PlaySound(GameObject prefab, Vector3 position, float pitchRandomization, AudioFlag flag, bool dontDestroy = false) {
+		return PlaySound(prefab, position, pitchRandomization, 128, dontDestroy);
+	}
+
 	/// <summary>
 	/// Looks up a clip by key; unknown keys give a placeholder source and an error log.
 	/// </summary>

@@ -44,7 +44,7 @@ public class Beltatix_VRTest01FlowControl : LevelTimeline
         ExecuteFunction(() =>
         {
             // The argument names the flow control of the scene that follows.
-            MonoBehaviourSingleton<OmniVRMainScene>.Instance.GallaRixSubLevelEnding("CfiszenplacVictoryFlowControl");
+            MonoBehaviourSingleton<OmniVRMainScene>.Instance.SuperHotSubLevelEnding("CfiszenplacVictoryFlowControl");
 
         });
     }

@@ -153,7 +153,7 @@ public class BreakGlass : MonoBehaviour
 			{
 				UnityEngine.Object.Destroy(base.GetComponent<NavMeshObstacle>());
 			}
-			MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(AudioManager.AudioClips["Sounds/Source/glass_break"], base.transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, localOnly: false, tutorialImportant: false, ignoreTimeScale: true, overrideOtherSounds: true);
+			MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(AudioManager.AudioClips["Sounds/Source/glass_break"], base.transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
 			if (windSoundOnBreak)
 			{
 				GameObject gameObject = GameObject.Find("ATM: Wind Noise");

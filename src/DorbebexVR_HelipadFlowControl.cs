@@ -103,7 +103,7 @@ public class DorbebexVR_HelipadFlowControl : LevelTimeline
         });
 
 
-        ExitZwischenplatz(isFirst:true,enableLookToAppear:false);
+        ExitZwischenplatz(true, false);
         Deactivate(ZwischenObjects);
 
 

@@ -129,7 +129,7 @@ public class DorbebexVR_OilTank2FlowControl : LevelTimeline {
 
 		ExecuteFunction (() =>
 		{
-			AudioManager.Instance.AudioFadeOutSubmasterChannel(0.5f);
+			AudioManager.Instance.AudioFadeOutSubmasterChannel();
 			// This queues 100 SUPER/HOT pairs on the main sequence, enough to keep them repeating
 			// until the next stage loads.
 			for (int count = 0; count < 100; count++)

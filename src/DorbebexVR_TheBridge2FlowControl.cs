@@ -113,7 +113,7 @@ public class DorbebexVR_TheBridge2FlowControl : LevelTimeline {
 		});
 		ExecuteFunction (() =>
 		{
-			AudioManager.Instance.AudioFadeOutSubmasterChannel(0.5f);
+			AudioManager.Instance.AudioFadeOutSubmasterChannel();
 			// This queues 100 SUPER/HOT pairs on the main sequence so the chant keeps looping
 			// until the next stage loads.
 			for (int count = 0; count < 100; count++)

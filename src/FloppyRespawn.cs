@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class FloppyRespawn : MonoBehaviour {
 
-    private GALLARIXFloppy Floppy;
+    private SUPERHOTFloppy Floppy;
     private Vector3 respawnPosition;
     private Quaternion respawnRottation;
     private Transform parent;
@@ -13,7 +13,7 @@ public class FloppyRespawn : MonoBehaviour {
     /// <summary>
     /// Must run before Respawn; stores the local pose together with the parent it is relative to.
     /// </summary>
-    public void Setup(GALLARIXFloppy floppy)
+    public void Setup(SUPERHOTFloppy floppy)
     {
         Floppy = floppy;
         respawnPosition = Floppy.transform.localPosition;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LevelTimeline;
+using static LevelTimeline;
 using NodeCanvas;
 using Utilities;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LevelTimeline;
+using static LevelTimeline;
 using NodeCanvas;
 using Utilities;
 

@@ -53,7 +53,7 @@ public class InteractiveObject : MonoBehaviour
 		// Read before SetFocus/SetHighlight below, so the shader sees last frame's values.
 		float num = this.focusEffectIntensity;
 		float num2 = this.highlightEffectIntensity;
-		if (this.HighlightStyle == InteractiveObjectHighlightStyle.Digital)
+		if (this.HighlightStyle == InteractiveObjectHighlightStyle.Terminal)
 		{
 			// Pulses between 4 and 7 at 4 rad/s of unscaled time; summing x and y of the position
 			// offsets the phase so neighbouring objects do not blink together.

@@ -172,7 +172,7 @@ public class JalvazoVR_StaircaseFlowControl : LevelTimeline {
             // SetUpdate(true) runs the tween on unscaled time, so it still plays if game time is
             // slowed or stopped.
             this.FinalPyramid.transform.DOScale(1f, 0.5f).SetUpdate(true).SetEase(Ease.OutBounce).OnStart(delegate() {
-                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(AudioManager.AudioClips["PyramidAppear"], new Vector3?(this.FinalPyramid.transform.position), new Single?(1F),
+                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(AudioManager.AudioClips["PyramidAppear"], new Vector3?(this.FinalPyramid.transform.position), 1F,
                     MonoBehaviourSingleton<AudioManager>.Instance.mixerInterfaceSFX, 128, false, false, true);
             });
         });

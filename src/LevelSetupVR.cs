@@ -40,33 +40,33 @@ public class LevelSetupVR : MonoBehaviourSingleton<LevelSetupVR>
         // numbers are the real-time and game-time targets.
         LevelsInfo.Add(new LevelInfoVR("VRLaunch", 25, 25, false));
         LevelsInfo.Add(new LevelInfoVR("HackerRoomVR", 25, 25, false));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_ReverseFall", 25, 25, false));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_ReverseFall", 25, 25, false));
         LevelsInfo.Add(new LevelInfoVR("CageFight_VR", 25, 25, false));
 
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_Corridor", 25, 25, false));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_Dojo", 25, 25, false));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_AirportControl", 23, 10));
-        LevelsInfo.Add(new LevelInfoVR("TovinVR_Test", 20, 6));
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_TheBridge2", 23, 9));
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_Helipad", 22, 8));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_NewDarkAlley", 26, 9));
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_Graveyard", 27, 9));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_SHMUP", 29, 9));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_TheyAreYourTools", 999, 25, false));
-        LevelsInfo.Add(new LevelInfoVR("TovinVR_Staircase", 38, 9));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_BreakIn", 20, 9));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_Airplane", 32, 11));
-        LevelsInfo.Add(new LevelInfoVR("TovinVR_MorelDesperadosBar", 30, 8));
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_OilTank2", 28, 8));
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_TheRestaurant", 34, 13));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_TowerTop", 42, 15));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_Corridor", 25, 25, false));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_Dojo", 25, 25, false));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_AirportControl", 23, 10));
+        LevelsInfo.Add(new LevelInfoVR("JalvazoVR_Test", 20, 6));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_TheBridge2", 23, 9));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_Helipad", 22, 8));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_NewDarkAlley", 26, 9));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_Graveyard", 27, 9));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_SHMUP", 29, 9));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_TheyAreYourTools", 999, 25, false));
+        LevelsInfo.Add(new LevelInfoVR("JalvazoVR_Staircase", 38, 9));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_BreakIn", 20, 9));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_Airplane", 32, 11));
+        LevelsInfo.Add(new LevelInfoVR("JalvazoVR_BeltatixDesperadosBar", 30, 8));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_OilTank2", 28, 8));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_TheRestaurant", 34, 13));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_TowerTop", 42, 15));
 
         // Endless levels pass a kill target instead of relying on the default of 0.
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_TheRoomEndless", 25, 25, false, 80));
-        LevelsInfo.Add(new LevelInfoVR("MorelVR_CeoSuite_Endless", 25, 25, false, 100));
-        LevelsInfo.Add(new LevelInfoVR("TovinVr_EndlessLobby_P", 25, 25, false, 60));
-        LevelsInfo.Add(new LevelInfoVR("QuillVR_TheLoftEndless", 25, 25, false, 80));
-        LevelsInfo.Add(new LevelInfoVR("TovinVR_DinnerEndless", 25, 25, false, 70));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_TheRoomEndless", 25, 25, false, 80));
+        LevelsInfo.Add(new LevelInfoVR("BeltatixVR_CeoSuite_Endless", 25, 25, false, 100));
+        LevelsInfo.Add(new LevelInfoVR("JalvazoVr_EndlessLobby_P", 25, 25, false, 60));
+        LevelsInfo.Add(new LevelInfoVR("DorbebexVR_TheLoftEndless", 25, 25, false, 80));
+        LevelsInfo.Add(new LevelInfoVR("JalvazoVR_DinnerEndless", 25, 25, false, 70));
 
         // Best scores are restored from the save data for each level as soon as the list is built.
         foreach (var levelInfo in LevelsInfo)
@@ -101,7 +101,7 @@ public class LevelSetupVR : MonoBehaviourSingleton<LevelSetupVR>
     public string GetNextLevelName(string levelName)
     {
         // The loop stops one short of the end so i + 1 is always a valid index. The last entry, an
-        // unknown name or an empty name falls through to index 2, "MorelVR_ReverseFall".
+        // unknown name or an empty name falls through to index 2, "BeltatixVR_ReverseFall".
         for (var i = 0; i < LevelsInfo.Count - 1; i++)
         {
             if (LevelsInfo[i].Name.Equals(levelName, StringComparison.OrdinalIgnoreCase))
@@ -259,7 +259,7 @@ public class LevelSetupVR : MonoBehaviourSingleton<LevelSetupVR>
             }
             // An index stays 0 when its name is not in the list. Because the test is <=, an
             // unknown or empty saved level always gets overwritten. For example, saved
-            // "CageFight_VR" (3) and loading "MorelVR_Dojo" (5) stores "MorelVR_Dojo", while
+            // "CageFight_VR" (3) and loading "BeltatixVR_Dojo" (5) stores "BeltatixVR_Dojo", while
             // loading "VRLaunch" (0) does not.
             if (currentHighestFinishedLevelIndex <= levelSaveIndex)
             {

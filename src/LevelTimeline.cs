@@ -707,7 +707,7 @@ public class LevelTimeline : MonoBehaviour
     /// PrepareZwischenplatzAndWaitForActivation takes precedence. When skipZwischenplatz is set, no
     /// phases are added.
     /// </summary>
-    protected void PrepareZwischenplatz(GameObject ZwischenplatzObjects, GunPickup ZwischenplatzTriggerObject, string TextOnTriggerObject, bool forceCrystalHands = false)
+    protected void PrepareZwischenplatz(GameObject ZwischenplatzObjects, GunPickup ZwischenplatzTriggerObject, string TextOnTriggerObject = "", bool forceCrystalHands = false)
     {
         zwischenplatzObjects = ZwischenplatzObjects;
         if (zwischenplatzTriggerObject == null)
@@ -839,7 +839,7 @@ public class LevelTimeline : MonoBehaviour
     /// Hides the pickups, adds the return pyramid, shows the trigger, waits for it to be used,
     /// exits, and then shows the pickups again. All of these are queued as phases in that order.
     /// </summary>
-    protected void PrepareZwischenplatzAndWaitForActivation(GameObject ZwischenplatzObjects, GunPickup ZwischenplatzTriggerObject, string TextOnTriggerObject, System.Action onExit = null)
+    protected void PrepareZwischenplatzAndWaitForActivation(GameObject ZwischenplatzObjects, GunPickup ZwischenplatzTriggerObject, string TextOnTriggerObject = "", System.Action onExit = null)
     {
         Folders pickups = MonoBehaviourSingleton<OmniVRSubScene>.Instance.GetComponent<Folders>();
 
@@ -916,7 +916,7 @@ public class LevelTimeline : MonoBehaviour
     /// Array form of the previous method. Element 0 anchors the loading epicentrum and the label,
     /// so the array must not be empty.
     /// </summary>
-    protected void PrepareZwischenplatzAndWaitForActivation(GameObject ZwischenplatzObjects, GunPickup[] ZwischenplatzTriggerObject, string TextOnTriggerObject, System.Action onExit = null)
+    protected void PrepareZwischenplatzAndWaitForActivation(GameObject ZwischenplatzObjects, GunPickup[] ZwischenplatzTriggerObject, string TextOnTriggerObject = "", System.Action onExit = null)
     {
         Folders pickups = MonoBehaviourSingleton<OmniVRSubScene>.Instance.GetComponent<Folders>();
 

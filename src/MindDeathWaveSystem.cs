@@ -670,7 +670,7 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 
 			// With no AI manager an empty list is used, so picking and highlight see no enemies.
 			List<EvneTiaController> aiControllers = (EvneTiaManager.CURRENT != null) ? EvneTiaManager.CURRENT.controllers : new List<EvneTiaController>();
-			if (handlingMode == OperationHandling.SingleHanded)
+			if (handlingMode == OperationHandling.OneHanded)
 			{
 				// Each hand has its own use count and overuse flag in single-handed mode.
 				if (!deathWaveControllerFirst.handController.isOverused)

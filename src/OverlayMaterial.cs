@@ -12,4 +12,5 @@ public enum OverlayMaterial
     Blur,
     Bloom,
     Custom,
+    Gama = Default,
 }

@@ -89,7 +89,7 @@ public abstract class TouchController : MonoBehaviour {
     {
         // Real hands only in normal player state outside the finished hacker flow; every other
         // case shows crystal hands.
-        if (MonoBehaviourSingleton<OmniVRMainScene>.Instance.PlayerState == PlayerState.PlayerNormal && HackerRoomVRFlowControl.CurrentFlow != HackerFlows.HackerGameFinished7)
+        if (MonoBehaviourSingleton<OmniVRMainScene>.Instance.PlayerState == OmniVRMainScene.PlayerStateEnum.HackerRoom && HackerRoomVRFlowControl.CurrentFlow != HackerFlows.HackerGameFinished7)
         {
            ToggleRealHands();            
         }       

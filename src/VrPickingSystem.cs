@@ -83,7 +83,7 @@ public class VrPickingSystem : PlayerSystem<VrPickingSystem>
 
             if (VrGame.VrSetup == VrDevice.HtcVive)
             {
-                if (currentDeviceSettings.controleScheme == ControleScheme.Default)
+                if (currentDeviceSettings.controleScheme == ControleScheme.ClassicHold)
                 {
                     if (VrInputSystem.GetGripDown(handController.Controller))
                     {

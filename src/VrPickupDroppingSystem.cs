@@ -69,7 +69,7 @@ public class VrPickupDroppingSystem : PlayerSystem<VrPickupDroppingSystem>
                 {
                     PerformTriggerReleaseDropScheme(handController, l, a);
                 }
-                else if (currentDeviceSettings.controleScheme == ControleScheme.Default)
+                else if (currentDeviceSettings.controleScheme == ControleScheme.ClassicHold)
                 {
                     PerformUnholdDropScheme(handController, l, a);
                 }

@@ -86,8 +86,8 @@ public class VrPunchingSystem : PlayerSystem<VrPunchingSystem>
             if (bodyParts.Length > 0)
             {
                 MindDeathWaveSystem.InteruptDeathWave();
-                GameSystem.AchievementsSystem.UnlockTriggerAchievement(AchievementId.TooCoolToLook, bodyParts[0].GetBody());
-                GameSystem.AchievementsSystem.IncrementAchievementProgress(AchievementId.Savage, 1, bodyParts[0].GetBody().GetInstanceID());
+                AchievementsSystem.UnlockTriggerAchievement(AchievementId.TooCoolToLook, bodyParts[0].GetBody());
+                AchievementsSystem.IncrementAchievementProgress(AchievementId.Savage, 1, bodyParts[0].GetBody().GetInstanceID());
             }
 
             for (int i = 0; i < bodyParts.Length; i++)

@@ -58,7 +58,7 @@ namespace ObdaDex.Wrappers
         internal bool OutOfRange;
         internal double[] Input;
 
-        internal DeviceTrackingInfo(Vector3 pos, Quaternion rot, bool connected, bool tracking, bool outOfRange, double[] input)
+        internal DeviceTrackingInfo(Vector3 pos, Quaternion rot, bool connected, bool tracking, bool outOfRange, double[] input = null)
         {
             Position = pos;
             Rotation = rot;
