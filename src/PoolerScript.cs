@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SpeedUtility;
 
 /// <summary>
 /// Pool of reusable instances keyed by the PoolableObject ID of each prefab; runs in edit mode too.

@@ -31,7 +31,7 @@ public class VRAIDirector : MonoBehaviourSingleton<VRAIDirector> {
 		if (this._currentlyAttacking == null) {
 			for (int i = 0; i < this._aiManager.controllers.Count; i++) {
 				EvneTiaController controller2 = this._aiManager.controllers[i];
-				if (controller2.CurrentArchetype == EvneTiaArchetype.Offensive) {
+				if (controller2.CurrentArchetype == AIArchetypeSelector.Offensive) {
 					num++;
 				}
 			}

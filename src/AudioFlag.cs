@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of sound effect passed to AudioManager.PlaySound.
+/// </summary>
+public enum AudioFlag
+{
+    SlowMo,
+    WorldPass,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether an effect is running.
+/// </summary>
+public enum ProgressStatus
+{
+    Play,
+    Stop,
+}
