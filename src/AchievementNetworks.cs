@@ -475,7 +475,7 @@ public class AchievementsSystem : MonoBehaviour {
         note.id = id;
         if (AchievementsList[id].achievementIcon != null)
         {
-            note.SetNotificationTexture(AchievementsList[id].achievementIcon);
+            note.SetNotificationTexture((Texture2D)AchievementsList[id].achievementIcon);
         }
         instance.activeNotes.Add(note);
     }

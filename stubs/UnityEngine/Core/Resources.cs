@@ -1,0 +1,109 @@
+// Stand-in for the Unity engine's Resources, ScriptableObject and TextAsset: loads give blank placeholder assets named after the path.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(string className)
+        {
+            var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null)
+                ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+                    .FirstOrDefault(x => x.Name == className && typeof(ScriptableObject).IsAssignableFrom(x));
+            return t == null ? null : CreateInstance(t);
+        }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            foreach (var n in new[] { "Awake", "OnEnable" })
+                for (var t = type; t != null && t != typeof(ScriptableObject); t = t.BaseType)
+                {
+                    var m = t.GetMethod(n, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    if (m == null) continue;
+                    try { m.Invoke(so, null); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                    break;
+                }
+            return so;
+        }
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+    }
+
+    public class TextAsset : Object
+    {
+        byte[] m_Bytes = new byte[0];
+        public TextAsset() { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        public string text => Encoding.UTF8.GetString(m_Bytes);
+        public byte[] bytes => m_Bytes;
+        public override string ToString() => text;
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset => m_Asset;
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
+
+        static Type Guess(string path)
+        {
+            string n = path.StartsWith("Sounds/Source/") || path.StartsWith("Sounds/Sounds/") ? "UnityEngine.AudioClip"
+                : path.StartsWith("Sounds/SHMixer") ? "UnityEngine.Audio.AudioMixer"
+                : path.StartsWith("Fonts/") ? "UnityEngine.Font"
+                : path.StartsWith("Materials/Textures/") ? "UnityEngine.Texture2D"
+                : path.StartsWith("Materials/") ? "UnityEngine.Material" : null;
+            return (n == null ? null : typeof(Object).Assembly.GetType(n)) ?? typeof(GameObject);
+        }
+
+        public static Object Load(string path) => Load(path, Guess(path));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var type = systemTypeInstance == typeof(Object) ? Guess(path) : systemTypeInstance;
+            if (s_Cache.TryGetValue((path, type), out var cached) && cached != null) return cached;
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            Object o;
+            if (type == typeof(GameObject)) o = Engine.CreatePrefab(name);
+            else if (typeof(Component).IsAssignableFrom(type)) o = type.IsAbstract ? null : Engine.CreatePrefab(name).AddComponent(type);
+            else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+            else o = Blank(type);
+            if (o == null) return null;
+            o.name = name;
+            return s_Cache[(path, type)] = o;
+        }
+
+        static Object Blank(Type type)
+        {
+            if (type.IsAbstract) return null;
+            foreach (var c in type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).OrderBy(c => c.GetParameters().Length))
+            {
+                try { return (Object)c.Invoke(c.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray()); }
+                catch (Exception) { }
+            }
+            return null;
+        }
+
+        public static Object[] LoadAll(string path) => new Object[0];
+        public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
+        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var r = new ResourceRequest { m_Asset = Load(path, type) };
+            r.Complete();
+            return r;
+        }
+        public static Object[] FindObjectsOfTypeAll(Type type) => (Object[])Engine.FindObjects(type, true).Clone();
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.FindObjects(typeof(T), true).Cast<T>().ToArray();
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine's AnimationCurve, Keyframe and WrapMode: Hermite curves between keys with wrap modes.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        List<Keyframe> m_Keys = new List<Keyframe>();
+
+        public AnimationCurve() { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public WrapMode preWrapMode { get; set; }
+        public WrapMode postWrapMode { get; set; }
+
+        public Keyframe[] keys
+        {
+            get => m_Keys.ToArray();
+            set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
+        }
+        public int length => m_Keys.Count;
+        public Keyframe this[int index] => m_Keys[index];
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public int AddKey(Keyframe key)
+        {
+            int i = 0;
+            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
+            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
+            m_Keys.Insert(i, key);
+            return i;
+        }
+        public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); int i = AddKey(key); return i < 0 ? index : i; }
+        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
+
+        public float Evaluate(float time)
+        {
+            int n = m_Keys.Count;
+            if (n == 0) return 0f;
+            if (n == 1) return m_Keys[0].value;
+            float t0 = m_Keys[0].time, t1 = m_Keys[n - 1].time, span = t1 - t0;
+            if (time < t0) time = Wrap(preWrapMode, time, t0, span);
+            else if (time > t1) time = Wrap(postWrapMode, time, t0, span);
+            if (time <= t0) return m_Keys[0].value;
+            if (time >= t1) return m_Keys[n - 1].value;
+            int k = 1;
+            while (m_Keys[k].time < time) k++;
+            Keyframe a = m_Keys[k - 1], b = m_Keys[k];
+            float dt = b.time - a.time;
+            if (dt <= 0f) return b.value;
+            float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
+            if (float.IsInfinity(m0) || float.IsInfinity(m1)) return a.value;
+            float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * m0 + (s3 - s2) * m1 + (-2f * s3 + 3f * s2) * b.value;
+        }
+
+        static float Wrap(WrapMode mode, float time, float start, float span)
+        {
+            if (span <= 0f) return start;
+            if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, span);
+            if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, span);
+            return time;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float tangent = timeStart == timeEnd ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+            new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => EaseInOut(timeStart, value, timeEnd, value);
+    }
+}
