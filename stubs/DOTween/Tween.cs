@@ -134,7 +134,7 @@ namespace DG.Tweening
                     if (!active) return;
                     if (it.callback != null) { if (callbacks && it.start > prev && it.start <= t) it.callback(); continue; }
                     var c = it.tween;
-                    if (t >= it.start && !c.completed && !(c.target is UnityEngine.Object o && o == null)) c.GotoPos(t - it.start, callbacks);
+                    if (t >= it.start && !c.completed && !(c.target is UnityEngine.Object o && o == null)) c.GotoPos(t >= duration ? c.FullDuration : t - it.start, callbacks);
                 }
             }
             else
