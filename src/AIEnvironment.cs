@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Abilities.ActiveAbilities.VectorDash;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;

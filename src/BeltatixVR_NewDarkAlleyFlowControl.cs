@@ -1,4 +1,3 @@
-using SUPERHOT.Achievements;
 using Assets.Scripts.Utilities;
 using UnityEngine;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using SUPERHOT;
 
 /// <summary>
 /// The drive takes one floppy per arming. When a floppy touches it, the drive moves the floppy in

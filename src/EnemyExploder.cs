@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SUPERHOT.AI;
 using UnityEngine;
 
 /// <summary>

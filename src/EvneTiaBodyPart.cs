@@ -300,7 +300,7 @@ public class EvneTiaBodyPart : MonoBehaviour
 					}
 					if (component2.shattersOnEnemyHit)
 					{
-						component2.Shatter(visualOnly: false);
+						component2.Shatter(false);
 					}
 					return;
 				}

@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class GlobalShaderValueControl : MonoBehaviourSingleton<GlobalShaderValueControl>
 {
-    public const string GlobalZmianaSwiatelkaWCzerwienName = "_GlobalZmianaSwiatelkaWCzerwien";
-    public const string GlobalIsDisconnectName = "_GlobalIsDisconnect";
+    private const string GlobalZmianaSwiatelkaWCzerwienName = "_GlobalZmianaSwiatelkaWCzerwien";
+    private const string GlobalIsDisconnectName = "_GlobalIsDisconnect";
 
     public bool forceBlackSkybox;
     /// <summary>
@@ -20,7 +20,10 @@ public class GlobalShaderValueControl : MonoBehaviourSingleton<GlobalShaderValue
     public Material GlassInsideMaterial;
     public Material GoldenBulletMaterial;
 
-    private bool skyboxForced;
+    /// <summary>
+    /// Starts set, so the first frame clears a black skybox left over from the previous scene.
+    /// </summary>
+    private bool skyboxForced = true;
 
     private void Update()
     {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using RootMotion.FinalIK;
 using UnityEngine;
-using PuppetMasterExtensions;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
-using Logic = Puppet.Logic;
 using Random = UnityEngine.Random;
 using Assets.Scripts.Utilities;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Assets.Scripts.Mind;
 using Assets.Scripts.Utilities;
 
-using ContinuousCombatVR;
 
 using ObdaDex;
 

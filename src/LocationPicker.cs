@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Abilities.ActiveAbilities.VectorDash;
 using UnityEngine;
 using UnityEngine.AI;
 

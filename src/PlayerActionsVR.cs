@@ -20,8 +20,15 @@ public class PlayerActionsVR : PlayerActionsBase
         get { return state == PlayerState.Dying; }
     }
 
+    /// <summary>
+    /// While the hub room waits for the headshot, the shot is the room's to play out, not a death.
+    /// </summary>
     public override void Kill(Vector3 killerPosition, bool instant, bool silent, bool ignoreGodMode)
     {
+        if (WaitingForHeadshot)
+        {
+            return;
+        }
         bool wasDead = IsDead();
         base.Kill(killerPosition, instant, silent, ignoreGodMode);
         if (!wasDead && IsDying)

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GhostMode;
 using System;
 using System.Collections.Generic;
 using System.Linq;

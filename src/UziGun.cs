@@ -184,7 +184,7 @@ public class UziGun : Gun
         }
         counter++;
 
-        MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXAttack, null, 1, MonoBehaviourSingleton<AudioManager>.Instance.mixerGunshots, 1, playDelayed: false, loop: false, cache: true, showInList: true);
+        MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXAttack, null, 1, MonoBehaviourSingleton<AudioManager>.Instance.mixerGunshots, 1, false, false, true, true);
 
         // This decrement offsets the increment made in Fire.
         ammoCount -= 1;

@@ -186,11 +186,11 @@ public class Weapon : MonoBehaviour
             // Priority order is the pickup's unscaled clip at half volume, then the pickup's
             // scaled clip, then this weapon's own clip.
             if( pickup != null && pickup.SFXPickupUnscaled != null)
-                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(pickup.SFXPickupUnscaled, transform.position, 0.5f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxUnscaledEnvironment, 128, playDelayed: false, loop: false, cache: true, showInList: true);
+                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(pickup.SFXPickupUnscaled, transform.position, 0.5f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxUnscaledEnvironment, 128, false, false, true, true);
             else if (pickup != null && pickup.SFXPickup != null)
-                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(pickup.SFXPickup, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, playDelayed: false, loop: false, cache: true, showInList: true);
+                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(pickup.SFXPickup, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
             else
-                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXPickup, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, playDelayed: false, loop: false, cache: true, showInList: true);
+                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXPickup, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
         }
     }
 
@@ -204,13 +204,13 @@ public class Weapon : MonoBehaviour
             {
                 GunPickup gunThrowPickup = throwawayModel.GetComponent<GunPickup>();
                 if (gunThrowPickup != null && gunThrowPickup.SFXThrow != null)
-                    MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(gunThrowPickup.SFXThrow, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, playDelayed: false, loop: false, cache: true, showInList: true);
+                    MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(gunThrowPickup.SFXThrow, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
                 else
-                    MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXThrow, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, playDelayed: false, loop: false, cache: true, showInList: true);
+                    MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXThrow, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
 
             }
             else
-                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXThrow, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, playDelayed: false, loop: false, cache: true, showInList: true);
+                MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(SFXThrow, transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
 
             state = WeaponState.Thrown;
             // Every real throw requests this fixed time shift, on top of any attack shift already

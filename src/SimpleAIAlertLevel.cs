@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a prototype enemy has noticed its focus.
+/// </summary>
+public enum SimpleAIAlertLevel
+{
+	Unaware,
+	Aware,
+}
