@@ -14,6 +14,8 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Engine.PersistentDataPath = DataPath;
+        // A new run of the game starts with nothing loaded from a save.
+        VRSaveManager.Instance.SaveData.Clear();
     }
 
     protected static void Frames(int count, float step = 1f / 90f)
