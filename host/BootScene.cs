@@ -12,6 +12,7 @@ public static class BootScene
         launch.AddComponent<Preloader>();
         launch.AddComponent<LevelSetupVR>();
         launch.AddComponent<DelayedInvokeMarshal>();
+        launch.AddComponent<ChallengeManager>();
         launch.AddComponent<VRLaunch>();
     }
 }

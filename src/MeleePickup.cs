@@ -63,6 +63,10 @@ public class MeleePickup : GunPickup
         for (int i = 0; i < hits.Length; i++)
         {
             EvneTiaBodyPart part = hits[i].collider.GetComponent<EvneTiaBodyPart>();
+            if (part == null)
+            {
+                part = CustomEnemyHead.GetBodyPartFromCustomHeadCollider(hits[i].collider.gameObject);
+            }
             if (part != null && !part.GetBody().controller.IsDead)
             {
                 part.MeleeeAttackReaction(StrikeDamage, swingVelocity.normalized);

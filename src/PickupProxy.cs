@@ -147,14 +147,18 @@ public class PickupProxy
     }
 
     /// <summary>
-    /// Lets go of the pickup as it is; the dropping system has already given it the hand's
-    /// velocity.
+    /// Lets go of the pickup as it is; the dropping system has already given a body the hand's
+    /// velocity. An object without one is only taken off the hand, which shows again.
     /// </summary>
     public void Throw()
     {
         if (IsPhysicPickupObject)
         {
             pickup.transform.SetParent(Folders.Pickups);
+            if (pickup.Holder != null)
+            {
+                pickup.Holder.SetHandVisibility(true);
+            }
         }
         Release(true);
     }
