@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UniRx;
 using DG.Tweening;
 using Utilities.CameraEffects;
-using EZObjectPools;
 
 /// <summary>
 /// Builds this level's timeline: enemy waves, look-to-teleport hops, floating words and achievement

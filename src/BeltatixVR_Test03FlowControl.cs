@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EZObjectPools;
 using UnityEngine;
 
 /// <summary>

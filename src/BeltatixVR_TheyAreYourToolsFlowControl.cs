@@ -3,9 +3,7 @@ using DG.Tweening;
 using Utilities;
 using Utilities.CameraEffects;
 using UnityEngine.UI;
-using EZObjectPools;
 using UnityEngine.SceneManagement;
-using UniRx;
 
 /// <summary>
 /// This is the MindWave tutorial. MindWave is always on here, and the level ends by loading

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Kopiro.DecalSystem;
 using UnityEngine;
 using Utilities.CameraEffects;
 

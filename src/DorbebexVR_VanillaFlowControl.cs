@@ -1,4 +1,3 @@
-using Kopiro.DecalSystem;
 using UnityEngine;
 
 /// <summary>

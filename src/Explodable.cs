@@ -1,7 +1,6 @@
 using UnityEngine;
 using Exploder.MeshCutter;
 using Exploder;
-using Exploder.Utils;
 
 /// <summary>
 /// Has no members.

@@ -53,9 +53,10 @@ public class GunEvneTiaWeapon : EvneTiaWeapon
     /// </summary>
     public void UpdateDeferredBulletSpawn()
     {
-        for (int i = 0; i < deferredTargets.Count; i++)
+        while (deferredTargets.Count > 0)
         {
-            Vector3 direction = (deferredTargets[i] - bulletSpawnPoint.position).normalized;
+            Vector3 direction = (deferredTargets[0] - bulletSpawnPoint.position).normalized;
+            deferredTargets.RemoveAt(0);
             GameObject go = Instantiate(bulletPrefab, bulletSpawnPoint.position, Quaternion.LookRotation(direction));
             go.name = "EnemyBullet";
             go.tag = "EnemyBullet";
@@ -69,6 +70,5 @@ public class GunEvneTiaWeapon : EvneTiaWeapon
                 PlayerActionsBase.Instance.customCollider.RegisterBody(go);
             }
         }
-        deferredTargets.Clear();
     }
 }

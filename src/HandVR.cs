@@ -1,5 +1,4 @@
 using System;
-using MapFx.Position;
 using UnityEngine;
 using RootMotion.FinalIK;
 using Random = UnityEngine.Random;

@@ -1,4 +1,3 @@
-using PrefabMan;
 using UnityEditor;
 using UnityEngine;
 

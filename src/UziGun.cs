@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using DecalSystem;
 
 /// <summary>
 /// UziGun spawns a series of bullets when shot is pressed, spreading them between shots.

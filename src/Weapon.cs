@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
-using Rewired;
 using DG.Tweening;
 
 /// <summary>

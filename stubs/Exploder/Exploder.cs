@@ -90,7 +90,6 @@ namespace Exploder
     }
 }
 
-namespace Exploder.Utils { internal static class NamespaceMarker { } }
 
 namespace Exploder.MeshCutter.Math
 {
