@@ -24,8 +24,6 @@ public class EvneTiaWeapon : MonoBehaviour
     [HideInInspector]
     public GameObject GrabCollider;
 
-    protected EvneTiaController controller;
-
     private float alertness;
     private float attackTimer;
     private int attacksInCurrentSeries;
@@ -43,7 +41,6 @@ public class EvneTiaWeapon : MonoBehaviour
     /// </summary>
     public void Setup(Pickup weaponPickup, EvneTiaController controller)
     {
-        this.controller = controller;
         _bodyPart = controller._animator.RightHand.GetComponentInParent<EvneTiaBodyPart>();
         GunPickup gunPickup = weaponPickup != null ? weaponPickup.GetComponent<GunPickup>() : null;
         ammoCount = gunPickup != null ? gunPickup.ammoCount : -1;

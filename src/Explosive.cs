@@ -63,9 +63,7 @@ public class Explosive : MonoBehaviour {
         // never seen.
         player = GameObject.FindWithTag("Player");
 
-        // The clip key must exist in AudioManager.AudioClips, otherwise the dictionary lookup
-        // throws during Start.
-        explosionSound = AudioManager.AudioClips["Sounds/Source/explosionAudio"];
+        explosionSound = AudioManager.AudioClips["Sounds/Source/explosion"];
     }
 
     protected virtual void Update () {

@@ -15,8 +15,8 @@ public class PlayerPhysicsSystem : PlayerSystem<PlayerPhysicsSystem>
     [Range(0.1f, 10f)]public float vectorSmoothSpeed = 1f;
 
     /// <summary>
-    /// Despite the name this is a plain scale factor of 100 on the frame time; it feeds both the
-    /// smoothing blend and the linear velocity divisor.
+    /// Despite the name this is a plain scale factor of 100 on the frame time in the smoothing
+    /// blend.
     /// </summary>
     private const float MiliToSeconds = 100f;
 
@@ -84,12 +84,11 @@ public class PlayerPhysicsSystem : PlayerSystem<PlayerPhysicsSystem>
     }
 
     /// <summary>
-    /// Unlike angular velocity, displacement is divided by delta times smooth speed times 100; for
-    /// 0.011 s and speed 1 the divisor is 1.1, so 0.05 m of travel gives about 0.045.
+    /// Metres per second of real time, as the throw and punch thresholds read it.
     /// </summary>
     Vector3 CalculateLinearVelocity(ControllerPhysicsVariables physics)
     {
-        return (physics.currentPosition - physics.lastPosition) / (Time.unscaledDeltaTime * vectorSmoothSpeed * MiliToSeconds);
+        return (physics.currentPosition - physics.lastPosition) / Time.unscaledDeltaTime;
     }
 
 }

@@ -12,6 +12,10 @@ public static class TextureScale
     {
         int width = texture.width;
         int height = texture.height;
+        if (newWidth == width && newHeight == height)
+        {
+            return; // every pixel would land on itself
+        }
         Color[] source = texture.GetPixels();
         Color[] result = new Color[newWidth * newHeight];
         float ratioX = newWidth > 1 ? (width - 1f) / (newWidth - 1f) : 0f;

@@ -38,6 +38,7 @@ public class VRLaunch : MonoBehaviour
 					VRSaveManager.Instance.Save();
 				}
 				Debug.Log("The Buffpanel tracking invoke complete");
+				ObdaDex.Eltalin.StartSession();
 			} catch(System.Exception e)
 			{
 				Debug.LogError("Something went wrong with third party plugins initialization:\n" + e.Message + "\n" + e.StackTrace);

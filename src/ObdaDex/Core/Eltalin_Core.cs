@@ -515,7 +515,7 @@ namespace ObdaDex.Core
         internal void SetContext_Internal(string aContext)
         {
             // Scene changes before Initialize or after SubmitSession_Internal are ignored.
-            if (_SessionInProgress == false)
+            if (_SessionInProgress == false || _HasInitialized == false)
                 return;
 
             // If a current context is set, add this to internal sessionContext
@@ -688,7 +688,7 @@ namespace ObdaDex.Core
         /// </summary>
         internal void SubmitSession_Internal()
         {
-            if(_SessionInProgress == false)
+            if(_SessionInProgress == false || _HasInitialized == false)
                 return;
 
             // Marks the session as completed so the final session document differs from the one

@@ -186,7 +186,7 @@ namespace ObdaDex.Misc
 
 
             //Send of POST request to the REST API server
-            WWW www = new WWW("https://api.telemetry.example/" + endpoint, bytesToSend, headers);
+            WWW www = new WWW(Resources.Load<Eltalin_Settings>("Eltalin_Settings").UploadURL + endpoint, bytesToSend, headers);
 
             if (isQuittingFromEditor)
             {

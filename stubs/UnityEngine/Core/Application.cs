@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application: paths, quit request, platform facts, legacy level loading, log event.
+// Stand-in for the Unity engine's Application: paths, quit request, platform facts, legacy level loading, log event, screenshots (blank PNGs).
 using System;
 using System.Globalization;
 using System.IO;
@@ -44,8 +44,14 @@ namespace UnityEngine
 
         public static void Quit() { Engine.QuitRequested = true; Engine.s_QuitSent = false; }
         public static void CancelQuit() => Engine.QuitRequested = false;
-        public static void CaptureScreenshot(string filename) { }
-        public static void CaptureScreenshot(string filename, int superSize) { }
+        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
+        // Nothing is drawn, so the shot is a blank PNG of the screen's size times superSize, written at the path (relative to the working directory).
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            int scale = Math.Max(1, superSize);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filename)));
+            File.WriteAllBytes(filename, new Texture2D(Screen.width * scale, Screen.height * scale, TextureFormat.RGB24, false).EncodeToPNG());
+        }
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
         public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
@@ -63,7 +69,8 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => false;
+        // Settable by the host or a test: a development build is a debug build (a release build, at first).
+        public static bool isDebugBuild { get; set; }
         static readonly object s_Lock = new object();
 
         internal static void Write(LogType type, object message)

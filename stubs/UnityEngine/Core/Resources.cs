@@ -1,9 +1,13 @@
-// Stand-in for the Unity engine's Resources, ScriptableObject and TextAsset: loads give blank placeholder assets named after the path.
+// Stand-in for the Unity engine's Resources, ScriptableObject and TextAsset: loads give blank placeholder assets named after the path
+// (a ScriptableObject is data, not art: it gets the values of its shipped data file Resources/<path>.json, and without one
+// it is not there, null, as the engine gives for a missing asset).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -70,13 +74,35 @@ namespace UnityEngine
             if (s_Cache.TryGetValue((path, type), out var cached) && cached != null) return cached;
             string name = path.Substring(path.LastIndexOf('/') + 1);
             Object o;
-            if (type == typeof(GameObject)) o = Engine.CreatePrefab(name);
+            if (type == typeof(GameObject)) o = SoundPrefab(Engine.CreatePrefab(name), path);
             else if (typeof(Component).IsAssignableFrom(type)) o = type.IsAbstract ? null : Engine.CreatePrefab(name).AddComponent(type);
-            else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+            else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = type.IsAbstract ? null : Fill(ScriptableObject.CreateInstance(type), path);
             else o = Blank(type);
             if (o == null) return null;
             o.name = name;
             return s_Cache[(path, type)] = o;
+        }
+
+        // A data asset that ships with the game is a JSON file Resources/<path>.json (field name -> value) next to the
+        // program, in the working directory or in src/ under it; its values are set on the loaded asset (none: not there).
+        static Object Fill(Object asset, string path)
+        {
+            string file = new[] { AppContext.BaseDirectory, Environment.CurrentDirectory, Path.Combine(Environment.CurrentDirectory, "src") }
+                .Select(root => Path.Combine(root, "Resources", path + ".json")).FirstOrDefault(File.Exists);
+            if (file == null) return null;
+            foreach (var p in JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateObject())
+            {
+                var f = asset.GetType().GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                f?.SetValue(asset, JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType));
+            }
+            return asset;
+        }
+
+        // A sound prefab ("Sounds/...") holds an AudioSource with a blank clip, as the game's sound prefabs do.
+        static GameObject SoundPrefab(GameObject prefab, string path)
+        {
+            if (path.StartsWith("Sounds/")) prefab.AddComponent<AudioSource>().clip = AudioClip.Create(prefab.name, 0, 1, 44100, false);
+            return prefab;
         }
 
         static Object Blank(Type type)

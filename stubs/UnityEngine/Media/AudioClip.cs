@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's AudioClip: a length in samples at a frequency, no sound data.
+// Stand-in for the Unity engine's AudioClip: a length in samples at a frequency; sound data only as set by SetData.
 namespace UnityEngine
 {
     public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
@@ -14,6 +14,17 @@ namespace UnityEngine
         public AudioDataLoadState loadState { get; private set; }
         public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
         public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
+
+        // Sample data, interleaved by channel, as set by SetData (silence until then).
+        float[] m_Data;
+        public bool SetData(float[] data, int offsetSamples)
+        {
+            m_Data ??= new float[m_Samples * m_Channels];
+            int start = offsetSamples * m_Channels;
+            System.Array.Copy(data, 0, m_Data, start, System.Math.Min(data.Length, m_Data.Length - start));
+            return true;
+        }
+        internal float Sample(int sample, int channel) => m_Data == null || sample < 0 || sample >= m_Samples ? 0f : m_Data[sample * m_Channels + channel];
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency > 0 ? frequency : 44100 };

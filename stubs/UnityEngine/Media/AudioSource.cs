@@ -48,7 +48,12 @@ namespace UnityEngine
         public void Pause() { if (m_Playing) m_Paused = true; }
         public void UnPause() => m_Paused = false;
 
-        public void GetOutputData(float[] samples, int channel) => Array.Clear(samples, 0, samples.Length);
+        // The last samples played: the clip's own data (if set) up to the play position, times the volume.
+        public void GetOutputData(float[] samples, int channel)
+        {
+            for (int i = 0; i < samples.Length; i++)
+                samples[i] = m_Playing && !m_Paused && !mute && clip != null ? clip.Sample(timeSamples - samples.Length + i, channel) * volume : 0f;
+        }
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window) => Array.Clear(samples, 0, samples.Length);
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => PlayClipAtPoint(clip, position, 1f);
