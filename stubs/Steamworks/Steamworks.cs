@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET (the Steam client): Init succeeds, one user, stats and achievements
-// kept in memory (SteamUserStats.Stats / Achievements); results are posted to the registered
-// Callback<T>s on the next SteamAPI.RunCallbacks, as Steam does.
+// kept in memory (SteamUserStats.Stats / Achievements; ProgressStats holds the app's stat-based
+// achievements, unlocked by StoreStats once their stat reaches its max); results are posted to the
+// registered Callback<T>s on the next SteamAPI.RunCallbacks, as Steam does.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -100,6 +101,7 @@ namespace Steamworks
     {
         public static readonly Dictionary<string, int> Stats = new Dictionary<string, int>();
         public static readonly Dictionary<string, bool> Achievements = new Dictionary<string, bool>();
+        public static readonly Dictionary<string, (string stat, int max)> ProgressStats = new Dictionary<string, (string, int)>();
         static readonly List<string> newlyAchieved = new List<string>();
 
         static ulong GameId => SteamUtils.AppId.m_AppId;
@@ -133,6 +135,8 @@ namespace Steamworks
 
         public static bool StoreStats()
         {
+            foreach (var p in ProgressStats)
+                if (Stats.TryGetValue(p.Value.stat, out var value) && value >= p.Value.max) SetAchievement(p.Key);
             foreach (var name in newlyAchieved)
                 SteamAPI.Post(new UserAchievementStored_t { m_nGameID = GameId, m_rgchAchievementName = name });
             newlyAchieved.Clear();
