@@ -79,6 +79,17 @@ public class Bullet : MonoBehaviour
     }
 
     /// <summary>
+    /// A bullet that was only given a velocity, as the simple AI guns do, is launched with it.
+    /// </summary>
+    private void Start()
+    {
+        if (preservedVelocity == Vector3.zero && BulletRigidbody.velocity != Vector3.zero)
+        {
+            LaunchInDirectionWithSpeed(BulletRigidbody.velocity, BulletRigidbody.velocity.magnitude);
+        }
+    }
+
+    /// <summary>
     /// Hits on the weapon that fired it, or on anything under that weapon, are ignored.
     /// </summary>
     public void SetParentWeaponId(GameObject weapon)
@@ -142,7 +153,8 @@ public class Bullet : MonoBehaviour
     /// <summary>
     /// The launch velocity is given back every step, whatever a contact did to it. With the
     /// continuous check, a hit found ahead within this step shortens the step so the bullet ends it
-    /// touching what it hits.
+    /// inside what it hits, halfway through the stretch of it on the way: touching it even when it
+    /// moves away within the step (a stunned enemy sliding off), never through it.
     /// </summary>
     private void FixedUpdate()
     {
@@ -160,7 +172,11 @@ public class Bullet : MonoBehaviour
             {
                 continue;
             }
-            BulletRigidbody.velocity = preservedVelocity.normalized * (hits[i].distance / Time.fixedDeltaTime);
+            // Where the flight would leave it again within this step, by a ray cast back from the step's end.
+            Vector3 direction = preservedVelocity.normalized;
+            RaycastHit exit;
+            float through = hits[i].collider.Raycast(new Ray(transform.position + direction * step, -direction), out exit, step - hits[i].distance) ? step - exit.distance : step;
+            BulletRigidbody.velocity = direction * ((hits[i].distance + through) / 2f / Time.fixedDeltaTime);
             return;
         }
     }

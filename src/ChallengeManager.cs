@@ -304,7 +304,7 @@ public class TenMinChallenge : Challenge
         {
             // The best time is loaded only for challenges that are already complete; otherwise the
             // record starts at 0.
-            CurrentRecord = (float)VRSaveManager.Instance.GetValue(Name + "_bestTime", 0);
+            CurrentRecord = (float)VRSaveManager.Instance.GetValue(Name + "_bestTime", 0f);
         }
     }
 

@@ -294,6 +294,7 @@ public class EvneTiaBody : MonoBehaviour {
 	}
 
 	public void Kill(Collider col = null, Bullet bullet = null)	{
+		this.beingKilled = true;
 		EnemyPhysicsSystem.AddComponent(this);
 		// Achievements count only for bullets with no owner, and only while the controller is
 		// still alive. That is why this check comes before controller.Kill below.

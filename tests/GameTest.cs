@@ -16,6 +16,8 @@ public abstract class GameTest : IDisposable
         Engine.PersistentDataPath = DataPath;
         // A new run of the game starts with nothing loaded from a save.
         VRSaveManager.Instance.SaveData.Clear();
+        ObdaDex.Core.Eltalin_Core._Instance = null;
+        UnityEngine.VR.VRSettings.loadedDeviceName = "";
     }
 
     protected static void Frames(int count, float step = 1f / 90f)
