@@ -18,6 +18,11 @@ public abstract class GameTest : IDisposable
         VRSaveManager.Instance.SaveData.Clear();
         ObdaDex.Core.Eltalin_Core._Instance = null;
         UnityEngine.VR.VRSettings.loadedDeviceName = "";
+        LevelSetupVR.PreviousLevelName = "none";
+        VrGame.DemoMode = false;
+        ChallengeManager.InChallenge = false;
+        TimeControl.forcedTimeScale = -1f;
+        HackerRoomVRFlowControl.CurrentFlow = default(HackerFlows);
     }
 
     protected static void Frames(int count, float step = 1f / 90f)
