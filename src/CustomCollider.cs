@@ -24,7 +24,8 @@ public class CustomCollider : MonoBehaviour
     }
 
     /// <summary>
-    /// A body that is gone or switched off, as a pooled bullet is when returned, is dropped.
+    /// A body that is gone or switched off, as a pooled bullet is when returned, is dropped; so is a
+    /// bullet switched off while a blade slices it.
     /// </summary>
     private void FixedUpdate()
     {

@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
         UnityEngine.VR.VRSettings.loadedDeviceName = "";
         LevelSetupVR.PreviousLevelName = "none";
         VrGame.DemoMode = false;
+        VRLaunch.loadedFromHackerRoom = false;
         ChallengeManager.InChallenge = false;
         TimeControl.forcedTimeScale = -1f;
         HackerRoomVRFlowControl.CurrentFlow = default(HackerFlows);
