@@ -31,7 +31,7 @@ public class CustomCollider : MonoBehaviour
     {
         foreach (GameObject body in bodies.Keys.ToList())
         {
-            if (body == null || !body.activeInHierarchy)
+            if (body == null || !body.activeInHierarchy || (body.GetComponent<Bullet>() != null && !body.GetComponent<Bullet>().enabled))
             {
                 bodies.Remove(body);
                 continue;

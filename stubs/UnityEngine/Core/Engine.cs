@@ -101,6 +101,8 @@ namespace UnityEngine
             s_PendingStart.RemoveAll(c => c.m_Destroyed);
             Time.Reset();
             SceneManager.Reset();
+            SceneManager.Forget();
+            Random.InitState(Random.DefaultSeed);
             QuitRequested = false; s_QuitSent = false; FrameCount = 0;
             PlayerPrefs.s_Values = null;
         }

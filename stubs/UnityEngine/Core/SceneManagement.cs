@@ -63,6 +63,12 @@ namespace UnityEngine.SceneManagement
             if (!s_Build.Contains(name)) s_Build.Add(name);
         }
 
+        internal static void Forget()
+        {
+            s_Builders.Clear();
+            s_Build.Clear();
+        }
+
         internal static void Reset()
         {
             s_Pending.Clear();

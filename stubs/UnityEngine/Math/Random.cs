@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        const int DefaultSeed = 0x5EED;
+        internal const int DefaultSeed = 0x5EED;
         static uint s0, s1, s2, s3;
         static int lastSeed;
 
