@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The intermission space of the main scene. It holds one timeline per intermission under it, runs
 /// the one that ActivateTimeline names, and holds it while the player is elsewhere.

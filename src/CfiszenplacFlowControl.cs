@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Base of the intermission timelines run by the Cfiszenplac: they borrow the level's flow and
 /// stand still while the Cfiszenplac is paused.

@@ -7,9 +7,4 @@ using UnityEngine;
 public class ChildrenInEditor : MonoBehaviour
 {
     public Rigidbody[] childrenRigidbodies = new Rigidbody[0];
-
-    private void OnValidate()
-    {
-        childrenRigidbodies = GetComponentsInChildren<Rigidbody>(true);
-    }
 }

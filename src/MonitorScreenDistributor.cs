@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// What a monitor screen shows: a named, timed run of frames. A switcher plays a copy of the

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Base for scene singletons. Instance is the live object of type T, found in the scene on first use
 /// (null when there is none); Init runs once for it, before its first use.

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The player's body in the level. It carries the player's collider and, once attached to the
 /// camera rig, follows the headset.

@@ -361,7 +361,7 @@ public class LookTests : GameTest
         // A mind wave pyramid repeating an enemy's ripple on its own mesh.
         var enemy = new GameObject("Enemy").AddComponent<FogOverrider>();
         var pyramid = new GameObject("Pyramid");
-        pyramid.AddComponent<MeshRenderer>().material = new Material(Shader.Find("SUPERHOT/Pyramid"));
+        pyramid.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Custom/Pyramid"));
         var pyramidFog = pyramid.AddComponent<FogOverrider>();
         var copy = pyramid.AddComponent<MindwavePyramid>();
         copy.Source = enemy;
@@ -372,7 +372,7 @@ public class LookTests : GameTest
         var overlay = cameraRig.AddComponent<UnityStandardAssets.ImageEffects.ScreenOverlay>();
         fader.blackTexture = new Texture2D(1, 1) { name = "black" };
         var debris = new GameObject("Debris");
-        debris.AddComponent<MeshRenderer>().material = new Material(Shader.Find("SUPERHOT/Debris"));
+        debris.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Custom/Debris"));
         Frames(31);
 
         // Time, loading progress (clamped) and the skybox fill once 30 frames have passed.
