@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Playables;
 
 /// <summary>
 /// A level spot that registers with AIEnvironment so enemies can wait there, facing

@@ -331,4 +331,18 @@ public class PlayerTests : GameTest
         Assert.Equal(new[] { "PlayerTestLevel" }, loads);
         Assert.True(errors.Count == 0, errors.FirstOrDefault());
     }
+
+    [Fact]
+    public void J12_APunchPoseFollowsGameTimeWhileOtherPosesPlayAtNormalSpeed()
+    {
+        var animator = new GameObject("HandModel").AddComponent<Animator>();
+        animator.AddBehaviour<HandAnimatorBehaviour>(null);
+        Time.timeScale = 0.25f;
+        animator.Play("Punch");
+        Frames(1);
+        Assert.Equal(0.25f, animator.speed);
+        animator.Play("Idle");
+        Frames(1);
+        Assert.Equal(1f, animator.speed);
+    }
 }

@@ -22,7 +22,6 @@ namespace CielaSpike
         public Task(IEnumerator routine) { m_Routine = routine; }
 
         public TaskState State { get; private set; }
-        public Exception Exception { get; private set; }
         public object Current => m_Current;
 
         // Runs background steps until the routine jumps to Unity or ends; in Unity mode each step is one coroutine step.
@@ -45,7 +44,6 @@ namespace CielaSpike
             }
             catch (Exception e)
             {
-                Exception = e;
                 State = TaskState.Error;
                 Debug.LogException(e);
                 return false;

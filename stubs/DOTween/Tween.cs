@@ -1,7 +1,6 @@
 // Stand-in for DOTween's Tween, Tweener and Sequence: timed value changes with delay, ease, loops, callbacks and nesting.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace DG.Tweening
 {

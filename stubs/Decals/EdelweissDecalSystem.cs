@@ -13,17 +13,7 @@ namespace Edelweiss.DecalSystem
 
     public class DecalProjector
     {
-        public Vector3 Position;
-        public Quaternion Rotation;
-        public Vector3 Scale;
-        public float CullingAngle, MeshOffset;
-        public int UV1RectangleIndex, UV2RectangleIndex;
-
-        public DecalProjector(Vector3 position, Quaternion rotation, Vector3 scale, float cullingAngle, float meshOffset, int uv1RectangleIndex, int uv2RectangleIndex)
-        {
-            Position = position; Rotation = rotation; Scale = scale; CullingAngle = cullingAngle; MeshOffset = meshOffset;
-            UV1RectangleIndex = uv1RectangleIndex; UV2RectangleIndex = uv2RectangleIndex;
-        }
+        public DecalProjector(Vector3 position, Quaternion rotation, Vector3 scale, float cullingAngle, float meshOffset, int uv1RectangleIndex, int uv2RectangleIndex) { }
     }
 
     public static class ProjectorRotationUtility
@@ -41,11 +31,10 @@ namespace Edelweiss.DecalSystem
 
     public class DecalsMesh
     {
-        public readonly DS_Decals Decals;
         public readonly List<DecalProjector> Projectors = new List<DecalProjector>();
         public int AddedMeshes;
 
-        public DecalsMesh(DS_Decals decals) { Decals = decals; }
+        public DecalsMesh(DS_Decals decals) { }
 
         public void AddProjector(DecalProjector projector) { Projectors.Add(projector); }
         public void RemoveProjector(DecalProjector projector) { Projectors.Remove(projector); }

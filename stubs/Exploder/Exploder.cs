@@ -39,9 +39,6 @@ namespace Exploder
     {
         static FragmentPool instance;
         public List<Fragment> Pool = new List<Fragment>();
-        public DeactivateOptions deactivateOptions;
-        public FadeoutOptions fadeoutOptions;
-        public float deactivateTimeout;
 
         public static FragmentPool Instance
         {
@@ -69,10 +66,7 @@ namespace Exploder
             }
         }
 
-        public void SetDeactivateOptions(DeactivateOptions deactivate, FadeoutOptions fadeout, float timeout)
-        {
-            deactivateOptions = deactivate; fadeoutOptions = fadeout; deactivateTimeout = timeout;
-        }
+        public void SetDeactivateOptions(DeactivateOptions deactivate, FadeoutOptions fadeout, float timeout) { }
 
         // Inactive fragments first; when too few, the oldest active ones are taken back.
         public List<Fragment> GetAvailableFragments(int size)

@@ -1,4 +1,4 @@
-// Stand-in for RootMotion's Final IK (AimIK, CCDIK and their solvers): keeps the IK target and weight;
+// Stand-in for RootMotion's Final IK (AimIK, CCDIK and their solvers): keeps the IK weight;
 // Update runs the solver's OnPostUpdate hook and poses no bones.
 using System;
 using UnityEngine;
@@ -10,12 +10,11 @@ namespace RootMotion.FinalIK
     {
         public delegate void UpdateDelegate();
 
-        public Vector3 IKPosition;
         [Range(0f, 1f)] public float IKPositionWeight = 1f;
         public bool DoUpdate;
         public UpdateDelegate OnPostUpdate;
 
-        public void SetIKPosition(Vector3 position) { IKPosition = position; }
+        public void SetIKPosition(Vector3 position) { }
         public float GetIKPositionWeight() => IKPositionWeight;
         public void SetIKPositionWeight(float weight) { IKPositionWeight = Mathf.Clamp(weight, 0f, 1f); }
 

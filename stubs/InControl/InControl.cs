@@ -1,6 +1,5 @@
 // Stand-in for the InControl input library: one gamepad (InputManager.ActiveDevice, also in Devices)
-// whose controls read the Value a test sets (all zero at first); WasPressed/WasReleased compare with
-// the previous frame.
+// whose controls read the Value a test sets (all zero at first); WasPressed compares with the previous frame.
 using System.Collections.Generic;
 
 namespace InControl
@@ -11,7 +10,6 @@ namespace InControl
         public float LastValue { get; private set; }
         public bool IsPressed => Value != 0f;
         public bool WasPressed => IsPressed && LastValue == 0f;
-        public bool WasReleased => !IsPressed && LastValue != 0f;
 
         internal void Commit() => LastValue = Value;
 

@@ -17,11 +17,8 @@ public class MoviePlayerBase : MonoBehaviour
 
 public class MoviePlayer : MoviePlayerBase
 {
-    public TextAsset source;
-
     public bool Load(TextAsset source)
     {
-        this.source = source;
         videoTime = 0f;
         return source != null;
     }

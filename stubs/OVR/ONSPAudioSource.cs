@@ -1,11 +1,9 @@
-// Stand-in for the Oculus spatializer's ONSPAudioSource: keeps its settings; SetParameters only
-// remembers the source it was given (nothing is spatialized).
+// Stand-in for the Oculus spatializer's ONSPAudioSource: keeps its Gain; SetParameters does nothing (nothing is spatialized).
 using UnityEngine;
 
 public class ONSPAudioSource : MonoBehaviour
 {
     public float Gain { get; set; }
-    public AudioSource lastSource;
 
-    public void SetParameters(ref AudioSource source) { lastSource = source; }
+    public void SetParameters(ref AudioSource source) { }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Oculus Utilities' OVRInput: reads the state a test or the host sets on
 // OVRInput.LTouchState / RTouchState (buttons, 1D axes, local pose, connected; all zero at first);
-// SetControllerVibration is kept there too. "Down"/"Up" compare with the previous frame's buttons.
+// SetControllerVibration is kept there too. "Down" compares with the previous frame's buttons.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,14 +10,14 @@ public static class OVRInput
     [Flags]
     public enum Button
     {
-        None = 0, One = 1, Two = 2, Three = 4, Four = 8, Start = 0x100, PrimaryThumbstick = 0x400,
+        One = 1, Two = 2, Three = 4, Four = 8, Start = 0x100, PrimaryThumbstick = 0x400,
         PrimaryIndexTrigger = 0x2000, PrimaryHandTrigger = 0x4000, SecondaryIndexTrigger = 0x200000, SecondaryHandTrigger = 0x400000
     }
 
-    public enum Axis1D { None = 0, PrimaryIndexTrigger = 1, SecondaryIndexTrigger = 2, PrimaryHandTrigger = 4, SecondaryHandTrigger = 8 }
+    public enum Axis1D { PrimaryIndexTrigger = 1, SecondaryIndexTrigger = 2, PrimaryHandTrigger = 4 }
 
     [Flags]
-    public enum Controller { None = 0, LTouch = 1, RTouch = 2, Touch = LTouch | RTouch, Active = unchecked((int)0x80000000), All = ~None }
+    public enum Controller { None = 0, LTouch = 1, RTouch = 2, Active = unchecked((int)0x80000000), All = ~None }
 
     public class ControllerState
     {
@@ -53,12 +53,6 @@ public static class OVRInput
     public static bool GetDown(Button button, Controller controllerMask = Controller.Active)
     {
         foreach (var s in In(controllerMask)) if ((s.buttons & button) != 0 && (s.previousButtons & button) == 0) return true;
-        return false;
-    }
-
-    public static bool GetUp(Button button, Controller controllerMask = Controller.Active)
-    {
-        foreach (var s in In(controllerMask)) if ((s.buttons & button) == 0 && (s.previousButtons & button) != 0) return true;
         return false;
     }
 

@@ -61,8 +61,8 @@ public static class OVRHaptics
 
 public static class OVRPlugin
 {
-    public enum Node { None = -1, EyeLeft = 0, EyeRight = 1, EyeCenter = 2, HandLeft = 3, HandRight = 4, Head = 9 }
-    public enum TrackingOrigin { EyeLevel = 0, FloorLevel = 1 }
+    public enum Node { HandLeft = 3, HandRight = 4, Head = 9 }
+    public enum TrackingOrigin { FloorLevel = 1 }
 
     public static TrackingOrigin trackingOriginType;
     public static bool useIPDInPositionTracking = true;

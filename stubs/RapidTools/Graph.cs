@@ -1,5 +1,5 @@
-// Stand-in for the Rapid.Tools debug graph tool: keeps styles, logs (name -> sampled values) and events
-// in memory; draws nothing.
+// Stand-in for the Rapid.Tools debug graph tool: keeps the styles added, logs (name -> sampled values)
+// and events in memory; draws nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,22 +7,13 @@ namespace Rapid.Tools
 {
     public class GraphLogStyle
     {
-        public string name;
-        public Color color, eventColor;
-        public Color[] subColors;
-
-        public GraphLogStyle(string name, Color color, Color eventColor, Color[] subColors)
-        {
-            this.name = name; this.color = color; this.eventColor = eventColor; this.subColors = subColors;
-        }
+        public GraphLogStyle(string name, Color color, Color eventColor, Color[] subColors) { }
     }
 
     public class Graph
     {
         public class LogData
         {
-            public string[] subNames;
-            public string style;
             public readonly List<float[]> values = new List<float[]>();
             public readonly List<(string text, Color color)> events = new List<(string, Color)>();
         }
@@ -38,13 +29,13 @@ namespace Rapid.Tools
 
         public void CreateLog(string name, string[] subNames, string style)
         {
-            Logs[name] = new LogData { subNames = subNames, style = style };
+            Logs[name] = new LogData();
         }
 
         static LogData Get(string name)
         {
             if (Instance == null) return null;
-            if (!Instance.Logs.TryGetValue(name, out var log)) Instance.Logs[name] = log = new LogData { subNames = new[] { name }, style = "default" };
+            if (!Instance.Logs.TryGetValue(name, out var log)) Instance.Logs[name] = log = new LogData();
             return log;
         }
 

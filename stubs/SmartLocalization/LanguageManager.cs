@@ -1,7 +1,7 @@
 // Small working replacement for the SmartLocalization library: one plain JSON file per language
-// ("<languageCode>.json" holding englishName, nativeName and a "texts" object of key -> text),
-// read from LanguageManager.DataPath (default: the first existing Resources/Localization folder
-// next to the program, in the working directory, or in src/ under the working directory).
+// ("<languageCode>.json" holding a "texts" object of key -> text; en-US is loaded first, else the first
+// file by name), read from LanguageManager.DataPath (default: the first existing Resources/Localization
+// folder next to the program, in the working directory, or in src/ under the working directory).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,19 +9,6 @@ using System.Text.Json;
 
 namespace SmartLocalization
 {
-    public class SmartCultureInfo
-    {
-        public string languageCode, englishName, nativeName;
-        public bool isRightToLeft;
-
-        public SmartCultureInfo(string languageCode, string englishName, string nativeName, bool isRightToLeft)
-        {
-            this.languageCode = languageCode; this.englishName = englishName; this.nativeName = nativeName; this.isRightToLeft = isRightToLeft;
-        }
-    }
-
-    public delegate void ChangeLanguageEventHandler(LanguageManager thisLanguageManager);
-
     public class LanguageManager
     {
         public const string DefaultLanguageCode = "en-US";
@@ -30,17 +17,13 @@ namespace SmartLocalization
         Dictionary<string, string> texts = new Dictionary<string, string>();
 
         public static LanguageManager Instance => instance ??= new LanguageManager();
-        // Kept for the library's API: the stand-in is no scene object, so it lives for the whole run.
-        public static void SetDontDestroyOnLoad() { }
-
-        public event ChangeLanguageEventHandler OnChangeLanguage;
-        public SmartCultureInfo CurrentlyLoadedCulture { get; private set; }
 
         LanguageManager()
         {
-            var langs = GetSupportedLanguages();
-            var start = langs.Find(c => c.languageCode == DefaultLanguageCode) ?? (langs.Count > 0 ? langs[0] : null);
-            if (start != null) Load(start.languageCode);
+            if (File.Exists(FileOf(DefaultLanguageCode))) { Load(DefaultLanguageCode); return; }
+            var files = Directory.Exists(Folder()) ? Directory.GetFiles(Folder(), "*.json") : new string[0];
+            Array.Sort(files, StringComparer.Ordinal);
+            if (files.Length > 0) Load(Path.GetFileNameWithoutExtension(files[0]));
             else UnityEngine.Debug.LogWarning("SmartLocalization: no language files in " + Folder());
         }
 
@@ -57,46 +40,22 @@ namespace SmartLocalization
 
         static string FileOf(string code) => Path.Combine(Folder(), code + ".json");
 
-        public List<SmartCultureInfo> GetSupportedLanguages()
-        {
-            var list = new List<SmartCultureInfo>();
-            if (!Directory.Exists(Folder())) return list;
-            var files = Directory.GetFiles(Folder(), "*.json");
-            Array.Sort(files, StringComparer.Ordinal);
-            foreach (var f in files)
-            {
-                using var doc = JsonDocument.Parse(File.ReadAllText(f));
-                var r = doc.RootElement;
-                list.Add(new SmartCultureInfo(Path.GetFileNameWithoutExtension(f), Str(r, "englishName"), Str(r, "nativeName"), false));
-            }
-            return list;
-        }
-
-        static string Str(JsonElement e, string name) => e.TryGetProperty(name, out var v) ? v.GetString() : null;
-
-        public bool IsLanguageSupported(string languageCode) => File.Exists(FileOf(languageCode));
-
         void Load(string code)
         {
             using var doc = JsonDocument.Parse(File.ReadAllText(FileOf(code)));
-            var r = doc.RootElement;
             texts = new Dictionary<string, string>();
-            if (r.TryGetProperty("texts", out var t))
+            if (doc.RootElement.TryGetProperty("texts", out var t))
                 foreach (var p in t.EnumerateObject()) texts[p.Name] = p.Value.GetString();
-            CurrentlyLoadedCulture = new SmartCultureInfo(code, Str(r, "englishName"), Str(r, "nativeName"), false);
         }
-
-        public void ChangeLanguage(SmartCultureInfo cultureInfo) => ChangeLanguage(cultureInfo.languageCode);
 
         public void ChangeLanguage(string languageCode)
         {
-            if (!IsLanguageSupported(languageCode))
+            if (!File.Exists(FileOf(languageCode)))
             {
                 UnityEngine.Debug.LogError("SmartLocalization: language not supported: " + languageCode);
                 return;
             }
             Load(languageCode);
-            OnChangeLanguage?.Invoke(this);
         }
 
         public bool HasKey(string key) => texts.ContainsKey(key);

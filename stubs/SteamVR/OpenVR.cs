@@ -4,20 +4,19 @@ using System.Collections.Generic;
 
 namespace Valve.VR
 {
-    public enum EVRButtonId { k_EButton_System = 0, k_EButton_ApplicationMenu = 1, k_EButton_Grip = 2, k_EButton_Axis0 = 32, k_EButton_Axis1 = 33 }
-    public enum ETrackedControllerRole { Invalid = 0, LeftHand = 1, RightHand = 2 }
-    public enum EVRSettingsError { None = 0, ReadFailed = 3, UnsetSettingHasNoDefault = 5 }
+    public enum EVRButtonId { k_EButton_System = 0, k_EButton_ApplicationMenu = 1, k_EButton_Grip = 2, k_EButton_Axis0 = 32 }
+    public enum ETrackedControllerRole { LeftHand = 1, RightHand = 2 }
+    public enum EVRSettingsError { None = 0, UnsetSettingHasNoDefault = 5 }
 
-    public struct HmdVector3_t { public float v0, v1, v2; }
-    public struct HmdQuad_t { public HmdVector3_t vCorners0, vCorners1, vCorners2, vCorners3; }
-    public struct HmdMatrix34_t { public float m0, m1, m2, m3, m4, m5, m6, m7, m8, m9, m10, m11; }
-    public struct TrackedDevicePose_t { public HmdMatrix34_t mDeviceToAbsoluteTracking; public bool bPoseIsValid, bDeviceIsConnected; }
-    public struct VRControllerAxis_t { public float x, y; }
+    public struct HmdVector3_t { public float v0, v2; }
+    public struct HmdQuad_t { public HmdVector3_t vCorners0; }
+    public struct HmdMatrix34_t { public float m1, m2, m3, m5, m6, m7, m9, m10, m11; }
+    public struct TrackedDevicePose_t { public HmdMatrix34_t mDeviceToAbsoluteTracking; }
+    public struct VRControllerAxis_t { public float x; }
     public struct VRControllerState_t
     {
-        public uint unPacketNum;
-        public ulong ulButtonPressed, ulButtonTouched;
-        public VRControllerAxis_t rAxis0, rAxis1, rAxis2, rAxis3, rAxis4;
+        public ulong ulButtonPressed;
+        public VRControllerAxis_t rAxis1;
     }
 
     public class CVRSystem

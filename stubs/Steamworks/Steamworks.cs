@@ -8,7 +8,7 @@ using System.Text;
 
 namespace Steamworks
 {
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2, k_EResultInvalidParam = 8 }
+    public enum EResult { k_EResultOK = 1, k_EResultInvalidParam = 8 }
 
     public struct AppId_t
     {
@@ -30,12 +30,11 @@ namespace Steamworks
         public CGameID(AppId_t appId) { m_GameID = appId.m_AppId; }
     }
 
-    public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; public CSteamID m_steamIDUser; }
+    public struct UserStatsReceived_t { public ulong m_nGameID; }
     public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
     public struct UserAchievementStored_t
     {
         public ulong m_nGameID;
-        public bool m_bGroupAchievement;
         public string m_rgchAchievementName;
         public uint m_nCurProgress, m_nMaxProgress;
     }
@@ -81,8 +80,7 @@ namespace Steamworks
 
     public static class SteamClient
     {
-        public static SteamAPIWarningMessageHook_t WarningMessageHook;
-        public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t function) { WarningMessageHook = function; }
+        public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t function) { }
     }
 
     public static class SteamUtils
@@ -108,7 +106,7 @@ namespace Steamworks
 
         public static bool RequestCurrentStats()
         {
-            SteamAPI.Post(new UserStatsReceived_t { m_nGameID = GameId, m_eResult = EResult.k_EResultOK, m_steamIDUser = SteamUser.SteamId });
+            SteamAPI.Post(new UserStatsReceived_t { m_nGameID = GameId });
             return true;
         }
 

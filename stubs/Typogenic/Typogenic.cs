@@ -3,7 +3,7 @@
 // characters (0.6 x Size wide, Size + Leading per line) into Width and Height.
 using UnityEngine;
 
-public enum TTextAlignment { Left, Center, Right, Justified }
+public enum TTextAlignment { Center = 1 }
 
 public class TypogenicFont : ScriptableObject
 {

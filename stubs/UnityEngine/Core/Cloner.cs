@@ -12,7 +12,7 @@ namespace UnityEngine
         static readonly Assembly Stubs = typeof(Object).Assembly;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -24,13 +24,7 @@ namespace UnityEngine
             foreach (var (s, d) in pairs) CopyFields(s, d, map, 0);
             Transform t = clone.transform, st = srcGo.transform;
             clone.m_Scene = SceneManagement.SceneManager.CurrentScene;
-            if (parent != null)
-            {
-                t.SetParentRaw(parent);
-                if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-                else if (worldStays) { t.position = st.position; t.rotation = st.rotation; t.localScale = Transform.Div(st.lossyScale, parent.lossyScale); }
-            }
-            else if (pos.HasValue) { t.m_LocalPosition = pos.Value; t.m_LocalRotation = rot.Value; }
+            if (pos.HasValue) { t.m_LocalPosition = pos.Value; t.m_LocalRotation = rot.Value; }
             else { t.m_LocalPosition = st.position; t.m_LocalRotation = st.rotation; }
             if (clone.IsLive) Engine.Activate(clone);
             return original is GameObject ? clone : (Object)map[original];

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal enum Wait { None, Frame, Seconds, Fixed, EndOfFrame, Child, Async, Done }
         internal readonly MonoBehaviour m_Owner;
         internal readonly IEnumerator m_Routine;
-        internal readonly string m_MethodName;
         internal Wait m_Wait;
         internal int m_Frame;
         internal double m_Until;
@@ -21,7 +20,7 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
         internal bool IsDone => m_Wait == Wait.Done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) { m_Owner = owner; m_Routine = routine; m_MethodName = methodName; }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_Owner = owner; m_Routine = routine; }
         internal bool m_OwnsChild;
         internal void Stop() => Engine.Finish(this);
     }
@@ -53,12 +52,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -66,7 +59,6 @@ namespace UnityEngine
         internal float m_Progress;
         public bool isDone => m_Done;
         public float progress => m_Done ? 1f : m_Progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { m_Done = true; completed?.Invoke(this); }

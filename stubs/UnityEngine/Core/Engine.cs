@@ -16,7 +16,7 @@ namespace UnityEngine
             public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit;
             public bool Frame => FixedUpdate != null || Update != null || LateUpdate != null;
         }
-        internal sealed class InvokeEntry { public MonoBehaviour Owner; public string Name; public double At; public float Rate; public bool Cancelled; }
+        internal sealed class InvokeEntry { public MonoBehaviour Owner; public string Name; public double At; public bool Cancelled; }
 
         internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
         internal static readonly List<(Object obj, double at)> s_PendingDestroy = new List<(Object, double)>();
@@ -147,7 +147,7 @@ namespace UnityEngine
             try
             {
                 var r = m.Invoke(c, args);
-                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
+                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             catch (Exception e) { Debug.LogException(e); }
@@ -339,7 +339,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (owner.m_Destroyed || !owner.gameObject.IsLive)
@@ -347,7 +347,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine(owner, routine, name);
+            var co = new Coroutine(owner, routine);
             owner.m_Coroutines.Add(co);
             s_Coroutines.Add(co);
             Step(co);
@@ -380,7 +380,7 @@ namespace UnityEngine
                         co.m_Wait = Coroutine.Wait.Child; co.m_Child = c; co.m_OwnsChild = false; c.m_Waiters.Add(co);
                         return;
                     case IEnumerator e:
-                        var child = new Coroutine(co.m_Owner, e, null);
+                        var child = new Coroutine(co.m_Owner, e);
                         co.m_Wait = Coroutine.Wait.Child; co.m_Child = child; co.m_OwnsChild = true; child.m_Waiters.Add(co);
                         co.m_Owner.m_Coroutines.Add(child);
                         s_Coroutines.Add(child);
@@ -420,9 +420,9 @@ namespace UnityEngine
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time)
         {
-            var e = new InvokeEntry { Owner = owner, Name = name, At = Time.s_Time + time, Rate = rate };
+            var e = new InvokeEntry { Owner = owner, Name = name, At = Time.s_Time + time };
             owner.m_Invokes.Add(e);
             s_Invokes.Add(e);
         }
@@ -433,7 +433,7 @@ namespace UnityEngine
             {
                 if (e.Cancelled || e.At > Time.s_Time + Eps) continue;
                 if (e.Owner.m_Destroyed) { e.Cancelled = true; continue; }
-                if (e.Rate > 0) e.At += e.Rate; else { e.Cancelled = true; e.Owner.m_Invokes.Remove(e); }
+                e.Cancelled = true; e.Owner.m_Invokes.Remove(e);
                 var m = FindMethod(e.Owner.GetType(), e.Name, null);
                 if (m != null && m.GetParameters().Length == 0) Call(e.Owner, m);
                 else Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Name + " couldn't be called.");

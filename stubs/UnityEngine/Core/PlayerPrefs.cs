@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's PlayerPrefs: kept in a file in the persistent data path.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -27,7 +26,6 @@ namespace UnityEngine
                         if (p.Length != 3) continue;
                         var key = Unescape(p[1]);
                         if (p[0] == "i" && int.TryParse(p[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out var i)) s_Values[key] = i;
-                        else if (p[0] == "f" && float.TryParse(p[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var f)) s_Values[key] = f;
                         else if (p[0] == "s") s_Values[key] = Unescape(p[2]);
                     }
                 return s_Values;
@@ -51,25 +49,18 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) => Values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key) => Get(key, 0);
-        public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-        public static float GetFloat(string key) => Get(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static string GetString(string key) => Get(key, "");
-        public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {
             var sb = new StringBuilder();
             foreach (var kv in Values)
             {
-                string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string val = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : kv.Value is int i ? i.ToString(CultureInfo.InvariantCulture) : Escape((string)kv.Value);
+                string kind = kv.Value is int ? "i" : "s";
+                string val = kv.Value is int i ? i.ToString(CultureInfo.InvariantCulture) : Escape((string)kv.Value);
                 sb.Append(kind).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(val).Append('\n');
             }
             File.WriteAllText(s_File, sb.ToString());

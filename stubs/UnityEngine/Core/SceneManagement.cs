@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle;
         public readonly int Handle = ++s_NextHandle;
         public string Name;
-        public int BuildIndex = -1;
         public bool Loaded = true;
     }
 
@@ -23,17 +22,12 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_Data = data; }
         public int handle => m_Data?.Handle ?? 0;
         public string name => m_Data?.Name;
-        public string path => m_Data == null ? "" : "Assets/Scenes/" + m_Data.Name + ".unity";
-        public int buildIndex => m_Data?.BuildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.Loaded;
-        public bool IsValid() => m_Data != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             var d = m_Data;
             return Engine.s_GameObjects.Where(g => !g.m_Destroyed && !g.m_Asset && g.transform.m_Parent == null && g.m_Scene == d && d != null).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
         public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public override bool Equals(object other) => other is Scene s && s == this;
@@ -79,7 +73,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => s_Loaded.Count;
-        public static int sceneCountInBuildSettings => s_Build.Count;
         public static Scene GetActiveScene() => new Scene(s_Active);
         public static bool SetActiveScene(Scene scene)
         {
@@ -89,9 +82,7 @@ namespace UnityEngine.SceneManagement
             if (old != s_Active) Engine.Safe(activeSceneChanged, new Scene(old), scene);
             return true;
         }
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(s_Loaded.LastOrDefault(s => s.Name == name));
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_Loaded.FirstOrDefault(s => s.BuildIndex == buildIndex));
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             if (go.transform.m_Parent == null && scene.m_Data != null) go.m_Scene = scene.m_Data;
@@ -114,16 +105,8 @@ namespace UnityEngine.SceneManagement
             Request(sceneName, mode, op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { var n = NameOf(sceneBuildIndex); return n == null ? null : LoadSceneAsync(n, mode); }
 
         public static bool UnloadScene(string sceneName) => Unload(s_Loaded.FirstOrDefault(s => s.Name == sceneName));
-        public static bool UnloadScene(int sceneBuildIndex) => Unload(s_Loaded.FirstOrDefault(s => s.BuildIndex == sceneBuildIndex));
-        public static bool UnloadScene(Scene scene) => Unload(scene.m_Data);
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => Done(UnloadScene(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Done(UnloadScene(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Done(UnloadScene(scene));
-        static AsyncOperation Done(bool ok) { if (!ok) return null; var op = new AsyncOperation(); op.Complete(); return op; }
 
         static bool Unload(SceneData d)
         {
@@ -139,7 +122,7 @@ namespace UnityEngine.SceneManagement
 
         static void Request(string name, LoadSceneMode mode, AsyncOperation op)
         {
-            var d = new SceneData { Name = name, BuildIndex = s_Build.IndexOf(name), Loaded = false };
+            var d = new SceneData { Name = name, Loaded = false };
             s_Loaded.Add(d);
             s_Pending.Add((d, mode, op));
         }

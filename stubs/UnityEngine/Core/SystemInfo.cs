@@ -12,7 +12,6 @@ namespace UnityEngine
         public static int processorCount => Environment.ProcessorCount;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static string deviceModel => "PC";
-        public static string deviceName => Environment.MachineName;
         public static string deviceUniqueIdentifier => Environment.MachineName.Aggregate(17L, (h, c) => h * 31 + c).ToString("x16");
         public static string graphicsDeviceName => "Null Device";
         public static string graphicsDeviceVersion => "NULL 1.0 [stand-in]";
@@ -35,7 +34,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
         public static int NameToLayer(string layerName) => Array.IndexOf(s_Names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;

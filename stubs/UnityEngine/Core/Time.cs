@@ -12,16 +12,12 @@ namespace UnityEngine
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
         public static float unscaledTime => (float)s_Unscaled;
         public static float unscaledDeltaTime => s_UnscaledDelta;
-        public static float fixedTime => (float)s_FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => s_TimeScale > 0 ? fixedDeltaTime / s_TimeScale : fixedDeltaTime;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0 ? 0 : value; }
         public static float realtimeSinceStartup => (float)s_Realtime;
         public static float timeSinceLevelLoad => (float)((s_InFixed ? s_FixedTime : s_Time) - s_LevelLoad);
         public static float smoothDeltaTime => s_Smooth;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
-        public static int captureFramerate { get; set; }
 
         internal static void Advance(float dt)
         {
@@ -39,7 +35,7 @@ namespace UnityEngine
             s_Time = s_FixedTime = s_Unscaled = s_Realtime = s_LevelLoad = 0;
             s_Delta = s_UnscaledDelta = s_Smooth = 0;
             s_InFixed = false;
-            s_TimeScale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f; captureFramerate = 0;
+            s_TimeScale = 1f; fixedDeltaTime = 0.02f;
             frameCount = 0;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Input: no key or mouse button is pressed unless the host or a test
-// presses it; GetKeyDown/GetKeyUp hold for the one frame after the press/release.
+// presses it; GetKeyDown holds for the one frame after the press.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -8,18 +8,17 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 
         [ModuleInitializer]
-        internal static void Hook() => Engine.FrameEnd += () => { down.Clear(); up.Clear(); };
+        internal static void Hook() => Engine.FrameEnd += () => down.Clear();
 
         // Stand-in setters for the host and tests (mouse buttons are KeyCode.Mouse0..Mouse6).
         public static void PressKey(KeyCode key) { if (held.Add(key)) down.Add(key); }
-        public static void ReleaseKey(KeyCode key) { if (held.Remove(key)) up.Add(key); }
+        public static void ReleaseKey(KeyCode key) => held.Remove(key);
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);

@@ -19,12 +19,10 @@ namespace UnityEngine
         public string error { get; private set; }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public bool isDone => true;
-        public float progress => 1f;
         public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
         public override bool keepWaiting => false;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {

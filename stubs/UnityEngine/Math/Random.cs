@@ -42,8 +42,6 @@ namespace UnityEngine
         }
         [Obsolete("Use Random.Range instead")]
         public static float RandomRange(float min, float max) => Range(min, max);
-        [Obsolete("Use Random.Range instead")]
-        public static int RandomRange(int min, int max) => Range(min, max);
 
         public static Vector3 onUnitSphere
         {
@@ -57,25 +55,6 @@ namespace UnityEngine
         public static Vector2 insideUnitCircle
         {
             get { float phi = value * 2f * Mathf.PI, r = Mathf.Sqrt(value); return new Vector2(r * Mathf.Cos(phi), r * Mathf.Sin(phi)); }
-        }
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
-                float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
-        }
-        public static Quaternion rotationUniform => rotation;
-
-        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin = 0f, float saturationMax = 1f,
-            float valueMin = 0f, float valueMax = 1f, float alphaMin = 1f, float alphaMax = 1f)
-        {
-            Color c = Color.HSVToRGB(Mathf.Lerp(hueMin, hueMax, value), Mathf.Lerp(saturationMin, saturationMax, value), Mathf.Lerp(valueMin, valueMax, value), true);
-            c.a = Mathf.Lerp(alphaMin, alphaMax, value);
-            return c;
         }
     }
 }

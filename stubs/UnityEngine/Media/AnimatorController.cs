@@ -1,29 +1,7 @@
-// Stand-in for the Unity engine's RuntimeAnimatorController, AnimatorOverrideController and StateMachineBehaviour.
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine's AnimatorOverrideController and StateMachineBehaviour.
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object
-    {
-        // Settable in the stand-in so a test can give the controller clips (their lengths set the states' lengths).
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        Dictionary<string, AnimationClip> m_Overrides = new Dictionary<string, AnimationClip>();
-        public RuntimeAnimatorController runtimeAnimatorController;
-
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-
-        public AnimationClip this[string name]
-        {
-            get => m_Overrides.TryGetValue(name, out var c) ? c : null;
-            set => m_Overrides[name] = value;
-        }
-        public AnimationClip this[AnimationClip clip] { get => this[clip.name]; set => this[clip.name] = value; }
-    }
+    public class AnimatorOverrideController : Object { }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {

@@ -1,19 +1,13 @@
 // Stand-in for the Unity engine's AudioClip: a length in samples at a frequency; sound data only as set by SetData.
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-
     public sealed class AudioClip : Object
     {
         int m_Samples, m_Channels = 1, m_Frequency = 44100;
 
         public float length => (float)m_Samples / m_Frequency;
-        public int samples => m_Samples;
-        public int channels => m_Channels;
         public int frequency => m_Frequency;
-        public AudioDataLoadState loadState { get; private set; }
-        public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
+        public bool LoadAudioData() => true;
 
         // Sample data, interleaved by channel, as set by SetData (silence until then).
         float[] m_Data;

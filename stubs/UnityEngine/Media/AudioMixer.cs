@@ -9,17 +9,12 @@ namespace UnityEngine.Audio
         List<AudioMixerSnapshot> m_Snapshots;
         Dictionary<string, float> m_Floats;
 
-        public AudioMixerGroup outputAudioMixerGroup;
-        // Stand-in extra: the snapshot last transitioned to, for tests to read.
-        public AudioMixerSnapshot activeSnapshot { get; internal set; }
-
         public bool SetFloat(string name, float value) { (m_Floats ??= new())[name] = value; return true; }
         public bool GetFloat(string name, out float value)
         {
             value = 0f;
             return m_Floats != null && m_Floats.TryGetValue(name, out value);
         }
-        public bool ClearFloat(string name) => m_Floats != null && m_Floats.Remove(name);
 
         // Groups are made on first request and kept, so every path names a group.
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
@@ -33,14 +28,8 @@ namespace UnityEngine.Audio
         {
             m_Snapshots ??= new();
             var s = m_Snapshots.Find(x => x.name == name);
-            if (s == null) { s = new AudioMixerSnapshot { name = name, m_Mixer = this }; m_Snapshots.Add(s); }
+            if (s == null) { s = new AudioMixerSnapshot { name = name }; m_Snapshots.Add(s); }
             return s;
-        }
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-        {
-            int best = -1;
-            for (int i = 0; i < snapshots.Length; i++) if (best < 0 || weights[i] > weights[best]) best = i;
-            if (best >= 0) activeSnapshot = snapshots[best];
         }
     }
 
@@ -50,10 +39,5 @@ namespace UnityEngine.Audio
         public AudioMixer audioMixer => m_Mixer;
     }
 
-    public class AudioMixerSnapshot : Object
-    {
-        internal AudioMixer m_Mixer;
-        public AudioMixer audioMixer => m_Mixer;
-        public void TransitionTo(float timeToReach) { if (m_Mixer != null) m_Mixer.activeSnapshot = this; }
-    }
+    public class AudioMixerSnapshot : Object { }
 }

@@ -12,18 +12,7 @@ namespace UnityEngine
 
         internal abstract Shape GetShape();
 
-        public Bounds bounds
-        {
-            get { GetShape().Aabb(out Vector3 min, out Vector3 max); return new Bounds((min + max) * 0.5f, max - min); }
-        }
-
         public Vector3 ClosestPoint(Vector3 position) => GetShape().Closest(position);
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            GetShape().Aabb(out Vector3 min, out Vector3 max);
-            return Vector3.Max(min, Vector3.Min(max, position));
-        }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Cast(ray.origin, ray.direction.normalized, 0, maxDistance, false, out hitInfo);
 
@@ -100,16 +89,5 @@ namespace UnityEngine
         }
     }
 
-    public enum PhysicMaterialCombine { Average, Minimum, Multiply, Maximum }
-
-    public class PhysicMaterial : Object
-    {
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
-        public PhysicMaterialCombine frictionCombine { get; set; }
-        public PhysicMaterialCombine bounceCombine { get; set; }
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
-    }
+    public class PhysicMaterial : Object { }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
         public Rigidbody connectedBody { get; set; }
         public Vector3 anchor { get; set; }
         public Vector3 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
+        public bool autoConfigureConnectedAnchor { get; set; }
         public Vector3 axis { get; set; } = Vector3.right;
     }
 
@@ -28,9 +28,9 @@ namespace UnityEngine
 
     public class CharacterJoint : Joint
     {
-        public SoftJointLimit lowTwistLimit { get; set; } = new SoftJointLimit { limit = -20f };
-        public SoftJointLimit highTwistLimit { get; set; } = new SoftJointLimit { limit = 70f };
-        public SoftJointLimit swing1Limit { get; set; } = new SoftJointLimit { limit = 40f };
-        public SoftJointLimit swing2Limit { get; set; } = new SoftJointLimit { limit = 40f };
+        public SoftJointLimit lowTwistLimit { get; set; }
+        public SoftJointLimit highTwistLimit { get; set; }
+        public SoftJointLimit swing1Limit { get; set; }
+        public SoftJointLimit swing2Limit { get; set; }
     }
 }

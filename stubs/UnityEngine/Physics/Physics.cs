@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
 
     public struct RaycastHit
     {
@@ -19,11 +19,9 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        internal ContactPoint(Vector3 point, Vector3 normal, Collider self, Collider other) { this.point = point; this.normal = normal; thisCollider = self; otherCollider = other; }
+        internal ContactPoint(Vector3 point, Vector3 normal) { this.point = point; this.normal = normal; }
         public Vector3 point { get; }
         public Vector3 normal { get; }
-        public Collider thisCollider { get; }
-        public Collider otherCollider { get; }
     }
 
     public class Collision
@@ -38,14 +36,13 @@ namespace UnityEngine
         public Collider collider { get; }
         public Rigidbody rigidbody { get; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
         public ContactPoint[] contacts { get; }
         public Vector3 relativeVelocity { get; }
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public const int DefaultRaycastLayers = -5, AllLayers = -1;
         const float Inf = float.PositiveInfinity;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
@@ -53,8 +50,6 @@ namespace UnityEngine
             => First(origin, direction, 0, maxDistance, layerMask, queryTriggerInteraction, out _);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => First(origin, direction, 0, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
-        public static bool Raycast(Ray ray, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => First(ray.origin, ray.direction, 0, maxDistance, layerMask, queryTriggerInteraction, out _);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => First(ray.origin, ray.direction, 0, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
 
@@ -179,8 +174,8 @@ namespace UnityEngine
             foreach (Contact k in found)
             {
                 string phase = before.ContainsKey(Key(k.a, k.b)) ? "Stay" : "Enter";
-                Send(k.a, k.b, k.trigger, phase, new[] { new ContactPoint(k.point, k.normal, k.a, k.b) });
-                Send(k.b, k.a, k.trigger, phase, new[] { new ContactPoint(k.point, -k.normal, k.b, k.a) });
+                Send(k.a, k.b, k.trigger, phase, new[] { new ContactPoint(k.point, k.normal) });
+                Send(k.b, k.a, k.trigger, phase, new[] { new ContactPoint(k.point, -k.normal) });
             }
             foreach (var old in before)
             {

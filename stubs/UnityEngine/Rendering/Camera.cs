@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's Camera (real projection maths, Render draws nothing), GUILayer and Light.
-using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        Matrix4x4? customProjection, customWorldToCamera;
+        Matrix4x4? customProjection;
         float? customAspect;
 
         public static Camera main
@@ -19,12 +18,10 @@ namespace UnityEngine
             }
         }
         public static Camera current { get { return null; } } // nothing is ever being rendered
-        public static Camera[] allCameras { get { return new List<Camera>(Object.FindObjectsOfType<Camera>()).FindAll(c => c.isActiveAndEnabled).ToArray(); } }
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
@@ -48,7 +45,6 @@ namespace UnityEngine
             get { return customAspect ?? (pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1f); }
             set { customAspect = value; }
         }
-        public void ResetAspect() { customAspect = null; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -56,12 +52,7 @@ namespace UnityEngine
             set { customProjection = value; }
         }
         public void ResetProjectionMatrix() { customProjection = null; }
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get { return customWorldToCamera ?? Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; }
-            set { customWorldToCamera = value; }
-        }
-        public void ResetWorldToCameraMatrix() { customWorldToCamera = null; }
+        public void ResetWorldToCameraMatrix() { }
 
         // Half extents of the view at distance z along the camera's forward.
         Vector2 Half(float z)
@@ -83,20 +74,15 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
         public Vector3 ViewportToScreenPoint(Vector3 position) { Rect r = pixelRect; return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 position) { Rect r = pixelRect; return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z); }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             return new Ray(origin, origin - transform.position);
         }
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-        readonly List<KeyValuePair<CameraEvent, CommandBuffer>> commandBuffers = new List<KeyValuePair<CameraEvent, CommandBuffer>>();
-        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { commandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer)); }
-        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) { commandBuffers.Remove(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer)); }
+        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { }
 
         public void Render() { }
     }
@@ -105,13 +91,7 @@ namespace UnityEngine
 
     public sealed class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; } = LightShadows.None;
-        public float shadowStrength { get; set; } = 1f;
-        public int cullingMask { get; set; } = -1;
     }
 }

@@ -10,20 +10,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 
     public static class QualitySettings
     {
         // The game's quality levels, as SHQualitySettings expects them; the middle one is in use.
         public static string[] names { get { return new[] { "LowEnd", "HighEnd", "XboxOne" }; } }
-        static int level = 1;
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+        public static int GetQualityLevel() { return 1; }
         public static int vSyncCount { get; set; } = 1;
     }
 
@@ -49,6 +44,5 @@ namespace UnityEngine
     {
         public TextAnchor alignment { get; set; }
         public FontStyle fontStyle { get; set; }
-        public int fontSize { get; set; }
     }
 }

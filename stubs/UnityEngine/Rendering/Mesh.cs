@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Mesh and MeshFilter: the mesh keeps its geometry, bounds and normals are computed for real.
+// Stand-in for the Unity engine's Mesh and MeshFilter: the mesh keeps its geometry, bounds are computed for real.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
         Vector3[] verts = new Vector3[0];
         Vector3[] norms = new Vector3[0];
         Vector2[] uvs = new Vector2[0];
-        Color[] cols = new Color[0];
         List<int[]> subMeshes = new List<int[]> { new int[0] };
         internal MeshFilter owner;
 
@@ -19,7 +18,6 @@ namespace UnityEngine
         public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); RecalculateBounds(); } }
         public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
-        public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
         public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
 
         public int subMeshCount
@@ -33,11 +31,10 @@ namespace UnityEngine
             set { subMeshes = new List<int[]> { (int[])value.Clone() }; RecalculateBounds(); }
         }
         public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
-        public void SetTriangles(int[] tris, int submesh) { if (submesh >= subMeshes.Count) subMeshCount = submesh + 1; subMeshes[submesh] = (int[])tris.Clone(); RecalculateBounds(); }
 
         public void Clear()
         {
-            verts = new Vector3[0]; norms = new Vector3[0]; uvs = new Vector2[0]; cols = new Color[0];
+            verts = new Vector3[0]; norms = new Vector3[0]; uvs = new Vector2[0];
             subMeshes = new List<int[]> { new int[0] };
             bounds = new Bounds();
         }
@@ -50,24 +47,9 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[verts.Length];
-            foreach (int[] s in subMeshes)
-                for (int i = 0; i + 2 < s.Length; i += 3)
-                {
-                    Vector3 face = Vector3.Cross(verts[s[i + 1]] - verts[s[i]], verts[s[i + 2]] - verts[s[i]]);
-                    n[s[i]] += face; n[s[i + 1]] += face; n[s[i + 2]] += face;
-                }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            norms = n;
-        }
-
-        public void MarkDynamic() { }
-
         internal void CopyTo(Mesh m)
         {
-            m.verts = verts; m.norms = norms; m.uvs = uvs; m.cols = cols; // arrays are never changed in place
+            m.verts = verts; m.norms = norms; m.uvs = uvs; // arrays are never changed in place
             m.subMeshes = new List<int[]>(subMeshes);
             m.bounds = bounds;
         }

@@ -21,19 +21,14 @@ namespace UnityEngine
         // The engine's defaults for a new system: 5 s looping duration, 5 s lifetime, 10 particles a second, at most 1000.
         const float duration = 5f, startLifetime = 5f, rate = 10f;
         float carry;
-        bool playing, emitting, paused;
+        bool playing, emitting;
         List<float> lives = new List<float>();
 
         public float time { get; set; }
-        public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return paused; } }
-        public bool isEmitting { get { return emitting && !paused; } }
-        public bool isStopped { get { return !playing && !paused && lives.Count == 0; } }
-        public int particleCount { get { return lives.Count; } }
+        public bool isPlaying { get { return playing; } }
 
         bool Advance(float dt)
         {
-            if (paused) return true;
             if (emitting)
             {
                 time = (time + dt) % duration;
@@ -53,28 +48,23 @@ namespace UnityEngine
             return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
         }
 
-        public void Play() { Play(true); }
-        public void Play(bool withChildren)
+        public void Play()
         {
-            foreach (ParticleSystem p in Family(withChildren))
+            foreach (ParticleSystem p in Family(true))
             {
                 if (!p.playing) { p.time = 0f; p.carry = 0f; }
                 p.playing = p.emitting = true;
-                p.paused = false;
                 p.Run();
             }
         }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren)
+        public void Stop()
         {
-            foreach (ParticleSystem p in Family(withChildren))
+            foreach (ParticleSystem p in Family(true))
             {
-                p.emitting = p.paused = false;
+                p.emitting = false;
                 p.playing = p.lives.Count > 0;
             }
         }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { foreach (ParticleSystem p in Family(withChildren)) p.paused = p.playing || p.lives.Count > 0; }
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren)
         {
@@ -84,12 +74,6 @@ namespace UnityEngine
                 if (!p.emitting) p.playing = false;
             }
         }
-        public void Emit(int count)
-        {
-            for (int i = 0; i < count && lives.Count < 1000; i++) lives.Add(startLifetime);
-            Run();
-        }
-        public bool IsAlive() { return IsAlive(true); }
         public bool IsAlive(bool withChildren)
         {
             foreach (ParticleSystem p in Family(withChildren))

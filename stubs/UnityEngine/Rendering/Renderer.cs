@@ -70,23 +70,13 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < positions.Length) positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
         public void SetPositions(Vector3[] newPositions) { for (int i = 0; i < newPositions.Length && i < positions.Length; i++) positions[i] = newPositions[i]; }
-        public int GetPositions(Vector3[] result) { int n = Mathf.Min(result.Length, positions.Length); System.Array.Copy(positions, result, n); return n; }
-        public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
     }
 
-    public class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public void Clear() { }
-    }
+    public class TrailRenderer : Renderer { }
 
     public class ParticleSystemRenderer : Renderer
     {

@@ -15,7 +15,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
         public float characterSize { get; set; } = 1f;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
@@ -27,11 +26,9 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
         public Color color { get; set; } = Color.white;
-        public Vector2 pixelOffset { get; set; }
 
         // Laid out with a fixed advance: each character 0.6 of the font size wide, each line 1.15 high (size 0 means 16).
         public Rect GetScreenRect()
@@ -43,8 +40,8 @@ namespace UnityEngine
             float w = longest * size * 0.6f, h = lines.Length * size * 1.15f;
             Vector3 p = transform.position;
             int a = (int)anchor;
-            float x = p.x * Screen.width + pixelOffset.x - w * (a % 3) * 0.5f;
-            float y = p.y * Screen.height + pixelOffset.y - h * (2 - a / 3) * 0.5f;
+            float x = p.x * Screen.width - w * (a % 3) * 0.5f;
+            float y = p.y * Screen.height - h * (2 - a / 3) * 0.5f;
             return new Rect(x, y, w, h);
         }
     }

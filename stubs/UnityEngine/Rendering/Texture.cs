@@ -12,7 +12,6 @@ namespace UnityEngine
         public virtual int height { get { return h; } set { h = value; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
@@ -21,8 +20,7 @@ namespace UnityEngine
 
         Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.width = width;
             this.height = height;
@@ -55,16 +53,7 @@ namespace UnityEngine
                 Pixels()[y * width + x] = color;
         }
 
-        public Color[] GetPixels() { return GetPixels(0, 0, width, height); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] result = new Color[blockWidth * blockHeight];
-            if (pixels != null)
-                for (int j = 0; j < blockHeight; j++)
-                    for (int i = 0; i < blockWidth; i++)
-                        result[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return result;
-        }
+        public Color[] GetPixels() { return pixels == null ? new Color[width * height] : (Color[])pixels.Clone(); }
 
         public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
@@ -75,8 +64,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         public bool Resize(int width, int height)
         {
@@ -85,11 +72,9 @@ namespace UnityEngine
             pixels = null;
             return true;
         }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
 
         // Nothing is ever rendered, so the active render texture (or the screen) is blank: the read area becomes (0,0,0,0).
-        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        public void ReadPixels(Rect source, int destX, int destY)
         {
             if (pixels == null) return;
             for (int j = 0; j < (int)source.height; j++)
@@ -159,30 +144,17 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        bool created;
-
         RenderTexture() : this(256, 256, 24) { }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
             this.format = format;
         }
 
         public static RenderTexture active { get; set; }
-        public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
-        public bool IsCreated() { return created; }
-
-        public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public sealed class Cubemap : Texture
@@ -190,16 +162,12 @@ namespace UnityEngine
         Cubemap() { }
     }
 
-    // Plays by flag only: there is no video to decode, so duration is 0 unless a test sets it.
+    // There is no video to decode, so duration is 0 unless a test sets it.
     public sealed class MovieTexture : Texture
     {
         MovieTexture() { }
         public float duration { get; set; }
         public AudioClip audioClip { get; set; }
-        public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float angularSpeed = 120f;
-        public float acceleration = 8f;
         public float stoppingDistance;
         public bool updateRotation = true;
         public bool isStopped;
@@ -26,8 +25,6 @@ namespace UnityEngine.AI
         public bool SetDestination(Vector3 target) { dest = target; hasPath = true; return true; }
         public void ResetPath() { hasPath = false; velocity = desiredVelocity = Vector3.zero; }
         public void Stop() { isStopped = true; velocity = desiredVelocity = Vector3.zero; }
-        public void Resume() { isStopped = false; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) => NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path);
 
         // The open world never stops the walk: the point maxDistance along the way (or its end), false.
@@ -35,7 +32,7 @@ namespace UnityEngine.AI
         {
             Vector3 pos = transform.position, to = hasPath ? dest - pos : Vector3.zero;
             float d = Mathf.Min(maxDistance, to.magnitude);
-            hit = new NavMeshHit { position = d > 0f ? pos + to.normalized * d : pos, normal = Vector3.up, distance = d, mask = 1, hit = false };
+            hit = new NavMeshHit { position = d > 0f ? pos + to.normalized * d : pos };
             return false;
         }
 

@@ -1,16 +1,11 @@
-// Stand-in for the Unity engine's NavMeshObstacle and OffMeshLink: components that keep their settings.
+// Stand-in for the Unity engine's NavMeshObstacle and OffMeshLink: components; an OffMeshLink keeps its two ends.
 namespace UnityEngine.AI
 {
-    public class NavMeshObstacle : Behaviour
-    {
-        public bool carving;
-    }
+    public class NavMeshObstacle : Behaviour { }
 
     public class OffMeshLink : Behaviour
     {
         public Transform startTransform;
         public Transform endTransform;
-        public bool biDirectional = true;
-        public bool activated = true;
     }
 }
