@@ -15,7 +15,7 @@ namespace ObdaDex.Misc
         public bool Disable;
         public string Token = string.Empty;
         public string BuildID = string.Empty;
-        public string UploadURL = "http://127.0.0.1:8080/";
+        public string UploadURL = "https://api.telemetry.example/";
 
         internal Eltalin_Settings() { }
 
