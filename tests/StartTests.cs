@@ -79,6 +79,21 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void QuittingALevelWithCanvasesWritesTheSave()
+    {
+        PlayerRig.Build();
+        new GameObject("MindController").AddComponent<MindController>();
+        Frames(1);
+        VRSaveManager.Instance.SetValue("atQuit", 2);
+        Application.Quit();
+        Frames(1);
+
+        VRSaveManager.Instance.SaveData.Clear();
+        VRSaveManager.Instance.Load();
+        Assert.Equal(2, VRSaveManager.Instance.GetValue("atQuit"));
+    }
+
+    [Fact]
     public void AMissingFileKeepsTheDataAndADamagedOneStopsTheLoad()
     {
         VRSaveManager.Instance.SetValue("kept", 1);

@@ -76,6 +76,7 @@ namespace UnityEngine
                 foreach (var ch in nt.m_Children) ch.m_Parent = nt;
                 old.m_Destroyed = true;
                 m_Components[0] = nt;
+                Engine.Track(nt);
                 Engine.s_Version++;
                 return nt;
             }
