@@ -257,6 +257,17 @@ public class LookTests : GameTest
         TutorialManager.CURRENT.SetPlayerKnowledge("gunpickup", true);
         Seconds(6f);
         Assert.Empty(ShownWords());
+
+        // A text-mode screen places its glyphs by the font description the scene gives it.
+        var screen = new GameObject("AsciiText").AddComponent<AsciiText>();
+        screen.FontDescription = new TextAsset("<font><chars><char id=\"65\" x=\"32\" y=\"64\" width=\"8\" height=\"16\" /></chars></font>");
+        screen.FontTexture = new Texture2D(128, 128);
+        screen.Shader = Shader.Find("Custom/Ascii");
+        Frames(1);
+        screen.FrameBuffer[3, 2].Char = 'A';
+        Frames(1);
+        Assert.Equal((8f, 16f), (screen.CharWidth, screen.CharHeight));
+        Assert.Equal(new Color(0.25f, 0.5f, 0f, 0f), screen.CharCoordsTexture.GetPixel(3, 2));
         NoErrors();
     }
 

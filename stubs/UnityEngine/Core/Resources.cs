@@ -30,7 +30,10 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public string text => "";
+        readonly string m_Text = "";
+        public TextAsset() { }
+        public TextAsset(string text) { m_Text = text; }
+        public string text => m_Text;
         public override string ToString() => text;
     }
 
