@@ -365,6 +365,7 @@ public class LookTests : GameTest
         globals.AddComponent<GlobalShaderTimeControl>();
         var vr = globals.AddComponent<GlobalVRShaderValueControl>();
         vr.GlobalVRLoadingProgress = 3f;
+        vr.GlobalVRSciemPunchViewDir = new Vector4(0f, 0f, 2f, 0f);
         var effects = new GameObject("CameraEffectsManager").AddComponent<CameraEffectsManager>();
         var punch = new CameraEffect { Name = "PlatzSciemPunch", Target = vr };
         punch.Curves.Add(new AnimationCurveWrapper("GlobalVRSciemPunchEffectPower", Color.red) { Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f) });
@@ -391,6 +392,7 @@ public class LookTests : GameTest
         Assert.Equal(Time.unscaledTime, Shader.GetGlobalFloat("_GlobalUnscaledTime"));
         Assert.Equal(1f, Shader.GetGlobalFloat("_GlobalVRLoadingProgress"));
         Assert.Equal(1f, Shader.GetGlobalFloat("_SkyboxFill"));
+        Assert.Equal(new Vector4(0f, 0f, 1f, 0f), Shader.GetGlobalVector("_GlobalVRSciemPunchViewDir"));
 
         // A camera effect's curve drives the punch power the shader sees, in real time.
         CameraEffectsManager.Instance["PlatzSciemPunch"].Play(PlayMode.Normal);
