@@ -288,6 +288,18 @@ public class ToolsTests : GameTest
             Assert.Contains("GunPickedUp", Body(WWW.requests[1]));
             Assert.Contains("FirstKill", Body(WWW.requests[2]));
 
+            // The headset's walk of 0.45 m reaches the scene record through the SteamVR pose event.
+            InputTracking.SetLocal(VRNode.Head, Vector3.zero, Quaternion.identity);
+            Frames(2);
+            double before = Eltalin_Core._Instance._CurrentContext.Head.Movement;
+            for (int step = 1; step <= 45; step++)
+            {
+                InputTracking.SetLocal(VRNode.Head, new Vector3(0f, 0f, step * 0.01f), Quaternion.identity);
+                Frames(1);
+            }
+            Frames(1);
+            Assert.Equal(0.45, Eltalin_Core._Instance._CurrentContext.Head.Movement - before, 3);
+
             // The level's playthrough record, with the actions logged during it, goes out as a custom event.
             Analytics.sentEvents.Clear();
             AnalProbe.ActionListBuilder.Clear(); // actions logged by earlier tests
