@@ -47,6 +47,7 @@ public class VRLaunch : MonoBehaviour
 
     private void OnLoadCompleted()
     {
+		Settings.Instance.LoadSettings();
 		ComandLineParseSystem.ParseCommandLines();
 		// Runs after the save is loaded, because the first-launch flag is read from it.
 		LaunchThirdPartyPlugins();

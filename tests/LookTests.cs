@@ -344,6 +344,15 @@ public class LookTests : GameTest
             Assert.Equal("BŁĄD", "LevelTimeline.02.ERROR".T());
             Assert.Equal(new[] { "IDŹ DALEJ", "RUSZAJ SIĘ", "NIE STÓJ" }, "LevelTimeline.01.KEEP_WALKING__KEEP_MOVING__KEEP".ListT());
             NoErrors();
+
+            // The next start reads the chosen language back from the save.
+            VRSaveManager.Instance.SaveData.Clear();
+            Settings.Instance.CurrentLanguage = LocalizationLanguageSelector.AvailableLanguage.ENG;
+            Engine.Reset();
+            Engine.RegisterScene(BootScene.Name, BootScene.Build);
+            SceneManager.LoadScene(BootScene.Name);
+            Frames(5);
+            Assert.Equal(LocalizationLanguageSelector.AvailableLanguage.POL, Settings.Instance.CurrentLanguage);
         }
         finally
         {
