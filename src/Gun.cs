@@ -136,7 +136,7 @@ public abstract class Gun : Weapon
 
             if (EvneTiaManager.CURRENT != null)
                 EvneTiaManager.CURRENT.AlertInRadius(transform.position, 10);
-            Fire(ray, mask);
+            Fire(ray, mask, this);
 
             // Ammo is spent even when Fire turns the shot into a dry fire while waiting for a
             // headshot.

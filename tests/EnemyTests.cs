@@ -198,6 +198,33 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void ABazookaRoundKillsAnEnemyAndTheKillIsCounted()
+    {
+        EvneTiaManager manager = EnemyFixture.Level();
+        PlayerRig.AddMainScene();
+        LevelSetupVR.CurrentGameKills = 0;
+        EnemyFixture.Factory(EnemyFixture.EnemyPrefab(), new Vector3(0f, 0f, 6f), EnemyFixture.Initer(WeaponSelector.Pistol));
+        Frames(2);
+        EvneTiaController enemy = manager.controllers.Single();
+        var bazooka = EnemyFixture.Child(null, "Bazooka", enemy.enemyBody.head.transform.position - Vector3.forward * 2f);
+        bazooka.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.5f);
+        EnemyFixture.Child(bazooka.transform, "Muzzle", Vector3.forward * 0.5f);
+        var gun = bazooka.AddComponent<BazookaGun>();
+        gun.bulletPrefab = EnemyFixture.BulletPrefab();
+        gun.bulletPrefab.AddComponent<PoolableObject>();
+        PlayerRig.Set(gun, "SFXAttack", AudioClip.Create("rocket", 4410, 1, 44100, false));
+        Seconds(0.5f);
+
+        gun.Attack(new Ray(bazooka.transform.position, Vector3.forward), Physics.DefaultRaycastLayers);
+        Frames(10);
+        Assert.True(enemy == null);
+        Assert.Empty(manager.controllers);
+        Assert.Equal(1, LevelSetupVR.CurrentGameKills);
+        LevelSetupVR.CurrentGameKills = 0;
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void TurretSimpleAIGunmanAndTestSpawnerShootTheirBulletsAtTheirTarget()
     {
         EnemyFixture.Level();
