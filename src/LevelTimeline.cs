@@ -1529,8 +1529,8 @@ public class LevelTimeline : MonoBehaviour
     
     /// <summary>
     /// The returned phase never ends. After the load request it keeps returning Running, and
-    /// loadingStarted guarantees LoadLevelInternal is called only once. PyramidActivator is
-    /// dereferenced in the text phase, so it must be non-null there.
+    /// loadingStarted guarantees LoadLevelInternal is called only once. The GRAB word is shown
+    /// only where there is a PyramidActivator.
     /// </summary>
     protected LevelPhase LoadLevelVR(string levelName, GunPickup PyramidActivator = null)
     {
@@ -1542,6 +1542,7 @@ public class LevelTimeline : MonoBehaviour
 
         ExecuteFunction(() =>
         {
+            if (PyramidActivator != null)
             grabText = MonoBehaviourSingleton<MindController>.Instance.Sequence().AddWord("T>GRAB", 0.5f).SetDurationMultiplier(999f).SetScale(0.6f).SetPointAndNormal(PyramidActivator.gameObject.transform.position + Vector3.up * 0.1f, Vector3.zero);
         }, false);
         if(PyramidActivator!=null)
@@ -1593,6 +1594,7 @@ public class LevelTimeline : MonoBehaviour
 
             loadingStarted = true;
 
+            if (grabText != null)
             grabText.CancelDisplayingWord();
 
             string newIfName = (levelName == "HackerRoomVR") ? (levelName) : (string.Empty);

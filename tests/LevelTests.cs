@@ -299,6 +299,34 @@ public class LevelTests : GameTest
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
+    [Fact]
+    public void TheCarCarScriptEndsWithNoPyramidAndATriggerPressLoadsTheHub()
+    {
+        BootObjects();
+        Engine.RegisterScene("HackerRoomVR", LevelScene);
+        Open("BeltatixVR_CarCar", () =>
+        {
+            LevelScene();
+            var go = new GameObject("BeltatixVR_CarCarFlowControl");
+            go.SetActive(false);
+            go.AddComponent<LevelFlowControl>();
+            var level = go.AddComponent<BeltatixVR_CarCarFlowControl>();
+            level.FirstEnemies = new GameObject("FirstEnemies");
+            level.SecondEnemies = new GameObject("SecondEnemies");
+            level.ThirdEnemies = new GameObject("ThirdEnemies");
+            go.SetActive(true);
+        });
+        TimeControl.forcedTimeScale = 1f;
+        Seconds(3f);
+        Assert.False(Shown("GRAB"));
+        Assert.Equal("BeltatixVR_CarCar", Active);
+
+        PlayerRig.Vive(Controller.RightController).triggerPressed = true;
+        Seconds(2.5f);
+        Assert.Equal("HackerRoomVR", Active);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
     private static GameObject Child(Transform parent, string name, Vector3 position = default)
     {
         var go = new GameObject(name);
