@@ -355,9 +355,8 @@ public class AIEnvironment : MonoBehaviourSingleton<AIEnvironment>
                 eligiblePoints.Add(p);
             }
         }
-        // The comparer returns -1 or 0, never 1, so the order it gives is not guaranteed to be
-        // fully sorted by distance.
-        eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, startLocation) < Vector3.Distance(probe1.Position, startLocation) ? -1 : 0);
+        // Orders candidates by straight-line distance from startLocation, nearest first.
+        eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, startLocation).CompareTo(Vector3.Distance(probe1.Position, startLocation)));
         // Throws when no probe qualifies, since the list is empty.
         probe = eligiblePoints[0];
 
@@ -391,7 +390,7 @@ public class AIEnvironment : MonoBehaviourSingleton<AIEnvironment>
             }
         }
 
-        eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, startLocation) < Vector3.Distance(probe1.Position, startLocation) ? -1 : 0);
+        eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, startLocation).CompareTo(Vector3.Distance(probe1.Position, startLocation)));
         for (var y = 0; y < 10; y++)
         {
             EnvironmentProbe goodProbe = null;
