@@ -519,8 +519,7 @@ public class GgEzAchievement : Achievement
 
     void UpdateFields()
     {
-        // This result is always replaced, because DeserializeFields resets progressPercent and
-        // then recomputes it.
+        // This result is always replaced, because DeserializeFields recomputes progressPercent.
         progressPercent /= challengesCompleted.Count;
 
         StringBuilder s = new StringBuilder();
@@ -535,7 +534,7 @@ public class GgEzAchievement : Achievement
 
     public override void DeserializeFields(string fields)
     {
-        progressPercent = 0;
+        progressCounter = 0;
         if (!string.IsNullOrEmpty(fields))
         {
             this.fields = fields;
@@ -545,10 +544,9 @@ public class GgEzAchievement : Achievement
             for (int i = 0; i < fields.Length; i++)
             {
                 challengesCompleted[i].complete = fields[i] == '1';
-                // progressPercent temporarily holds the number of completed entries, but
-                // CalculatePercent then overwrites it from progressCounter, which this method
-                // never changes.
-                progressPercent += challengesCompleted[i].complete ? 1 : 0;
+                // progressCounter holds the number of completed entries, from which
+                // CalculatePercent then derives progressPercent.
+                progressCounter += challengesCompleted[i].complete ? 1 : 0;
             }
         }
         else
@@ -730,7 +728,7 @@ public class ItsHighNoonAchievement : Achievement
             else if(!bulletsMarked.Contains(b.GetInstanceID())) {
                 bulletsMarked.Add(b.GetInstanceID());
                 progressCounter++;
-                if (progressCounter >= pistol.startingAmmo)
+                if (pistol != null && progressCounter >= pistol.startingAmmo)
                 {
                     pistol = null;
                     CalculatePercent();
