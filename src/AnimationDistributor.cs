@@ -24,11 +24,13 @@ public class AnimationDistributor : MonoBehaviour {
             if (isPlaying)
             {
                 animator.speed = 1;
-                PlaySound();
                 continue;
             }
             animator.speed = 0;
         }
+
+        if (isPlaying)
+            PlaySound();
 	}
 
     public void playAnimations()
@@ -47,6 +49,7 @@ public class AnimationDistributor : MonoBehaviour {
     void PlaySound()
     {
         loopedAudioSource = AudioManager.Instance.PlayClip(LoppedSound, transform.position, 1f, AudioManager.Instance.mixerSfxEnvironment, 128, false, true, true, true);
-        DelayedInvokeMarshal.Instance.Enqueue(() => { loopedAudioSource.Stop(); }, AnimationTime, false);
+        AudioSource source = loopedAudioSource;
+        DelayedInvokeMarshal.Instance.Enqueue(() => { source.Stop(); }, AnimationTime, false);
     }
 }
