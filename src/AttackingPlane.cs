@@ -36,6 +36,7 @@ public class AttackingPlane : MonoBehaviour
 			// Trigger hits have no contact point, so this object's position is used as the hit
 			// point.
 			this.weapon.AttackGameObject(col.gameObject, base.gameObject.transform.position, base.gameObject);
+			this.attackedOnce = true;
 		}
 	}
 
