@@ -25,8 +25,9 @@ public class AudioFadeIn : MonoBehaviour
         // the fade.
         if (Time.deltaTime < 0.1f && startTime == 0)
             startTime = Time.realtimeSinceStartup;
+        if (startTime == 0)
+            return;
 
-        // Before startTime is set this value is very negative; the volume setter clamps it to 0.
         audiosource.volume = ((1 - (startTime + fadeinTime - Time.realtimeSinceStartup) / fadeinTime)) * desiredVolume;
         if (Time.realtimeSinceStartup - startTime >= fadeinTime)
         {
