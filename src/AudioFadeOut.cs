@@ -28,6 +28,8 @@ public class AudioFadeOut : MonoBehaviour {
     {
         if (Time.deltaTime < 0.1f && startTime == 0)
             startTime = Time.realtimeSinceStartup;
+        if (startTime == 0)
+            return;
 
         // Linear fall from the full level down to fadeOutVolume, for example 1.0 to 0.2 goes
         // through 0.6 at the halfway point.
