@@ -29,6 +29,9 @@ public class AudioFadeOutAndDestroy : MonoBehaviour
         if (Time.deltaTime < 0.1f && startTime == 0)
             startTime = Time.realtimeSinceStartup;
 
+        if (startTime == 0)
+            return;
+
         audiosource.volume = Mathf.Clamp01((((startTime + fadeoutTime - Time.realtimeSinceStartup) / fadeoutTime) * originalVolume)) + fadeOutVolume;
         // Destroys the whole GameObject at the end of the fade rather than setting a final volume.
         if (Time.realtimeSinceStartup > (startTime + fadeoutTime) && this != null && gameObject != null)
