@@ -623,6 +623,8 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		// Destroys half a second after the clip's length at normal pitch.
 		if (!dontDestroy) {
 			Destroy(gameObject, source.clip.length + 0.5f);
+		} else {
+			AudioSourcePlaying.Remove(source);
 		}
 		return gameObject.GetComponent<AudioSource>();
 	}
@@ -738,12 +740,12 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 	/// Destroys only the AudioSource components, leaving their GameObjects.
 	/// </summary>
 	public void StopLoopedClip(AudioClip clip) {
-		var loopsToDestroy = Loops.FindAll(loop => loop.clip == clip);
+		var loopsToDestroy = Loops.FindAll(loop => loop != null && loop.clip == clip);
 		loopsToDestroy.ForEach((loop) =>
 		{
 			Destroy(loop);
 		});
-		Loops.RemoveAll(loop => loop.clip == clip);
+		Loops.RemoveAll(loop => loop == null || loop.clip == clip);
 	}
 
 	/// <summary>
@@ -751,7 +753,9 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 	/// </summary>
 	public void StopAllLoopedClips() {
 		foreach(AudioSource loop in Loops) {
-			Destroy(loop.gameObject);
+			if (loop != null) {
+				Destroy(loop.gameObject);
+			}
 		}
 		Loops.Clear();
 	}
