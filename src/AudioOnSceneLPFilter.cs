@@ -53,7 +53,11 @@ public class AudioOnSceneLPFilter : MonoBehaviour
     void OnTriggerExit(Collider other)
     {
         if (other.gameObject.CompareTag("Player"))
+        {
             isIn = false;
+            time = 0.0f;
+            start_cutoffFrequency = audioFilter.cutoffFrequency;
+        }
     }
 	
 	// Update is called once per frame
