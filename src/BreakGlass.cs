@@ -116,7 +116,10 @@ public class BreakGlass : MonoBehaviour
 			brokenGlassInstance.SetActive(true);
 			// lossyScale is copied because the instance may be reparented away from this pane and
 			// would lose inherited scale.
-			brokenGlassInstance.transform.localScale = base.transform.lossyScale;
+			if (brokenGlassInstance.transform.parent != base.transform)
+			{
+				brokenGlassInstance.transform.localScale = base.transform.lossyScale;
+			}
 			if (shardMaterial == null)
 			{
 				shardMaterial = base.gameObject.GetComponent<Renderer>().sharedMaterial;
@@ -260,6 +263,10 @@ public class BreakGlass : MonoBehaviour
 		if (!MainDebug.isShatteringActive)
 		{
 			return;
+		}
+		if (!UnParentOnAwake && brokenGlassInstance != null)
+		{
+			brokenGlassInstance.transform.parent = Folders.Debris;
 		}
 		if (brokenGlassInstance != null)
 		{
