@@ -36,9 +36,8 @@ public class CameraShaker : MonoBehaviour
 		var ksRotY = 1f;//katana shake rotation Y
 
 		katanaShake = DOTween.Sequence ();
-		// Built once; with auto-kill on, a Restart after the sequence has finished may have
-		// nothing left to play.
-		katanaShake.SetAutoKill (true);
+		// Built once; auto-kill is off so a Restart after the sequence has finished can play it again.
+		katanaShake.SetAutoKill (false);
 		// Runs on unscaled time, so it ignores time scale.
 		katanaShake.SetUpdate (true);
 		katanaShake.Append (THIS.cameras.DOLocalRotateQuaternion (Quaternion.Euler (-4f * ksRotX, 7f * ksRotX, 0F), 0.3f).SetEase (Ease.InOutQuad)); //up left
@@ -80,7 +79,7 @@ public class CameraShaker : MonoBehaviour
 
 	public static void ShakeDirectionalTimeDependent(Vector3 direction, float time = 1f, float power = 1f)
 	{
-		// Offset is direction × power; the rotation is not reset here.
+		// Offset is direction × power; a tilt left by an earlier shake eases back to rest.
 		THIS.cameras.localPosition = new Vector3 (initialCameraLocalPosition.x + direction.x * power,
 		                                         initialCameraLocalPosition.y + direction.y * power,
 		                                         initialCameraLocalPosition.z + direction.z * power);
@@ -95,6 +94,7 @@ public class CameraShaker : MonoBehaviour
 		if (T2 != null)
 		{
 			T2.Kill();
+			T2 = THIS.cameras.DOLocalRotateQuaternion (Quaternion.identity, 1f).SetEase (Ease.OutBack).SetUpdate(UpdateType.Normal).SetAutoKill(true);
 		}
 	}
 
