@@ -71,9 +71,8 @@ public class Challenge
         CurrentProgressSaveValue = "challenge_" + Name + "_current";
 
         LevelID = (int)VRSaveManager.Instance.GetValue(ProgressSaveValue, 0);
-        // This is integer division, Levels.Count / LevelID, not a fraction: 10 levels with LevelID
-        // 4 give 2.
-        Progress = LevelID <= 0 ? 0 : Levels.Count / LevelID;
+        // Progress is the fraction of levels cleared: 10 levels with LevelID 4 give 0.4.
+        Progress = LevelID <= 0 || Levels.Count == 0 ? 0 : (float)LevelID / Levels.Count;
         IsComplete = LevelID == Levels.Count;
 
         // A finished challenge continues from its saved run position; an unfinished one starts at
@@ -172,7 +171,7 @@ public class Challenge
 
     public float GetProgress()
     {
-        return Progress = LevelID <= 0 ? 0 : Levels.Count / LevelID;
+        return Progress = LevelID <= 0 || Levels.Count == 0 ? 0 : (float)LevelID / Levels.Count;
     }
     public virtual void Update()
     {
@@ -380,6 +379,13 @@ public class TenMinChallenge : Challenge
     public override float GetTime()
     {
         return RunTime;
+    }
+
+    public override void Init()
+    {
+        base.Init();
+        RunTime = 0;
+        NewRecord = false;
     }
 
     public override void Stop()
