@@ -53,6 +53,8 @@ public class ChangeMaterialAndPop : MonoBehaviour {
         poppingDuration = 0.04f;
 
         time = 0f;
+        unscaledTime = 0f;
+        scale = 1f;
         // Each activation adds 0–1 s of jitter to both times.
         timeToPop += UnityEngine.Random.Range(0f, 1f);
         realTimeToPop += UnityEngine.Random.Range(0f, 1f);
