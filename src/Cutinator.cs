@@ -59,7 +59,7 @@ public class Cutinator : MonoBehaviour {
                 MeshFilter mf = goTest.AddComponent<MeshFilter>();
                 mf.sharedMesh = go;
                 MeshRenderer mr = goTest.AddComponent<MeshRenderer>();
-                mr.sharedMaterial = skMeshRenderers[i].material;
+                mr.sharedMaterial = skMeshRenderers[i].sharedMaterial;
                 // The baked object takes the root's position and rotation.
                 goTest.transform.position = obj.transform.position;
                 goTest.transform.rotation = obj.transform.rotation;
@@ -78,6 +78,18 @@ public class Cutinator : MonoBehaviour {
             // A baked entry's parentObject is the temporary object, and skinnedBakeOriginal points
             // back at the root.
             return meshDatas;
+        }
+    }
+
+    private static void DestroyBaked(List<MeshData> meshDatas)
+    {
+        foreach (MeshData data in meshDatas)
+        {
+            if (data.skinnedBakeOriginal != null)
+            {
+                UnityEngine.Object.Destroy(data.sharedMesh);
+                UnityEngine.Object.Destroy(data.gameObject);
+            }
         }
     }
 
@@ -151,9 +163,9 @@ public class Cutinator : MonoBehaviour {
             {
                 continue;
             }
-            // Cuts with the target's transform for every part. The red color and the unit vector
+            // Cuts with each part's own transform. The red color and the unit vector
             // are passed to the cut faces.
-            cutter.Cut(current.mesh, target.transform, plane, true, ref output, new Color(1.0f, 0.0f, 0.0f), new Vector4(0.0f, 0.0f, 1.0f, 1.0f));
+            cutter.Cut(current.mesh, current.transform, plane, true, ref output, new Color(1.0f, 0.0f, 0.0f), new Vector4(0.0f, 0.0f, 1.0f, 1.0f));
             // A null output ends the slice and returns the fragments gathered so far, which is an
             // empty list at this point.
             if (output != null)
@@ -182,6 +194,7 @@ public class Cutinator : MonoBehaviour {
             else
             {
                 // An empty result here means the target is returned as it is.
+                DestroyBaked(meshDatas);
                 return finalFrags;
             }
         }
@@ -191,6 +204,7 @@ public class Cutinator : MonoBehaviour {
         if (nextLevel.Count == 0)
         {
             // When nothing was cut, no fragments are taken from the pool.
+            DestroyBaked(meshDatas);
             return finalFrags;
         }
 
@@ -260,7 +274,10 @@ public class Cutinator : MonoBehaviour {
 
                 finalFrags.Add(fragment.gameObject);
             }
+            if (killparent && test == null)
+                target.SetActive(false);
         }
+        DestroyBaked(meshDatas);
         return finalFrags;
     }
 
