@@ -27,6 +27,10 @@ public class DemoControlSystem : GameSystem
 					// Unscaled time lets the hold keep counting while time is slowed or paused.
 					resetTimer += Time.unscaledDeltaTime;
 				}
+				else
+				{
+					resetTimer = 0f;
+				}
 			}
 			else
 			{
