@@ -224,6 +224,8 @@ public class DorbebexVR_HelipadFlowControl : LevelTimeline
 
         SpawnEnemy(FifthEnemies);
 
+        WaitRealtime(1);
+
         EnemyCountBelow(1);
         StopSpeedrunChallenge();
         // The InChallenge branch is chosen once, while Start builds the timeline; a challenge
