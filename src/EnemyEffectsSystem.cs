@@ -34,7 +34,7 @@ public class ObjectSpawnEffect : MonoBehaviour {
 	{
 		// Parts are collected from children only when none were assigned. Awake runs before
 		// OnEnable registers this effect.
-		if(partEffects == null)
+		if(partEffects == null || partEffects.Length == 0)
 			partEffects = GetComponentsInChildren<PartSpawnEffect>();
     }
 }
@@ -53,8 +53,8 @@ public class PartSpawnEffect : MonoBehaviour {
     public bool autoDestroy;
 
     /// <summary>
-    /// Start runs after the owning effect has registered, so the renderer used at registration must
-    /// already be assigned.
+    /// Start runs after the owning effect has registered, so registration also falls back to this
+    /// part's own renderer.
     /// </summary>
     void Start()
     {
@@ -147,6 +147,7 @@ public class EnemyEffectsSystem : GameSystem {
     {
         // Unscaled time keeps effects running while the game is slowed or paused.
         var tSpeed = Time.unscaledDeltaTime * effect.speed;
+        var doneParts = 0;
 
         for (int i = 0; i < effect.partEffects.Length; i++)
         {
@@ -160,8 +161,8 @@ public class EnemyEffectsSystem : GameSystem {
             {
                 if (effect.partEffects[i].counter >= totalDelay + spawnEffectMaxVal)
                 {
-                    // Any single part reaching its end calls EndUpdate for the whole effect.
-                    EndUpdate(effect);
+                    // The whole effect ends once every part has reached its end.
+                    doneParts++;
                 }
                 else if (effect.partEffects[i].counter > totalDelay)
                 {
@@ -175,7 +176,7 @@ public class EnemyEffectsSystem : GameSystem {
                 // the counter falls to 1.5, after a wait of delay + timeOffset.
                 if (effect.partEffects[i].counter <= 0)
                 {
-                    EndUpdate(effect);
+                    doneParts++;
                 }
                 else if (effect.partEffects[i].counter <= spawnEffectMaxVal)
                 {
@@ -185,6 +186,7 @@ public class EnemyEffectsSystem : GameSystem {
             }
 
         }
+        if (doneParts == effect.partEffects.Length) EndUpdate(effect);
     }
 
     //called when an effect has ended
@@ -216,6 +218,7 @@ public class EnemyEffectsSystem : GameSystem {
             {
 
                 spawnEffect.partEffects[i].enabled = true;
+                if (spawnEffect.partEffects[i].objectRenderer == null) spawnEffect.partEffects[i].objectRenderer = spawnEffect.partEffects[i].GetComponent<Renderer>();
                 spawnEffect.partEffects[i].objectRenderer.material.SetFloat("_Cutoff", 0f);
                 spawnEffect.partEffects[i].objectRenderer.material.SetFloat("_ColorSwapFlag", 1f);
                 spawnEffect.partEffects[i].objectRenderer.material.SetFloat("_ColorSwap", spawnEffectMaxVal);
@@ -226,6 +229,7 @@ public class EnemyEffectsSystem : GameSystem {
         {
             for (int i = 0; i < spawnEffect.partEffects.Length; i++)
             {
+                if (spawnEffect.partEffects[i].objectRenderer == null) spawnEffect.partEffects[i].objectRenderer = spawnEffect.partEffects[i].GetComponent<Renderer>();
                 spawnEffect.partEffects[i].objectRenderer.material.SetFloat("_Cutoff", 1);
 
                 if (spawnEffect.reversed)
