@@ -2401,6 +2401,11 @@ public class EvneTiaController : MonoBehaviour
 			return false;
 		}
 		
+		if (gunToPickup != null)
+		{
+			gunToPickup.GetComponent<GunPickup>().IsReserved = false;
+		}
+		
 		float dist;
 		Pickup pickup = GetNearestGunPickup(out dist, WeaponPickupMask.MeleeWeapon);
 		if (pickup != null && Vector3.Distance(GetGroundPosition(EvneTiaController.Player.position), transform.position) > 1.5f && dist < 1.5f)
@@ -2930,16 +2935,16 @@ public class EvneTiaController : MonoBehaviour
 		Stun();
 		
 		stunDestination = gameObject.transform.position + direction.normalized * 100.0f;
-		// InverseTransformVector turns the whole world-space point into a local vector with scale
-		// applied. The result relies on the absolute position, not only the direction.
-		Vector3 localStunDestination = gameObject.transform.InverseTransformVector(stunDestination);
+		// InverseTransformVector turns the offset from the enemy into a local vector with scale
+		// applied. The result relies only on the direction.
+		Vector3 localStunDestination = gameObject.transform.InverseTransformVector(stunDestination - gameObject.transform.position);
 
 		if (localStunDestination.z < 0.0f)
 		{
 			localStunDestination.x = 0.0f;
 		}
 		
-		stunDestination = gameObject.transform.TransformVector(localStunDestination);
+		stunDestination = gameObject.transform.position + gameObject.transform.TransformVector(localStunDestination);
 	}
 	
 	private float GetStunProgress()
@@ -3336,7 +3341,7 @@ public class EvneTiaController : MonoBehaviour
 		{
 			NodeCanvas.Status status = NodeCanvas.Status.Failure;
 			// Fails as soon as the pickup disappears, is disabled, or can no longer be reached.
-			// Failure clears gunToPickup, and OnExit frees the reservation.
+			// Failure frees the reservation and clears gunToPickup.
 			if (controller.gunToPickup != null && UpdateTargetPosition(controller) && controller.gunToPickup.gameObject.activeSelf && controller.gunToPickup.GetComponent<GunPickup>().isActiveAndEnabled)
 			{
 				if (controller._agent.remainingDistance > 3f)
@@ -3370,6 +3375,10 @@ public class EvneTiaController : MonoBehaviour
 			
 			if (status == NodeCanvas.Status.Failure)
 			{
+				if (controller.gunToPickup != null)
+				{
+					controller.gunToPickup.GetComponent<GunPickup>().IsReserved = false;
+				}
 				controller.gunToPickup = null;
 			}
 			return status;
