@@ -305,7 +305,7 @@ public class EvneTiaManager : MonoBehaviour {
     public bool IsPlayerCamping() {
         // About every 0.16 s the average moves 3% toward the player; staying put for roughly 30
         // samples moves it about 60% of the way there.
-        if(playerPosionSampleTime < 0.16f) {
+        if(playerPosionSampleTime < 0f) {
             playerPosionSampleTime = 0.16f;
             playerAveragePosition *= 0.97f;
             playerAveragePosition += player.transform.position * 0.03f;
