@@ -87,8 +87,8 @@ public class GlobalVRShaderValueControl : MonoBehaviour
         // gets w = 0.
         if (VrTrackingSystem.Avatar!=null)
         {
-            GlobalVRRightHandEpicentrum = VrTrackingSystem.Avatar.LeftHand.position;
-            GlobalVRLeftHandEpicentrum = VrTrackingSystem.Avatar.RightHand.position;
+            GlobalVRRightHandEpicentrum = VrTrackingSystem.Avatar.RightHand.position;
+            GlobalVRLeftHandEpicentrum = VrTrackingSystem.Avatar.LeftHand.position;
         }
         
     
