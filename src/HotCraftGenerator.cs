@@ -52,10 +52,14 @@ public class HotCraftGenerator
                 {
                     if (Random.value < frequency)
                     {
-                        roomDoor.Add(new int[] { x, y });
-                        // Door count is used as the room id, so ids start at 1 and match door
-                        // index plus one.
-                        putRoom(roomDoor.Count, x, y, Mathf.FloorToInt(Random.value * maxRoomSize));
+                        int roomSize = Mathf.FloorToInt(Random.value * maxRoomSize);
+                        if (roomSize > 0)
+                        {
+                            roomDoor.Add(new int[] { x, y });
+                            // Door count is used as the room id, so ids start at 1 and match door
+                            // index plus one.
+                            putRoom(roomDoor.Count, x, y, roomSize);
+                        }
                     }
                 }
             }
@@ -90,9 +94,8 @@ public class HotCraftGenerator
     }
 
     /// <summary>
-    /// Returns true while fewer than a quarter of the cells are non-zero. Cleared cells are -1, so
-    /// they count as used here too: with a 7 by 7 grid the target is 12 and a freshly cleared map
-    /// returns false right away.
+    /// Returns true while fewer than a quarter of the cells hold a room. Cleared cells are -1 and
+    /// do not count: with a 7 by 7 grid the target is 12 room cells.
     /// </summary>
     private bool mapIsProper()
     {
@@ -102,7 +105,7 @@ public class HotCraftGenerator
         {
             for (int j = 0; j < miniMap.GetLength(0); j++)
             {
-                if (miniMap[j, i] != 0)
+                if (miniMap[j, i] > 0)
                 {
                     requiredCubeCount--;
                 }
@@ -156,9 +159,8 @@ public class HotCraftGenerator
             currX = roomDoor[i][0];
             while(currX != roomDoor[nextID][0])
             {
-                // Only cells equal to 0 are carved; cleared cells hold -1, so empty cells are
-                // never turned into corridor here.
-                if (miniMap[currX, roomDoor[i][1]] == 0)
+                // Only empty cells (-1) are carved; room cells are left as they are.
+                if (miniMap[currX, roomDoor[i][1]] == -1)
                 {
                     if (roomDoor[i][1] - 1 >= 0 && miniMap[currX, roomDoor[i][1] - 1] == 3)
                     {
@@ -186,7 +188,7 @@ public class HotCraftGenerator
             {
                 // The vertical run uses the column where the horizontal run stopped, which is the
                 // next door's column.
-                if (miniMap[currX, currY] == 0)
+                if (miniMap[currX, currY] == -1)
                 {
                     miniMap[currX, currY] = 3;
                 }
