@@ -101,11 +101,12 @@ public class InteractiveObject : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				Renderer renderer = enumerator.Current;
-				for (int i = 0; i < renderer.materials.Length; i++)
+				Material[] materials = renderer.materials;
+				for (int i = 0; i < materials.Length; i++)
 				{
-					renderer.materials[i] = m;
-					renderer.material = m;
+					materials[i] = m;
 				}
+				renderer.materials = materials;
 			}
 		}
 	}
