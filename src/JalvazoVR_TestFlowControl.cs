@@ -72,6 +72,7 @@ public class JalvazoVR_TestFlowControl : LevelTimeline {
         AchievementsSystem.StartRecording(AchievementId.ChosenOne);
     });
 
+        WaitRealtime(0.5f);
         EnemyCountBelow(1);
         WaitRealtime(2f);
         Activate(this.LookAtTeleport1);
