@@ -229,8 +229,8 @@ public class LevelTimeline : MonoBehaviour
         LevelPhase playerHeadsetTweenPhase = NewPhase().OnStart(delegate
         {
             // An inactive reference is swapped for the active object of the same name. The drive
-            // is looked up only in that case, so actualDrive stays null when the headset was
-            // already active.
+            // is resolved to its live object whether or not the headset was already active.
+            actualDrive = GetActual(drive);
             if (activeHeadset.gameObject.activeInHierarchy)
                 return;
 
