@@ -52,8 +52,8 @@ public class LevelTimelineTriggerChecker : MonoBehaviour
         if (other.CompareTag(WatchedTag))
         {
             // Only runs before any enter has been seen, so a watched object already inside at
-            // start sets the flag without being added to the list.
-            currentlyCollidingObjects.RemoveAll(x => x == other);
+            // start sets the flag and is added to the list.
+            currentlyCollidingObjects.Add(other);
             triggered = true;
         }
     }
