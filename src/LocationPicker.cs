@@ -97,7 +97,7 @@ public class LocationPicker
             //if all probes have been checked
             if (probesIndexEnd == environmentProbes.Count)
             {
-                _eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, _startLocationCache) < Vector3.Distance(probe1.Position, _startLocationCache) ? -1 : 0);
+                _eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, _startLocationCache).CompareTo(Vector3.Distance(probe1.Position, _startLocationCache)));
                 for (var y = 0; y < 10; y++)
                 {
                     EnvironmentProbe goodProbe = null;
@@ -196,11 +196,10 @@ public class LocationPicker
                 if (_eligiblePoints.Count > 0)
                 {
                     probe = _eligiblePoints[0];
-                    // Scans every probe, not just the eligible ones, for anything closer and not
-                    // taken.
-                    for (var i = 0; i < environmentProbes.Count; i++)
+                    // Scans the eligible probes for anything closer and not taken.
+                    for (var i = 0; i < _eligiblePoints.Count; i++)
                     {
-                        var p = environmentProbes[i];
+                        var p = _eligiblePoints[i];
                         if (Vector3.Distance(p.Position, startLocation) < Vector3.Distance(probe.Position, startLocation) && !p.IsTaken)
                         {
                             probe = p;
