@@ -243,6 +243,10 @@ public class MaterialDefinition
     public MaterialPropertyDefinition GetProperty(int index)
     {
         MaterialPropertyDefinition propertyDefinition = null;
+        if (index < 0)
+        {
+            return null;
+        }
         if (index < Properties.Count)
         {
             propertyDefinition = Properties[index];
