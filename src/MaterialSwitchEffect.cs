@@ -16,6 +16,7 @@ public class MaterialSwitchEffect : MonoBehaviour
     public float HDRProgress { get; protected set; }
     public float BlackFocusProgress { get; protected set; }
     protected float delay;
+    protected bool blackUpdating;
 
     /// <summary>
     /// Called once per frame. HDR rises over the first half and falls over the second. Only after
@@ -24,7 +25,7 @@ public class MaterialSwitchEffect : MonoBehaviour
     /// </summary>
     public void SwitchToBlackUpdate(MaterialSwitchEffect invoker = null)
     {
-        if (Renderer != null)
+        if (Renderer != null && !blackUpdating)
         {
             Progress += Manager.Speed * Time.unscaledDeltaTime;
             Progress = Mathf.Clamp01(Progress);
@@ -53,14 +54,22 @@ public class MaterialSwitchEffect : MonoBehaviour
 
             if (Progress > 0.5f)
             {
-                int count = ConnectedEffects.Count;
-                for (int i = 0; i < count; i++)
+                blackUpdating = true;
+                try
                 {
-                    MaterialSwitchEffect onnectedEffect = ConnectedEffects[i];
-                    if (onnectedEffect != invoker)
+                    int count = ConnectedEffects.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        onnectedEffect.SwitchToBlackUpdate(this);
+                        MaterialSwitchEffect onnectedEffect = ConnectedEffects[i];
+                        if (onnectedEffect != invoker)
+                        {
+                            onnectedEffect.SwitchToBlackUpdate(this);
+                        }
                     }
+                }
+                finally
+                {
+                    blackUpdating = false;
                 }
             }
         }
