@@ -131,7 +131,7 @@ public class MindControlWord
 
     /// <summary>
     /// Completing each sequence first runs its OnComplete, which returns pooled words to the pool,
-    /// and only then are the tracked objects destroyed. Words spawned by DisplayAllAround are never
+    /// and only then are the remaining tracked objects destroyed. Words spawned by DisplayAllAround are never
     /// added to wordObjects, so they are not reached here.
     /// </summary>
     public void CancelDisplayingWord()
@@ -144,6 +144,8 @@ public class MindControlWord
         {
             UnityEngine.Object.Destroy(item);
         }
+        wordSequences.Clear();
+        wordObjects.Clear();
     }
 
     public void Display()
@@ -226,6 +228,7 @@ public class MindControlWord
         });
         wordSequence.OnComplete(() =>
         {
+            wordObjects.Remove(gameWord);
             MonoBehaviourSingleton<MindController>.Instance.ReturnGameObjectToPool(gameWord);
         });
     }
@@ -603,6 +606,7 @@ public class MindControlWord
             wordSequence.Insert(.5f* durationMulti, child.GetComponent<Renderer>().material.DOColor(new Color(1f, 1f, 1f, 0f), "_TintColor", 0.5f* durationMulti).SetDelay(0.0f));
             wordSequence.OnComplete(() =>
             {
+                wordObjects.Remove(gameWord);
                 MonoBehaviourSingleton<MindController>.Instance.ReturnGameObjectToPool(gameWord);
             });
         }
