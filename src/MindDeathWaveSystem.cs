@@ -187,23 +187,23 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 	}
 
 	/// <summary>
-	/// Grip and trigger must both go down on the same frame for a single-hand wave. Any other frame
+	/// Grip and trigger must both be held for a single-hand wave. Any other frame
 	/// resets this hand.
 	/// </summary>
 	private void UpdateSingleModeDeathWave(MindDeathWaveComponent deathWaveController, List<EvneTiaController> aiList)
 	{
 		if (deathWaveController.handController.CurrentPickup == null)
 		{
-			// Target picking on grip-down is skipped in dual-handed mode.
+			// Target picking while the grip is held is skipped in dual-handed mode.
 			if (handlingMode != OperationHandling.DualHanded)
 			{
-				if (VrInputSystem.GetGripDown(deathWaveController.handController.Controller))
+				if (VrInputSystem.GetGrip(deathWaveController.handController.Controller) >= 0.8f)
 				{
 					UpdatePickSelection(deathWaveController, aiList);
 					UpdatePickHightlight(deathWaveController, aiList);
 				}
 			}
-			if (VrInputSystem.GetGripDown(deathWaveController.handController.Controller) && VrInputSystem.GetTriggerDown(deathWaveController.handController.Controller) && deathWaveController.currEnemyTarget != null)
+			if (VrInputSystem.GetGrip(deathWaveController.handController.Controller) >= 0.8f && VrInputSystem.GetTrigger(deathWaveController.handController.Controller) >= 0.8f && deathWaveController.currEnemyTarget != null)
 			{
 				UpdateDeathWaveOnTarget(deathWaveController);
 			}
@@ -306,12 +306,13 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 			{
 				if (MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource != null)
 				{
-					// The fade callback stops and clears whatever source the instance holds when
-					// the fade completes.
-					MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource.DOFade(0f, MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleSoundFadeTime).OnComplete(() =>
+					// The fade callback stops the faded source when the fade completes, and clears
+					// the instance's reference if it still holds that source.
+					AudioSource fadingSource = MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource;
+					fadingSource.DOFade(0f, MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleSoundFadeTime).OnComplete(() =>
                     {
-                        MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource.Stop();
-                        MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource = null;
+                        fadingSource.Stop();
+                        if (MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource == fadingSource) MonoBehaviourSingleton<MindDeathWaveSystem>.Instance.middleMdwSource = null;
                     });
 				}
 				
@@ -728,7 +729,12 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 				if (dualDeathWaveActivated && (deathWaveControllerFirst.gripReleased || deathWaveControllerFirst.triggerReleased || deathWaveControllerSecond.gripReleased || deathWaveControllerSecond.triggerReleased) ||
 					(deathWaveControllerFirst.handController.CurrentPickup != null || deathWaveControllerSecond.handController.CurrentPickup != null))
 				{
-					middleMdwSource.DOFade(0f, middleSoundFadeTime).OnComplete(FadeCompleteCallback);
+					if (middleMdwSource != null)
+					{
+						// The resets below clear the field, so the faded source is stopped by reference.
+						AudioSource fadingSource = middleMdwSource;
+						fadingSource.DOFade(0f, middleSoundFadeTime).OnComplete(() => fadingSource.Stop());
+					}
 
 					dualDeathWaveActivated = false;
 					ResetDeathWave(deathWaveControllerFirst);
@@ -738,6 +744,11 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 					endMdwSource = null;
 				}
 			}
+		}
+		else if (deathWaveShift)
+		{
+			TimeControl.forcedTimeScale = -1f;
+			deathWaveShift = false;
 		}
 		UpdateDeadEnemies();
 	}
