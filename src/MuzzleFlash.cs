@@ -85,6 +85,7 @@ public class MuzzleFlash : MonoBehaviour, IPoolable
     public void OnPoolEnter()
     {
         gameObject.SetActive(false);
+        lightEnviroDone = lightEnemyDone = quadDone = false;
         Awake(); //called to reset starting state
 	}
 
