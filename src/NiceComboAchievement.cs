@@ -124,6 +124,8 @@ public class NiceComboAchievement : Achievement
             rightUzi = null;
             leftUziShotId = 0;
             rightUziShotId = 0;
+            progressCounter = 0;
+            CalculatePercent();
             return true;
         }
         return false;
