@@ -194,11 +194,10 @@ namespace ObdaDex.Wrappers
                 List<Eltalin_Vector2> steps2 = new List<Eltalin_Vector2>();
                 List<Vector3> _temp = new List<Vector3>();
                 // Runs of neighbours within 0.15 m are replaced by their mean. The last element of
-                // steps1 is never emitted on its own, and a run still open at the end is
-                // discarded.
-                for (int i = 0; i < steps1.Count - 1; i++)
+                // steps1, or a run still open at the end, is emitted on the final pass.
+                for (int i = 0; i < steps1.Count; i++)
                 {
-                    float distanceToNext = Vector3.Distance(steps1[i], steps1[i + 1]);
+                    float distanceToNext = i + 1 < steps1.Count ? Vector3.Distance(steps1[i], steps1[i + 1]) : float.MaxValue;
                     if (distanceToNext <= mergeIfSmallerThanDistance)
                     {
                         //These points are too close together. Merge them!
