@@ -469,7 +469,9 @@ public class OverlayQueue : MonoBehaviour
             SetMovie(movie).
             SetColor(color).
             SetMaterial(material).
-            SetMovieScreenMode(mode);
+            SetMovieScreenMode(mode).
+            SetFade(fade).
+            SetAudio(audio);
 
         Load(new OverlayObject[] { o });
     }
