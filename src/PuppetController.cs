@@ -133,11 +133,12 @@ public class PuppetController : MonoBehaviour
 			aimTime += Time.unscaledDeltaTime;
 			Animator.SetBool("Aiming", true);
 		}
-		else if (Camera != null)
+		else
 		{
 			aimTime -= Time.unscaledDeltaTime;
 			Animator.SetBool("Aiming", false);
-			Camera.transform.RotateAround(this.gameObject.transform.position, Vector3.up,InControl.InputManager.ActiveDevice.RightStickX.Value*5f);
+			if (Camera != null)
+				Camera.transform.RotateAround(this.gameObject.transform.position, Vector3.up,InControl.InputManager.ActiveDevice.RightStickX.Value*5f);
 		}
 
 
