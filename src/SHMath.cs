@@ -10,7 +10,7 @@ internal static class SHMath
     {
         va.Normalize();
         vb.Normalize();
-        float angle = Mathf.Acos(Vector3.Dot(va, vb));
+        float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(va, vb), -1f, 1f));
         Vector3 cross = Vector3.Cross(va, vb);
         if (Vector3.Dot(Vector3.up, cross) < 0)
             angle = -angle;
