@@ -55,6 +55,7 @@ public class ScreenOverlayController : MonoBehaviour
                 fadeTime = basefadeTime;
             }
             SetTexture(useBlackTexture);
+            if (fadeOutRoutine != null) StopCoroutine(fadeOutRoutine);
             fadeInRoutine = StartCoroutine(FadeInCoroutine());
         }
     }
@@ -77,6 +78,7 @@ public class ScreenOverlayController : MonoBehaviour
             fadeTime = basefadeTime;
             SetTexture(useBlackTexture);
             fadeStatus = FADE_STATUS.FS_NEXT_IS_FADEIN;
+            if (fadeInRoutine != null) StopCoroutine(fadeInRoutine);
             fadeOutRoutine = StartCoroutine(FadeOutCoroutine());
         }
     }
