@@ -122,6 +122,7 @@ public class SimpleAIAnimationController : MonoBehaviour
     /// </summary>
     void UpdateWeapon()
     {
+		if (gun == null) return;
 		gun.GetComponent<SimpleAIWeapon>().ShootDirection = virtualHand.forward;
 		if (gun.GetComponent<SimpleAIWeapon>().ShootHappened && !capsuleMode) {
 			animator.SetTrigger ("Shoot");
