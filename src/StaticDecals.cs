@@ -151,8 +151,8 @@ public class StaticDecals : MonoBehaviour
 				DecalProjector decalProjector2 = new DecalProjector(pos, quaternion, decalScale * scale, 90f, 0.001f, decalIndex, decalIndex);
 				decalProjectors.Add(decalProjector2);
 				decalsMesh.AddProjector(decalProjector2);
-				Matrix4x4 worldToLocalMatrix = array[i].GetComponent<Renderer>().transform.worldToLocalMatrix;
-				Matrix4x4 localToWorldMatrix = array[i].GetComponent<Renderer>().transform.localToWorldMatrix;
+				Matrix4x4 worldToLocalMatrix = array[i].transform.worldToLocalMatrix;
+				Matrix4x4 localToWorldMatrix = array[i].transform.localToWorldMatrix;
 				decalsMesh.Add(mesh, worldToLocalMatrix, localToWorldMatrix);
 				decalsMeshCutter.CutDecalsPlanes(decalsMesh);
 				decalsMesh.OffsetActiveProjectorVertices();
