@@ -84,6 +84,7 @@ public class TakeScreenshotCamera : MonoBehaviour
 
                 File.WriteAllBytes(path + name, bytesComp);
             }
+            DestroyImmediate( texture );
         }
         var bytes = grand.EncodeToPNG();
 
@@ -91,6 +92,7 @@ public class TakeScreenshotCamera : MonoBehaviour
         string name_ = "ScreenShot " + DateTime.Now.ToString().Replace("/", "-").Replace(":", "-") + "_FINAL.png";
 
         File.WriteAllBytes(path_ + name_, bytes);
+        DestroyImmediate( grand );
 
         Debug.Log( "Saved "+name_ );
         Debug.Log( "Width: " + width + ", Height: " + height );
