@@ -179,6 +179,7 @@ public class TextComponent : MonoBehaviour
         string[] lines = text.Split(';');
         float currentHight = 0f;
         float spacing = 0.1f;
+        bool completionAssigned = false;
         foreach (string l in lines)
         {
             if (string.IsNullOrEmpty(l) == false)
@@ -210,9 +211,17 @@ public class TextComponent : MonoBehaviour
 
                 newText.transform.SetParent(this.transform);
 
-                // The motion calls TextCompleted back, and that moves on to the next line.
-                newText.gameObject.AddComponent<NarrativeMotionBase>()
-                    .Play(TextCompleted, color, spacing, duration, 0.2f);
+                // The first row's motion calls TextCompleted back, and that moves on to the next line.
+                NarrativeMotionBase motion = newText.gameObject.AddComponent<NarrativeMotionBase>();
+                if (!completionAssigned)
+                {
+                    motion.Play(TextCompleted, color, spacing, duration, 0.2f);
+                    completionAssigned = true;
+                }
+                else
+                {
+                    motion.Play(() => { }, color, spacing, duration, 0.2f);
+                }
             }
         }
 
