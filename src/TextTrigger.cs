@@ -15,8 +15,8 @@ public class TextTrigger : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider col) {
-		// Only non-player colliders show the captions; the player is ignored.
-		if (col.gameObject.CompareTag("Player")) {
+		// Only the player shows the captions; other colliders are ignored.
+		if (!col.gameObject.CompareTag("Player")) {
 			return;
 		}
 
