@@ -218,7 +218,7 @@ public class TrailBuilder : MonoBehaviour
 
 		for (int j = 1; j < sides + 1; j++)
 		{
-            int index = vertIndex - j <= sides ? vertices.Length - j : vertIndex - j;
+            int index = vertIndex - j < 0 ? vertices.Length + vertIndex - j : vertIndex - j;
 			vertices[index] = vertices[index] + deltaPos;
 		}
 
