@@ -62,7 +62,10 @@ public class TrailSimpleStretch : MonoBehaviour, IPoolable //applied to a quad, 
 				fade -= Time.deltaTime;
 				if (fade < 0)
 				{
-					PoolerScript.Instance.PoolObject(gameObject);
+					if (PoolerScript.Instance != null)
+						PoolerScript.Instance.PoolObject(gameObject);
+					else
+						Destroy(gameObject);
 					return;
 				}
 			}
