@@ -87,7 +87,7 @@ public class TreasureHunterAchievement : Achievement
 
     public override void DeserializeFields(string fields)
     {
-        progressPercent = 0;
+        progressCounter = 0;
         if (!string.IsNullOrEmpty(fields))
         {
             this.fields = fields;
@@ -96,7 +96,7 @@ public class TreasureHunterAchievement : Achievement
                 // Each index in fields is used to index secretsFound, so the string must not be
                 // longer than the list.
                 secretsFound[i].complete = fields[i] == '1';
-                progressPercent += !secretsFound[i].complete ? 0 : 1;
+                progressCounter += !secretsFound[i].complete ? 0 : 1;
             }
         }
         else
