@@ -92,7 +92,7 @@ namespace Utilities
             deltaTimeSign = -1f;
             if (State == AnimationCurveExState.Stopped)
             {
-                elapsedTime = 1f;
+                elapsedTime = Duration;
             }
             State = AnimationCurveExState.PlayingReversed;
         }
