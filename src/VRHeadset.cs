@@ -200,8 +200,11 @@ public class VRHeadset : SimplePickup
 
 			// Eases maxDistance a twentieth of the way toward 0.75 each frame, e.g. from 2 it
 			// becomes 1.9375, so a slack tether reels in gradually instead of snapping.
-			SpringJoint.maxDistance += (0.75f - SpringJoint.maxDistance) / 20f;
-			SpringJoint.anchor = new Vector3(0, 0.5f, 0);
+			if (SpringJoint != null)
+			{
+				SpringJoint.maxDistance += (0.75f - SpringJoint.maxDistance) / 20f;
+				SpringJoint.anchor = new Vector3(0, 0.5f, 0);
+			}
 		}
 	}
 
@@ -334,7 +337,8 @@ public class VRHeadset : SimplePickup
 
 		// The tether's slack is set to the current distance to the head so the spring does not
 		// yank the headset back the moment it is removed.
-		SpringJoint.maxDistance = Vector3.Distance(SpringConnectedAnchor.position, VrTrackingSystem.Avatar.Head.position);
+		if (SpringJoint != null)
+			SpringJoint.maxDistance = Vector3.Distance(SpringConnectedAnchor.position, VrTrackingSystem.Avatar.Head.position);
 
 		// The screen only goes dark a second after removal.
 		MonoBehaviourSingleton<DelayedInvokeMarshal>.Instance.Enqueue(delegate ()
