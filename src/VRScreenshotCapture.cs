@@ -45,8 +45,11 @@ public class VRScreenshotCapture : MonoBehaviour
         // redirected into this texture.
         camera.targetTexture = null;
         RenderTexture.active = null;
+        rt.Release();
+        Destroy(rt);
         
         var pngData = textureForScreenshot.EncodeToPNG();
+        Destroy(textureForScreenshot);
 
         String screenshotName = ScreenShotName();
         // Creates the screenshots folder on first use.

@@ -155,6 +155,8 @@ namespace UnityEngine
 
         public static RenderTexture active { get; set; }
         public RenderTextureFormat format { get; set; }
+        // There is no GPU memory to free.
+        public void Release() { }
     }
 
     public sealed class Cubemap : Texture
