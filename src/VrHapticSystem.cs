@@ -129,7 +129,7 @@ public class VrHapticSystem : PlayerSystem<VrHapticSystem>
     {
         if (_currentEvents.Count > 0)
         {
-            for (int i = 0; i < _currentEvents.Count; i++)
+            for (int i = _currentEvents.Count - 1; i >= 0; i--)
             {
                 var hapticEvent = _currentEvents[i];
                 float freq, amp;
