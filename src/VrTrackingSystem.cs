@@ -146,9 +146,8 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
                         if (aimMode == AimMode.OnlyDirectSmartAim || aimMode == AimMode.FullSmartAim)
                         {
                             relativeDirectAimvector = targetInfo.transform.position + heightAdjustmentVector - controllerTransfomData.position;
-                            // The angle is taken against controller position plus velocity, not
-                            // velocity alone.
-                            float angleDiffDirAim = Vector3.Angle(relativeDirectAimvector, controllerTransfomData.position + updateVelocity);
+                            // The angle is taken against the tracked hand velocity.
+                            float angleDiffDirAim = Vector3.Angle(relativeDirectAimvector, updateVelocity);
                             if (angleDiffDirAim < leastDifferenceAngleFromDirectAimed)
                             {
                                 if (angleDiffDirAim < VrTrackingSystem.Instance.directAimAngleEpsilon)
@@ -163,10 +162,10 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
                         {
                             predictionTargetPoint = targetInfo.transform.forward * VrTrackingSystem.Instance.predictionAimDistancePoint;
                             var relativePredictionAimvector = predictionTargetPoint - controllerTransfomData.position + targetInfo.transform.position + heightAdjustmentVector;
-                            var angleDiffPredAim = Vector3.Angle(relativePredictionAimvector, controllerTransfomData.position + updateVelocity);
-                            // Angles over 90 are folded, so 170 counts as 10; aiming almost
-                            // directly away still matches.
-                            angleDiffPredAim = (angleDiffPredAim < 90.0f ? angleDiffPredAim : Mathf.Abs(angleDiffPredAim - 180.0f));
+                            var angleDiffPredAim = Vector3.Angle(relativePredictionAimvector, updateVelocity);
+                            // Angles of 90 or more count as 180, so aiming away never
+                            // matches.
+                            angleDiffPredAim = (angleDiffPredAim < 90.0f ? angleDiffPredAim : 180.0f);
                             // Prediction also needs the enemy farther than the prediction minimum
                             // distance.
                             if (currentDistance > VrTrackingSystem.Instance.predictionAimMinDistance && angleDiffPredAim < leastAngleDifferenceFromPredictionAimed)
