@@ -55,9 +55,9 @@ public class WhatsWrongWithYouAchievement : Achievement
         // field must be a boxed VrLevelId. Any other type throws.
         VrLevelMarker levelMarker = GetLevelMarker((VrLevelId)field);
 
-        // No check on complete here, so repeated reports of one level each increment
+        // Only the first report of a level increments
         // progressCounter.
-        if(levelMarker != null)
+        if(levelMarker != null && !levelMarker.complete)
         {
             levelMarker.complete = true;
             progressCounter++;
