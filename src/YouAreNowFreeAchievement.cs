@@ -92,7 +92,7 @@ public class YouAreNowFreeAchievement : Achievement
 
     public override void DeserializeFields(string fields)
     {
-        progressPercent = 0;
+        progressCounter = 0;
         if (!string.IsNullOrEmpty(fields))
         {
             this.fields = fields;
@@ -101,7 +101,7 @@ public class YouAreNowFreeAchievement : Achievement
             for (int i = 0; i < fields.Length; i++)
             {
                 levelCompleteQueue[i].complete = fields[i] == '1';
-                progressPercent += !levelCompleteQueue[i].complete ? 0 : 1;
+                progressCounter += !levelCompleteQueue[i].complete ? 0 : 1;
             }
         }
         else
