@@ -26,7 +26,7 @@ public class moveObject : MonoBehaviour {
 	float timeStartedLerping;
 
 	bool isLerpingForwards = true;
-	bool isLerpingBackwards = true;
+	bool isLerpingBackwards = false;
 
 	private void Awake() {
 		// Captured once, and Snapping jumps back here at the end of each loop.
