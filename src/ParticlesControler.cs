@@ -54,7 +54,10 @@ public class ParticlesControler : MonoBehaviour, IPoolable{
 
         if (IsReady())
         {
-            PoolerScript.Instance.PoolObject(gameObject);
+            if (PoolerScript.Instance != null)
+                PoolerScript.Instance.PoolObject(gameObject);
+            else
+                Destroy(gameObject);
         }
 	}
 

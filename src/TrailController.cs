@@ -20,7 +20,10 @@ public class TrailController : MonoBehaviour, IPoolable
         // The trail returns itself to the pool once its length animation has stopped.
         if (LengthAnimation.State == Utilities.AnimationCurveExState.Stopped)
 		{
-			PoolerScript.Instance.PoolObject(gameObject);
+			if (PoolerScript.Instance != null)
+				PoolerScript.Instance.PoolObject(gameObject);
+			else
+				Destroy(gameObject);
 		}
 	}
 
