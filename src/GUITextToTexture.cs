@@ -51,6 +51,8 @@ public class GUITextToTexture : MonoBehaviour {
 		
 		RenderTexture.active = currentActiveRT;
 		GameObject.Destroy(cam.gameObject);
+		RT.Release();
+		GameObject.Destroy(RT);
 		return image;
 	}
 	public static Texture2D Render(GUIText text){
