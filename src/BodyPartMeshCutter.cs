@@ -265,5 +265,9 @@ public class BodyPartMeshCutter : MonoBehaviour
 			AnimHDRPhase.AddAnimHDRPhaseComponent(piece, 0f, 2f, 0.125f, null).DestroyOnAnimEnd = true;
 			pieces.Add(piece);
 		}
+		if (skinned != null)
+		{
+			UnityEngine.Object.Destroy(mesh);
+		}
 	}
 }
