@@ -523,6 +523,8 @@ public class LevelTests : GameTest
         (kills.Id, kills.type, kills.shotgunGunKillsToAchieve) = (AchievementId.BloodyMess, AchievementType.Counter, 3);
         var prepared = Child(go.transform, "YouArePrepared").AddComponent<YouArePreparedAchievement>();
         (prepared.Id, prepared.type, prepared.achievementIcon) = (AchievementId.YouArePrepared, AchievementType.Trigger, new Texture2D(1, 1));
+        var noon = Child(go.transform, "ItsHighNoon").AddComponent<ItsHighNoonAchievement>();
+        (noon.Id, noon.type) = (AchievementId.ItsHighNoon, AchievementType.Trigger);
         go.SetActive(true);
 
         // The hub room's board shows a post-it for each unlocked achievement.
@@ -562,6 +564,18 @@ public class LevelTests : GameTest
         Assert.True(Vector3.Distance(system.activeNotes[0].transform.position, PlayerRig.Head.position) < 1f);
         Assert.Contains("H>Bloody Mess", MindController.Instance.MainSequence().words.Select(w => w.word));
         Assert.True(badge.postitObject.activeSelf);
+
+        // High noon: the pistol's starting rounds, fired with no owner, unlock it; its later rounds count for nothing.
+        var pistol = new GameObject("Pistol").AddComponent<PistolGun>();
+        Frames(1);
+        pistol.startingAmmo = 2;
+        for (int i = 0; i < 3; i++)
+        {
+            var round = new GameObject("Bullet").AddComponent<Bullet>();
+            round.Weapon = pistol;
+            AchievementsSystem.IncrementAchievementProgress(AchievementId.ItsHighNoon, 1, round);
+        }
+        Assert.True(noon.unlocked);
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
@@ -780,5 +794,22 @@ public class LevelTests : GameTest
         VRSaveManager.Instance.SetValue("challenge_10MinChallange", levels);
         var tenMin = (TenMinChallenge)ChallengeManager.Instance.GetChallengeByName("10MinChallange");
         Assert.Equal((true, 0f), (tenMin.IsComplete, tenMin.CurrentRecord));
+    }
+
+    [Fact]
+    public void ATenMinuteRunStartedAfterAWonRunIsTimedFromZero()
+    {
+        BootObjects();
+        Open("BeltatixVR_TowerTop");
+        var tenMin = (TenMinChallenge)ChallengeManager.Instance.GetChallengeByName("10MinChallange");
+        ChallengeManager.Instance.StartNewChallenge(tenMin);
+        OmniVRSubScene.Instance.StartScene();
+        Seconds(300f, 1f);
+        // Past the last level the run is won, and its time is the record.
+        tenMin.CurrentLevelID = tenMin.Levels.Count;
+        Assert.Equal("HackerRoomVR", tenMin.GetLevel());
+        Assert.InRange(tenMin.CurrentRecord, 290f, 300f);
+        ChallengeManager.Instance.StartNewChallenge(tenMin);
+        Assert.Equal(0f, tenMin.GetTime());
     }
 }

@@ -159,6 +159,23 @@ public class LookTests : GameTest
     }
 
     [Fact]
+    public void J29_OneHandGrippedAndTriggeredAtAnEnemyExplodesIt()
+    {
+        EvneTiaManager manager = EnemyFixture.Level();
+        EnemyFixture.Factory(EnemyFixture.EnemyPrefab(), new Vector3(0f, 0f, 6f), EnemyFixture.Initer(WeaponSelector.Pistol));
+        MindDeathWaveSystem.SetActive(true);
+        MindDeathWaveSystem.Instance.handlingMode = OperationHandling.OneHanded;
+        PlayerRig.Pose(PlayerRig.RightTouch.transform, new Vector3(0.1f, 1.3f, 0.4f));
+        Frames(2);
+        EvneTiaController enemy = manager.controllers.Single();
+        PlayerRig.Vive(Controller.RightController).gripped = true;
+        PlayerRig.Vive(Controller.RightController).triggerPressed = true;
+        Seconds(1.3f);
+        Assert.True(enemy.IsDead);
+        NoErrors();
+    }
+
+    [Fact]
     public void J30_AnOverlayTriggerQueuesItsTextAndTheQueueShowsItForItsTime()
     {
         new GameObject("TextCamera").AddComponent<Camera>();
@@ -257,6 +274,21 @@ public class LookTests : GameTest
         TutorialManager.CURRENT.SetPlayerKnowledge("gunpickup", true);
         Seconds(6f);
         Assert.Empty(ShownWords());
+
+        // A caption zone is left in place by anything but the player, and shows its captions once the player walks in.
+        var captions = TriggerVolume<TextTrigger>();
+        captions.transform.position = away;
+        captions.words = new[] { new OverlayWord { word = "caption" } };
+        captions.gameObject.SetActive(true);
+        var box = new GameObject("Box");
+        box.transform.position = away;
+        box.AddComponent<SphereCollider>();
+        box.AddComponent<Rigidbody>().isKinematic = true;
+        Frames(2);
+        Assert.True(captions != null);
+        captions.transform.position = PlayerRig.Head.position;
+        Frames(2);
+        Assert.True(captions == null);
 
         // A text-mode screen places its glyphs by the font description the scene gives it.
         var screen = new GameObject("AsciiText").AddComponent<AsciiText>();
