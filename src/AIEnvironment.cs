@@ -106,11 +106,11 @@ public class AIEnvironment : MonoBehaviourSingleton<AIEnvironment>
                 spawnPoints.Add(sp.gameObject);
             }
 
-            var spippers = Resources.FindObjectsOfTypeAll<EvneTiaFactory>().ToList();
-            for (var i = 0; i < spippers.Count; i++)
+            var factories = Resources.FindObjectsOfTypeAll<EvneTiaFactory>().ToList();
+            for (var i = 0; i < factories.Count; i++)
             {
-                var sp = spippers[i];
-                spawnPoints.Add(sp.gameObject);
+                var factory = factories[i];
+                spawnPoints.Add(factory.gameObject);
             }
 
             // Probe attempts scale with the bounds' half-diagonal, e.g. extents (30,5,40) give a

@@ -76,10 +76,10 @@ public class AchievementsSystem : MonoBehaviour {
         }
         else
         {
-            AchievementsBoard dReal = container.DynamicObjects.GetComponentInChildren<AchievementsBoard>();
-            if (dReal != null)
+            AchievementsBoard board = container.DynamicObjects.GetComponentInChildren<AchievementsBoard>();
+            if (board != null)
             {
-                instance.boards[container.ID] = dReal;
+                instance.boards[container.ID] = board;
             }
         }
 
@@ -138,12 +138,12 @@ public class AchievementsSystem : MonoBehaviour {
     {
         if (instance != null && !isInitialized)
         {
-            Achievement[] ass = instance.GetComponentsInChildren<Achievement>();
-            for (int i = 0; i < ass.Length; i++)
+            Achievement[] childAchievements = instance.GetComponentsInChildren<Achievement>();
+            for (int i = 0; i < childAchievements.Length; i++)
             {
                 // Dictionary.Add throws on a duplicate Id, so two child achievements with the same
                 // Id abort initialization.
-                achievements.Add(ass[i].Id, ass[i]);
+                achievements.Add(childAchievements[i].Id, childAchievements[i]);
             }
             bool success = false;
             if (!debugMode)
@@ -639,24 +639,24 @@ public static class BitStringConverter {
         // followed by "101", which is 5.
         if (bits.Length < sizeof(int) * 8)
         {
-            StringBuilder bbb = new StringBuilder(bits);
+            StringBuilder padded = new StringBuilder(bits);
             if (reverse)
             {
-                while (bbb.Length < sizeof(int) * 8)
+                while (padded.Length < sizeof(int) * 8)
                 {
 
-                    bbb.Append('0');
+                    padded.Append('0');
                 }
             }
             else
             {
-                while (bbb.Length < sizeof(int) * 8)
+                while (padded.Length < sizeof(int) * 8)
                 {
 
-                    bbb.Insert(0, '0');
+                    padded.Insert(0, '0');
                 }
             }
-            s = bbb.ToString();
+            s = padded.ToString();
         }
 
         if (!reverse)

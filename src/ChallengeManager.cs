@@ -331,12 +331,12 @@ public class TenMinChallenge : Challenge
 
     public override string GetTextToShowOnHand()
     {
-        float runTimeLocal = TimeLimit - RunTime;
+        float timeLeft = TimeLimit - RunTime;
 
         // Casting to int truncates: 125.7 seconds left shows as 2:05. When time runs out this goes
         // negative, shown as 0:-5 for example.
-        int timeLeftMinutes = (int)runTimeLocal / 60;
-        int timeLeftSeconds = (int)runTimeLocal % 60;
+        int timeLeftMinutes = (int)timeLeft / 60;
+        int timeLeftSeconds = (int)timeLeft % 60;
 
         string sec = timeLeftSeconds < 10 ? "0" + timeLeftSeconds : timeLeftSeconds.ToString();
 
@@ -406,10 +406,10 @@ public class TenMinChallenge : Challenge
 
     public override string WinTextToShow(MonitorEnum monitor)
     {
-        int timeLeftMinutes = (int)RunTime / 60;
-        int timeLeftSeconds = (int)RunTime % 60;
+        int runMinutes = (int)RunTime / 60;
+        int runSeconds = (int)RunTime % 60;
 
-        string sec = timeLeftSeconds < 10 ? "0" + timeLeftSeconds : timeLeftSeconds.ToString();
+        string sec = runSeconds < 10 ? "0" + runSeconds : runSeconds.ToString();
 
         switch (monitor)
         {
@@ -423,7 +423,7 @@ public class TenMinChallenge : Challenge
                 }
             case (MonitorEnum.FrontRight):
                 {
-                    return "Your Time;" + timeLeftMinutes + ":" + sec;
+                    return "Your Time;" + runMinutes + ":" + sec;
                 }
             case (MonitorEnum.FrontMiddle):
                 {

@@ -53,25 +53,25 @@ public class Cutinator : MonoBehaviour {
             {
                 // Skinned meshes are baked in their current pose into a hidden object, so they can
                 // be cut like static meshes.
-                Mesh go = new Mesh();
-                skMeshRenderers[i].BakeMesh(go);
-                GameObject goTest = new GameObject("BakeSkin");
-                MeshFilter mf = goTest.AddComponent<MeshFilter>();
-                mf.sharedMesh = go;
-                MeshRenderer mr = goTest.AddComponent<MeshRenderer>();
+                Mesh bakedMesh = new Mesh();
+                skMeshRenderers[i].BakeMesh(bakedMesh);
+                GameObject bakedObject = new GameObject("BakeSkin");
+                MeshFilter mf = bakedObject.AddComponent<MeshFilter>();
+                mf.sharedMesh = bakedMesh;
+                MeshRenderer mr = bakedObject.AddComponent<MeshRenderer>();
                 mr.sharedMaterial = skMeshRenderers[i].sharedMaterial;
                 // The baked object takes the root's position and rotation.
-                goTest.transform.position = obj.transform.position;
-                goTest.transform.rotation = obj.transform.rotation;
-                ExploderUtils.SetVisible(goTest, false);
+                bakedObject.transform.position = obj.transform.position;
+                bakedObject.transform.rotation = obj.transform.rotation;
+                ExploderUtils.SetVisible(bakedObject, false);
 
                 meshDatas.Add(new MeshData
                 {
-                    sharedMesh = go,
+                    sharedMesh = bakedMesh,
                     sharedMaterial = mr.sharedMaterial,
-                    gameObject = goTest,
+                    gameObject = bakedObject,
                     centroid = mr.bounds.center,
-                    parentObject = goTest,
+                    parentObject = bakedObject,
                     skinnedBakeOriginal = obj,
                 });
             }
@@ -211,10 +211,10 @@ public class Cutinator : MonoBehaviour {
         {
             // When the target is itself a pooled fragment, it goes back to the pool before it is
             // reused.
-            Fragment test = FragmentPool.Instance.Pool.Any((Fragment fragment) => { return fragment.gameObject == target; }) ? FragmentPool.Instance.Pool.First((Fragment fragment) => { return fragment.gameObject == target; }) : null;
-            if (test != null)
+            Fragment targetFragment = FragmentPool.Instance.Pool.Any((Fragment fragment) => { return fragment.gameObject == target; }) ? FragmentPool.Instance.Pool.First((Fragment fragment) => { return fragment.gameObject == target; }) : null;
+            if (targetFragment != null)
             {
-                test.Deactivate();
+                targetFragment.Deactivate();
                 requestedFragments++;
             }
 
@@ -274,7 +274,7 @@ public class Cutinator : MonoBehaviour {
 
                 finalFrags.Add(fragment.gameObject);
             }
-            if (killparent && test == null)
+            if (killparent && targetFragment == null)
                 target.SetActive(false);
         }
         DestroyBaked(meshDatas);

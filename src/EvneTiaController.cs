@@ -2022,14 +2022,14 @@ public class EvneTiaController : MonoBehaviour
 			direction.Normalize();
 			Ray ray = new Ray(_eyes.position, direction);
 			
-			List<Collider> nonoColliders = new List<Collider>();
-			nonoColliders.AddRange(Body.GetComponentsInChildren<Collider>());
+			List<Collider> ownColliders = new List<Collider>();
+			ownColliders.AddRange(Body.GetComponentsInChildren<Collider>());
 			
 			// SphereCastAll returns hits in no defined order, hence the sort by distance below.
 			RaycastHit[] allResultsArray = UnityEngine.Physics.SphereCastAll(ray, 0.2f, this.sightDistance, this.eyesightLayerMask);
 			List<RaycastHit> allResults = allResultsArray.ToList();
 			
-			allResults.RemoveAll(h => nonoColliders.Any(col => col == h.collider));
+			allResults.RemoveAll(h => ownColliders.Any(col => col == h.collider));
 			allResultsArray = allResults.ToArray();
 			
 			Array.Sort(allResultsArray, (h1, h2) => h1.distance.CompareTo(h2.distance) );
@@ -2647,11 +2647,11 @@ public class EvneTiaController : MonoBehaviour
 
 	public bool IsPlayerInMeleeGunattackDistance()
 	{
-		Vector3 go = transform.position;
-		Vector3 pp = Player.position;
-		go.y = 0;
-		pp.y = 0;
-		float distance = Vector3.Distance(go, pp);
+		Vector3 enemyPosition = transform.position;
+		Vector3 playerPosition = Player.position;
+		enemyPosition.y = 0;
+		playerPosition.y = 0;
+		float distance = Vector3.Distance(enemyPosition, playerPosition);
 	
 		return distance < MeleeGunAttackDistance;
 	}
@@ -2782,11 +2782,11 @@ public class EvneTiaController : MonoBehaviour
 	{
 		if (guard)
 		{
-			Vector3 go = transform.position;
-			Vector3 pp = Player.position;
-			go.y = 0;
-			pp.y = 0;
-			float distance = Vector3.Distance(go, pp);
+			Vector3 enemyPosition = transform.position;
+			Vector3 playerPosition = Player.position;
+			enemyPosition.y = 0;
+			playerPosition.y = 0;
+			float distance = Vector3.Distance(enemyPosition, playerPosition);
 		
 			
 			if (distance < guardDistance)
@@ -3462,11 +3462,11 @@ public class EvneTiaController : MonoBehaviour
 				controller.StartLookingAt(EvneTiaController.Player);
 			}
 			
-			Vector3 go = controller.transform.position;
-			Vector3 pp = EvneTiaController.Player.position;
-			go.y = 0;
-			pp.y = 0;
-			float distance = Vector3.Distance(go, pp);
+			Vector3 enemyPosition = controller.transform.position;
+			Vector3 playerPosition = EvneTiaController.Player.position;
+			enemyPosition.y = 0;
+			playerPosition.y = 0;
+			float distance = Vector3.Distance(enemyPosition, playerPosition);
 			float signedAngle;
 			bool inFront = controller.PlayerIsInFrontOfEnemy(45f, out signedAngle);
 			// Done once within melee range on the ground plane and facing within 45 degrees.

@@ -84,11 +84,11 @@ public class EvneTiaFactory : MonoBehaviour {
             if(attachment != null)
                 if(attachment.Bone != null && attachment.Item != null)
                     if(attachment.Item.GetComponent<GunPickup>() != null) {
-                        GameObject boneTransform = SpawnedGameObject.GetFirstChildByNameRecursive(attachment.Bone);
-                        if(boneTransform != null) {
+                        GameObject bone = SpawnedGameObject.GetFirstChildByNameRecursive(attachment.Bone);
+                        if(bone != null) {
                             GameObject spawned = Instantiate(attachment.Item);
                             GunPickup gunPickup = spawned.GetComponent<GunPickup>();
-                            gunPickup.AttachToEnemy(boneTransform.transform, boneTransform.transform.position, boneTransform.transform.rotation, attachment.TimeToDetach);
+                            gunPickup.AttachToEnemy(bone.transform, bone.transform.position, bone.transform.rotation, attachment.TimeToDetach);
 
                             // These offsets are applied after AttachToEnemy, so they count
                             // relative to the bone the item was parented to.

@@ -127,15 +127,13 @@ public class EvneTiaManager : MonoBehaviour {
     }
 
     public List<EvneTiaController> FindClosestEnemies(Vector3 position, int enemyCount) {
-        // This is the same list, not a copy, so sorting it reorders controllers for every other
-        // caller.
-        List<EvneTiaController> controllersCopy = controllers;
+        // The manager's own list is sorted, so this reorders controllers for every other caller.
         // sort into closest -> farthest order:
-        controllersCopy.Sort((EvneTiaController p1, EvneTiaController p2) =>
+        controllers.Sort((EvneTiaController p1, EvneTiaController p2) =>
             Vector3.Distance(position, p1.transform.position).CompareTo(Vector3.Distance(position, p2.transform.position)));
 
         // take the first enemyCount from the sorted list:
-        return controllersCopy.GetRange(0, Mathf.Min(enemyCount, controllersCopy.Count));
+        return controllers.GetRange(0, Mathf.Min(enemyCount, controllers.Count));
     }
 
     public EvneTiaController GetClosestEnemy(Vector3 position) {
@@ -155,15 +153,15 @@ public class EvneTiaManager : MonoBehaviour {
 
     public EvneTiaGhost GetClosestGhost(Vector3 position) {
         float closest = 1999;
-        EvneTiaGhost closestController = null;
+        EvneTiaGhost closestGhost = null;
         for (int i = 0; i < ghosts.Count; i++) {
             float dis = Vector3.Distance(position, ghosts[i].transform.position);
             if (dis < closest) {
                 closest = dis;
-                closestController = ghosts[i];
+                closestGhost = ghosts[i];
             }
         }
-        return closestController;
+        return closestGhost;
     }
 
     public void RegisterDistraction(EvneTiaDistraction d) {

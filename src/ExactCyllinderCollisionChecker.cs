@@ -28,12 +28,12 @@ public class ExactCyllinderCollisionChecker : MonoBehaviour
 
     void Update()
     {
-        Vector3 bullet_center = transform.position;
+        Vector3 checkerPosition = transform.position;
         for (int i = 0; i < _bodies.Count; i++)
         {
             if(_bodies[i] == null) continue;
-            Vector3 t = _bodies[i].transform.position;
-            if (CheckCapsuleCollision(t, bullet_center))
+            Vector3 bodyPosition = _bodies[i].transform.position;
+            if (CheckCapsuleCollision(bodyPosition, checkerPosition))
             {
                 // Only the first matching body raises the event each frame, because return ends
                 // the scan.
@@ -69,14 +69,14 @@ public class ExactCyllinderCollisionChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// Cylinder around checkerPos lifted by centerY. Inside when the XZ distance is below
+    /// Cylinder around bodyPos lifted by centerY. Inside when the XZ distance is below
     /// exactRadius and the vertical offset is below half of exactHeight, which is 0.2 and 0.7 by
-    /// default. Update passes the tracked body as checkerPos.
+    /// default.
     /// </summary>
-    private bool CheckCapsuleCollision(Vector3 checkerPos, Vector3 bodyPos)
+    private bool CheckCapsuleCollision(Vector3 bodyPos, Vector3 checkerPos)
     {
-        if (Vector2.Distance(new Vector2(checkerPos.x, checkerPos.z), new Vector2(bodyPos.x, bodyPos.z)) < exactRadius &&
-        Mathf.Abs(bodyPos.y - (checkerPos.y + centerY)) < exactHeight * 0.5f)
+        if (Vector2.Distance(new Vector2(bodyPos.x, bodyPos.z), new Vector2(checkerPos.x, checkerPos.z)) < exactRadius &&
+        Mathf.Abs(checkerPos.y - (bodyPos.y + centerY)) < exactHeight * 0.5f)
         {
             return true;
         }

@@ -19,8 +19,8 @@ g.GetComponent<Rigidbody>().isKinematic=value;
 /// </summary>
 public void fillBucket(){
 fishBucket=new List<GameObject>();
-ThrowableItem[] i=GetComponentsInChildren<ThrowableItem>();
-foreach(ThrowableItem t in i){
+ThrowableItem[] throwables=GetComponentsInChildren<ThrowableItem>();
+foreach(ThrowableItem t in throwables){
 fishBucket.Add(t.gameObject);
 }
 }

@@ -526,10 +526,10 @@ public class GunPickup : Pickup
         }
 
         var rigidBody = GetComponent<Rigidbody>();
-        VRHeadset isVrHeadset = col.gameObject.GetComponent<VRHeadset>();
+        VRHeadset headset = col.gameObject.GetComponent<VRHeadset>();
 
         // Only a thrown or used pickup can shatter, and contact with the VR headset never counts.
-        if (isVrHeadset == null && used)
+        if (headset == null && used)
         {
             if (rigidBody.velocity.magnitude > MonoBehaviourSingleton<PlayerControllerBase>.Instance.MinShatterSpeedForObjects)
             {

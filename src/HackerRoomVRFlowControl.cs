@@ -395,9 +395,9 @@ public class HackerRoomVRFlowControl : LevelTimeline
        {
            // The drive's parent is moved onto the head at local position zero, so inserting the
            // disk means bringing it to the player's head.
-           var actualFlop = GetActual(FloppyDrive);
-           actualFlop.transform.parent.SetParent(VrTrackingSystem.Avatar.Head);
-           actualFlop.transform.parent.localPosition = Vector3.zero;
+           var actualDrive = GetActual(FloppyDrive);
+           actualDrive.transform.parent.SetParent(VrTrackingSystem.Avatar.Head);
+           actualDrive.transform.parent.localPosition = Vector3.zero;
        }, false);
 
         SwitchMonitorScreen(FrontRightMonitor, "DyskietkaDoGlowy");

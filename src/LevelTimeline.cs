@@ -902,12 +902,12 @@ public class LevelTimeline : MonoBehaviour
         {
             if (VRModifiers.Instance.LevelSelection() || VRModifiers.Instance.TenMinRun)
             {
-                var hamburger = (GameObject)Resources.Load("Prefabs/ChallengeZPMonitors");
+                var monitorsPrefab = (GameObject)Resources.Load("Prefabs/ChallengeZPMonitors");
 
-                GameObject tHamburger = Instantiate(hamburger);
-                tHamburger.transform.position = VrTrackingSystem.Avatar.transform.position + new Vector3(0, 1.8f, 0) + VrTrackingSystem.Avatar.transform.forward * 1.5f;
-                tHamburger.transform.LookAt(new Vector3(VrTrackingSystem.Avatar.transform.position.x, VrTrackingSystem.Avatar.Head.position.y, VrTrackingSystem.Avatar.transform.position.z));
-                tHamburger.transform.SetParent(ZwischenplatzObjects.transform);
+                GameObject monitors = Instantiate(monitorsPrefab);
+                monitors.transform.position = VrTrackingSystem.Avatar.transform.position + new Vector3(0, 1.8f, 0) + VrTrackingSystem.Avatar.transform.forward * 1.5f;
+                monitors.transform.LookAt(new Vector3(VrTrackingSystem.Avatar.transform.position.x, VrTrackingSystem.Avatar.Head.position.y, VrTrackingSystem.Avatar.transform.position.z));
+                monitors.transform.SetParent(ZwischenplatzObjects.transform);
             }
         }
     }

@@ -60,10 +60,10 @@ public class MaterialSwitchEffect : MonoBehaviour
                     int count = ConnectedEffects.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        MaterialSwitchEffect onnectedEffect = ConnectedEffects[i];
-                        if (onnectedEffect != invoker)
+                        MaterialSwitchEffect connectedEffect = ConnectedEffects[i];
+                        if (connectedEffect != invoker)
                         {
-                            onnectedEffect.SwitchToBlackUpdate(this);
+                            connectedEffect.SwitchToBlackUpdate(this);
                         }
                     }
                 }
@@ -124,10 +124,10 @@ public class MaterialSwitchEffect : MonoBehaviour
             int count = ConnectedEffects.Count;
             for (int i = 0; i < count; i++)
             {
-                MaterialSwitchEffect onnectedEffect = ConnectedEffects[i];
-                if (onnectedEffect != invoker)
+                MaterialSwitchEffect connectedEffect = ConnectedEffects[i];
+                if (connectedEffect != invoker)
                 {
-                    onnectedEffect.SwitchToRedUpdate(depth + 1, depthMax, this);
+                    connectedEffect.SwitchToRedUpdate(depth + 1, depthMax, this);
                 }
             }
         }

@@ -43,8 +43,8 @@ public class NewPerspectiveAchievement : Achievement
                 // Example: floor hit at y 2.0 with maxLayingHeight 1 gives a limit of 3.0, so a
                 // head at 3.1 interrupts.
                 currentFloorAdjustedHeight = hit.point.y + maxLayingHeight;
-                Transform height = VrTrackingSystem.Avatar.Head;
-                if (height.position.y > currentFloorAdjustedHeight)
+                Transform head = VrTrackingSystem.Avatar.Head;
+                if (head.position.y > currentFloorAdjustedHeight)
                 {
                     InteruptRecord();
                 }

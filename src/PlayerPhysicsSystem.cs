@@ -15,10 +15,9 @@ public class PlayerPhysicsSystem : PlayerSystem<PlayerPhysicsSystem>
     [Range(0.1f, 10f)]public float vectorSmoothSpeed = 1f;
 
     /// <summary>
-    /// Despite the name this is a plain scale factor of 100 on the frame time in the smoothing
-    /// blend.
+    /// A plain scale factor of 100 on the frame time in the smoothing blend.
     /// </summary>
-    private const float MiliToSeconds = 100f;
+    private const float SmoothingRateScale = 100f;
 
     public override void OnPlayerRegister()
     {
@@ -54,19 +53,19 @@ public class PlayerPhysicsSystem : PlayerSystem<PlayerPhysicsSystem>
         rightControllerPhysics.currentVelocity = CalculateLinearVelocity(rightControllerPhysics);
         // Blend factor example: 0.011 s frame, smooth speed 1, scale 100 gives t = 1.1, which Lerp
         // clamps to 1, so the newest value is used unchanged.
-        playerAvatar.RightController.CurrentController.physics.velocity = Vector3.Lerp(rightControllerPhysics.lastVelocity, rightControllerPhysics.currentVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * MiliToSeconds);
+        playerAvatar.RightController.CurrentController.physics.velocity = Vector3.Lerp(rightControllerPhysics.lastVelocity, rightControllerPhysics.currentVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * SmoothingRateScale);
 
         rightControllerPhysics.lastAngularVelocity = rightControllerPhysics.currentAngularVelocity;
         rightControllerPhysics.currentAngularVelocity = CalculateAngularVelocity(rightControllerPhysics);
-        playerAvatar.RightController.CurrentController.physics.angularVelocity = Vector3.Lerp(rightControllerPhysics.lastAngularVelocity, rightControllerPhysics.currentAngularVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * MiliToSeconds);
+        playerAvatar.RightController.CurrentController.physics.angularVelocity = Vector3.Lerp(rightControllerPhysics.lastAngularVelocity, rightControllerPhysics.currentAngularVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * SmoothingRateScale);
 
         leftControllerPhysics.lastVelocity = leftControllerPhysics.currentVelocity;
         leftControllerPhysics.currentVelocity = CalculateLinearVelocity(leftControllerPhysics);
-        playerAvatar.LeftController.CurrentController.physics.velocity = Vector3.Lerp(leftControllerPhysics.lastVelocity, leftControllerPhysics.currentVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * MiliToSeconds);
+        playerAvatar.LeftController.CurrentController.physics.velocity = Vector3.Lerp(leftControllerPhysics.lastVelocity, leftControllerPhysics.currentVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * SmoothingRateScale);
 
         leftControllerPhysics.lastAngularVelocity = leftControllerPhysics.currentAngularVelocity;
         leftControllerPhysics.currentAngularVelocity = CalculateAngularVelocity(leftControllerPhysics);
-        playerAvatar.LeftController.CurrentController.physics.angularVelocity = Vector3.Lerp(leftControllerPhysics.lastAngularVelocity, leftControllerPhysics.currentAngularVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * MiliToSeconds);
+        playerAvatar.LeftController.CurrentController.physics.angularVelocity = Vector3.Lerp(leftControllerPhysics.lastAngularVelocity, leftControllerPhysics.currentAngularVelocity, Time.unscaledDeltaTime * vectorSmoothSpeed * SmoothingRateScale);
     }
 
     /// <summary>

@@ -179,9 +179,9 @@ public class PoolerScript : MonoBehaviour
 
 			if (result != null)
 			{
-				var pool = result.GetComponent<PoolableObject>();
-				PoolExit(pool);
-				GameObjects.Add(pool);
+				var poolable = result.GetComponent<PoolableObject>();
+				PoolExit(poolable);
+				GameObjects.Add(poolable);
 				// The handed-out object stays parented under the pool folder.
 				result.transform.parent = Folder;
 			}

@@ -15,7 +15,7 @@ public class RippleSwitcher : MonoBehaviour
 	public GameObject rippleCenter;
 	
 	private GameObject rippleSound;
-	private AudioSource rippleClip;
+	private AudioSource rippleSource;
 	
 	void Start()
 	{
@@ -27,9 +27,9 @@ public class RippleSwitcher : MonoBehaviour
 			// nothing otherwise.
 			rippleSound = AudioManager.AudioClipsGameObjects["Sounds/ripple_sound"];
 			GameObject go = Instantiate(rippleSound) as GameObject;		
-			rippleClip = go.GetComponent<AudioSource>();
-			rippleClip.loop = true;		
-			rippleClip.Play();
+			rippleSource = go.GetComponent<AudioSource>();
+			rippleSource.loop = true;		
+			rippleSource.Play();
 			setAudio(fogOverrider.overrideVertexRippleEpicentrumValue);
 		}
 	}
@@ -64,7 +64,7 @@ public class RippleSwitcher : MonoBehaviour
 	
 	public void setAudio(Vector3 position)
 	{
-		if(rippleClip != null)
+		if(rippleSource != null)
 		{
 			float volume = 0;
 			// Full volume at the centre, fading in a straight line to silence at 0.2 units, e.g.
@@ -72,8 +72,8 @@ public class RippleSwitcher : MonoBehaviour
 			float dist = Mathf.Clamp(Vector3.Distance(position, rippleCenter.transform.position),0,0.2f);
 			dist = dist *5;
 			volume = Mathf.Lerp(1,0,dist);
-			rippleClip.transform.position = position;
-			rippleClip.volume = volume;
+			rippleSource.transform.position = position;
+			rippleSource.volume = volume;
 			Debug.Log("volume: "+volume);
 		}
 	}

@@ -258,12 +258,12 @@ public class SimpleAIAnimationController : MonoBehaviour
 	}
 	private void AddBulletImpact()
 	{
-		var cperams = (GetComponent<SimpleAIBulletAbsorber> ().bulletImpactInfo);
-		if(cperams == null) return;
+		var impactInfo = (GetComponent<SimpleAIBulletAbsorber> ().bulletImpactInfo);
+		if(impactInfo == null) return;
 		// The direction of the hit is scaled by punchingPower × 2000. For example, a power of 0.5
 		// gives an impulse of 1000.
-		Vector3 kickPower = cperams.relativeVelocity.normalized* cperams.punchingPower*2000f;
-		cperams.ragdollSource.target.GetComponent<Rigidbody>().AddForceAtPosition (kickPower, cperams.kickPoint, ForceMode.Impulse);
+		Vector3 kickPower = impactInfo.relativeVelocity.normalized* impactInfo.punchingPower*2000f;
+		impactInfo.ragdollSource.target.GetComponent<Rigidbody>().AddForceAtPosition (kickPower, impactInfo.kickPoint, ForceMode.Impulse);
 		Debug.Log("kickpower: "+kickPower.magnitude);
 		GetComponent<SimpleAIBulletAbsorber> ().bulletImpactInfo = null;
 	}
@@ -271,11 +271,11 @@ public class SimpleAIAnimationController : MonoBehaviour
 	{
 		animator.SetIKPositionWeight(AvatarIKGoal.RightHand, 0f);
 		animator.SetIKRotationWeight(AvatarIKGoal.RightHand, 0f);
-		var cperams = (GetComponent<SimpleAIBulletAbsorber> ().stunImpactInfo );
-		if(cperams == null) return;
+		var impactInfo = (GetComponent<SimpleAIBulletAbsorber> ().stunImpactInfo );
+		if(impactInfo == null) return;
 		// Unlike a bullet, this keeps the speed. For example, a speed of 10 with power 1 gives 40.
-		Vector3 kickPower = cperams.relativeVelocity*cperams.punchingPower*4f;
-		cperams.ragdollSource.target.GetComponent<Rigidbody>().AddForceAtPosition (kickPower, cperams.kickPoint, ForceMode.Impulse);
+		Vector3 kickPower = impactInfo.relativeVelocity*impactInfo.punchingPower*4f;
+		impactInfo.ragdollSource.target.GetComponent<Rigidbody>().AddForceAtPosition (kickPower, impactInfo.kickPoint, ForceMode.Impulse);
 		GetComponent<SimpleAIBulletAbsorber> ().stunImpactInfo = null;
 
 	}

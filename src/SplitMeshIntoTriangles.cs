@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SplitMeshIntoTriangles : MonoBehaviour
 {
-    private bool zxc;
+    private bool hasSplit;
 
     private void SplitMesh()
     {
@@ -36,10 +36,10 @@ public class SplitMeshIntoTriangles : MonoBehaviour
                 {
                     // Indexes the shared source arrays, so the mesh must have normals and UVs as
                     // long as its vertices.
-                    int trClampedTemp = subMeshTriangles[i + trTemp];
-                    newVertices[trTemp] = meshVertices[trClampedTemp];
-                    newUv[trTemp] = meshUv[trClampedTemp];
-                    newNormals[trTemp] = meshNormals[trClampedTemp];
+                    int vertexIndex = subMeshTriangles[i + trTemp];
+                    newVertices[trTemp] = meshVertices[vertexIndex];
+                    newUv[trTemp] = meshUv[vertexIndex];
+                    newNormals[trTemp] = meshNormals[vertexIndex];
                 }
                 // Utworzenie nowego trójkąta
                 Mesh newMesh = new Mesh();
@@ -85,11 +85,11 @@ public class SplitMeshIntoTriangles : MonoBehaviour
 
     void Update ()
     {
-        if(!zxc && Input.GetKey(KeyCode.T))
+        if(!hasSplit && Input.GetKey(KeyCode.T))
         {
             SplitMesh();
             // The flag stops a held T key from splitting again before Destroy takes effect.
-            zxc = true;
+            hasSplit = true;
         }
 	}
 }

@@ -6,12 +6,12 @@ public class TutorialColorController : MonoBehaviour
     // Use this for initialization
     private void Start()
     {
-        Renderer[] meshes = gameObject.GetComponentsInChildren<Renderer>();
-        foreach (Renderer mesh in meshes)
+        Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
+        foreach (Renderer renderer in renderers)
         {
             // Renderer.material creates a copy per renderer, so the shared material stays
             // untinted.
-            Material material = mesh.material;
+            Material material = renderer.material;
   
             material.SetColor("_Color", color);
         }

@@ -60,10 +60,10 @@ public class VREnemyWeaponGrabProxy : Pickup
                 }
                 else if (weaponPrefabCollider is BoxCollider)
                 {
-                    BoxCollider boxCollider = weaponPrefabCollider as BoxCollider;
-                    BoxCollider prefabCollider = go.AddComponent<BoxCollider>();
-                    prefabCollider.center = boxCollider.center;
-                    prefabCollider.size = boxCollider.size;
+                    BoxCollider prefabBoxCollider = weaponPrefabCollider as BoxCollider;
+                    BoxCollider newCollider = go.AddComponent<BoxCollider>();
+                    newCollider.center = prefabBoxCollider.center;
+                    newCollider.size = prefabBoxCollider.size;
                 }
 
                 // Init only runs with a pickup prefab, so a weapon without one gets a bare proxy

@@ -120,10 +120,10 @@ public class VRPunch : MonoBehaviour
 		{
 			// Only hits without a body part are checked for a ThrowableItem, and just the last of
 			// these is kept.
-			var throwableItemPart = hits[i].collider.GetComponent<EvneTiaBodyPart>();
+			var bodyPart = hits[i].collider.GetComponent<EvneTiaBodyPart>();
 
-			if (throwableItemPart)
-				objects.Add(throwableItemPart);
+			if (bodyPart)
+				objects.Add(bodyPart);
 			else
 				throwableItem = hits[i].collider.GetComponent<ThrowableItem>();
 		}

@@ -98,10 +98,10 @@ public class VrGame : MonoBehaviour
         {
             if (systemPrefabs[i].includeInGame)
             {
-                var go = Instantiate(systemPrefabs[i].prefab);
-                go.name = systemPrefabs[i].name;
-                go.transform.SetParent(this.transform);
-                go.OnGameInitialize(playerAvatarInstance, platformSettings);
+                var systemInstance = Instantiate(systemPrefabs[i].prefab);
+                systemInstance.name = systemPrefabs[i].name;
+                systemInstance.transform.SetParent(this.transform);
+                systemInstance.OnGameInitialize(playerAvatarInstance, platformSettings);
             }
         }
 

@@ -197,16 +197,16 @@ public class VrPickingSystem : PlayerSystem<VrPickingSystem>
         Transform headTransform = VrTrackingSystem.Avatar.Head;
         for (int i = 0; i < pickups.Count; i++)
         {
-            float distanceToCameraToBoobaPickable = Vector3.Distance(pickups[i].transform.position + pickups[i].pickupCenter, headTransform.position);
+            float distanceToCameraToPickup = Vector3.Distance(pickups[i].transform.position + pickups[i].pickupCenter, headTransform.position);
 
-            if (distanceToCameraToBoobaPickable < headTresholdDistance && !pickups[i].IsPickedUp)
+            if (distanceToCameraToPickup < headTresholdDistance && !pickups[i].IsPickedUp)
             {
-                float distanceToBoobaPickable = Vector3.Distance(pickups[i].transform.position + pickups[i].pickupCenter, handController.CurrentController.transform.position);
-                if (distanceToBoobaPickable < closePickDistance && pickups[i].isActiveAndEnabled)
+                float distanceToPickup = Vector3.Distance(pickups[i].transform.position + pickups[i].pickupCenter, handController.CurrentController.transform.position);
+                if (distanceToPickup < closePickDistance && pickups[i].isActiveAndEnabled)
                 {
-                    if (distanceToBoobaPickable < smallestDistance)
+                    if (distanceToPickup < smallestDistance)
                     {
-                        smallestDistance = distanceToBoobaPickable;
+                        smallestDistance = distanceToPickup;
                         closestPickup = pickups[i];
                     }
                 }

@@ -118,9 +118,9 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
 
         if (VrTrackingSystem.Instance.isInitialized)
         {
-            TouchController controllerTransform = (controller == Controller.LeftController ? VrTrackingSystem.Instance.playerAvatar.LeftController.CurrentController : VrTrackingSystem.Instance.playerAvatar.RightController.CurrentController);
-            var controllerTransfomData = controllerTransform.transform;
-            var updateVelocity = (controllerTransform.physics.velocity);
+            TouchController touchController = (controller == Controller.LeftController ? VrTrackingSystem.Instance.playerAvatar.LeftController.CurrentController : VrTrackingSystem.Instance.playerAvatar.RightController.CurrentController);
+            var controllerTransform = touchController.transform;
+            var updateVelocity = (touchController.physics.velocity);
             // Smart aim runs only when enemies exist and the aim mode is at or beyond direct aim
             // in enum order.
             if (EvneTiaManager.CURRENT != null && EvneTiaManager.CURRENT.controllers.Count > 0 && VrTrackingSystem.Instance.aimMode >= AimMode.OnlyDirectSmartAim)
@@ -138,14 +138,14 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
                 for (int i = 0; i < EvneTiaManager.CURRENT.controllers.Count; i++)
                 {
                     EvneTiaController targetInfo = EvneTiaManager.CURRENT.controllers[i];
-                    currentDistance = Vector3.Distance(targetInfo.transform.position + heightAdjustmentVector, controllerTransfomData.position);
+                    currentDistance = Vector3.Distance(targetInfo.transform.position + heightAdjustmentVector, controllerTransform.position);
                     // Distance is measured to a point raised to target height; both bounds are
                     // exclusive.
                     if (currentDistance > VrTrackingSystem.Instance.smartAimMinDistance && currentDistance < smartAimMaxDistance)
                     {
                         if (aimMode == AimMode.OnlyDirectSmartAim || aimMode == AimMode.FullSmartAim)
                         {
-                            relativeDirectAimvector = targetInfo.transform.position + heightAdjustmentVector - controllerTransfomData.position;
+                            relativeDirectAimvector = targetInfo.transform.position + heightAdjustmentVector - controllerTransform.position;
                             // The angle is taken against the tracked hand velocity.
                             float angleDiffDirAim = Vector3.Angle(relativeDirectAimvector, updateVelocity);
                             if (angleDiffDirAim < leastDifferenceAngleFromDirectAimed)
@@ -161,7 +161,7 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
                         if (aimMode == AimMode.OnlyPredictiveSmartAim || aimMode == AimMode.FullSmartAim)
                         {
                             predictionTargetPoint = targetInfo.transform.forward * VrTrackingSystem.Instance.predictionAimDistancePoint;
-                            var relativePredictionAimvector = predictionTargetPoint - controllerTransfomData.position + targetInfo.transform.position + heightAdjustmentVector;
+                            var relativePredictionAimvector = predictionTargetPoint - controllerTransform.position + targetInfo.transform.position + heightAdjustmentVector;
                             var angleDiffPredAim = Vector3.Angle(relativePredictionAimvector, updateVelocity);
                             // Angles of 90 or more count as 180, so aiming away never
                             // matches.
@@ -193,11 +193,11 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
                     {
                         if (focusedTargetInDirectAim != null)
                         {
-                            currentDistance = Vector3.Distance(focusedTargetInDirectAim.transform.position + heightAdjustmentVector, controllerTransfomData.position);
+                            currentDistance = Vector3.Distance(focusedTargetInDirectAim.transform.position + heightAdjustmentVector, controllerTransform.position);
                             // Extra lift rises with distance: 2 m with a 4 m maximum adds Lerp(0,
                             // 0.3, 0.5) = 0.15.
                             heightAdjustmentVector += new Vector3(0, Mathf.Lerp(0.00f, 0.3f, currentDistance / smartAimMaxDistance));
-                            Vector3 newVelocityVector = focusedTargetInDirectAim.transform.position + heightAdjustmentVector - controllerTransfomData.position;
+                            Vector3 newVelocityVector = focusedTargetInDirectAim.transform.position + heightAdjustmentVector - controllerTransform.position;
                             // Only direction changes; speed stays that of the tracked hand.
                             newVelocityVector = newVelocityVector.normalized * updateVelocity.magnitude;
                             // A ratio of 0.9 moves the vector 90% of the way to the aimed one.
@@ -211,12 +211,12 @@ public class VrTrackingSystem : PlayerSystem<VrTrackingSystem>
                     {
                         if (focusedTargetInPredictionAim != null)
                         {
-                            currentDistance = Vector3.Distance(focusedTargetInPredictionAim.transform.position + heightAdjustmentVector, controllerTransfomData.position);
+                            currentDistance = Vector3.Distance(focusedTargetInPredictionAim.transform.position + heightAdjustmentVector, controllerTransform.position);
                             heightAdjustmentVector += new Vector3(0, Mathf.Lerp(0.00f, 0.3f, currentDistance / smartAimMaxDistance));
                             // Aims at a point ahead of the enemy along its facing direction, at
                             // the raised height.
                             predictionTargetPoint = focusedTargetInPredictionAim.transform.position + heightAdjustmentVector + focusedTargetInPredictionAim.transform.forward * VrTrackingSystem.Instance.predictionAimDistancePoint;
-                            Vector3 newVelocityVector = (predictionTargetPoint - controllerTransfomData.position).normalized * updateVelocity.magnitude;
+                            Vector3 newVelocityVector = (predictionTargetPoint - controllerTransform.position).normalized * updateVelocity.magnitude;
                             updateVelocity = Vector3.Lerp(updateVelocity, newVelocityVector, VrTrackingSystem.Instance.aimVectorAdjustmentRatio);
                         }
                     }

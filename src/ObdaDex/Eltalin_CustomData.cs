@@ -55,7 +55,7 @@ namespace ObdaDex
 
         public void SetCount(int aCount)
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -65,7 +65,7 @@ namespace ObdaDex
 
         public void IncrementCount()
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -75,7 +75,7 @@ namespace ObdaDex
 
         public void SetValue(double aValue)
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -85,7 +85,7 @@ namespace ObdaDex
 
         public void IncrementValue(double aIncrementValue)
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -95,7 +95,7 @@ namespace ObdaDex
 
         public void SetDuration(double aDuration)
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -105,7 +105,7 @@ namespace ObdaDex
 
         public void IncrementDuration(double aIncrementDuration)
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -115,7 +115,7 @@ namespace ObdaDex
 
         public void StartDurationTimer()
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -130,7 +130,7 @@ namespace ObdaDex
 
         public void StopDurationTimer()
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -145,7 +145,7 @@ namespace ObdaDex
 
         public void Done()
         {
-            if (EnsureIsNotDone())
+            if (IsAlreadyDone())
             {
                 return;
             }
@@ -170,10 +170,9 @@ namespace ObdaDex
         }
 
         /// <summary>
-        /// Returns true when the caller must stop; the name reads the other way, so callers return
-        /// on true.
+        /// Logs a warning and returns true once Done has been called, so callers return on true.
         /// </summary>
-        private bool EnsureIsNotDone()
+        private bool IsAlreadyDone()
         {
 
             if (_isDone)

@@ -191,14 +191,14 @@ namespace ObdaDex.Misc
             if (isQuittingFromEditor)
             {
                 //quitting - To avoid Unity freezing when quitting from Editor, we wait 3.5 seconds before continue
-                bool hasHas = false;
+                bool uploadDone = false;
                 // Blocks the main thread in 100 ms steps, since frames no longer advance during an
                 // editor quit; 3.5 s gives 35 polls at most.
                 for (int i = 0; i < _timeoutWhenQuitting * 10; i++)
                 {
                     if (www.isDone)
                     {
-                        hasHas = true;
+                        uploadDone = true;
                         break;
                     }
                     else
@@ -208,7 +208,7 @@ namespace ObdaDex.Misc
                 }
                 // On timeout the request is left unanswered, but the counter is still decremented
                 // so teardown can go on.
-                if (!hasHas)
+                if (!uploadDone)
                 {
                     _numberOfResponsesWaitingFor--;
                     Eltalin_Logger.LogToConsole("Timeout. Couldn't sent data in time before force quit (Editor only)");

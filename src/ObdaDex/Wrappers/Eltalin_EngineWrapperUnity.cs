@@ -42,23 +42,21 @@ namespace ObdaDex.Wrappers
             // 32 samples per channel; with samples in -1..1, the sum of their absolute values
             // falls in 0..32, which is the normalization range used below.
             int length = 32;
-            float[] r = new float[length];
-            AudioListener.GetOutputData(r, 0);
-            float[] l = new float[length];
-            AudioListener.GetOutputData(l, 1);
+            float[] leftSamples = new float[length];
+            AudioListener.GetOutputData(leftSamples, 0);
+            float[] rightSamples = new float[length];
+            AudioListener.GetOutputData(rightSamples, 1);
             
-            float RR = 0;
-            float LL = 0;
-            for (int i = 0; i < r.Length; i++)
+            float rightSum = 0;
+            float leftSum = 0;
+            for (int i = 0; i < leftSamples.Length; i++)
             {
-                // RR is summed from buffer l, read from channel 1, and LL from buffer r, read from
-                // channel 0.
-                RR += Mathf.Abs(l[i]);
-                LL += Mathf.Abs(r[i]);
+                rightSum += Mathf.Abs(rightSamples[i]);
+                leftSum += Mathf.Abs(leftSamples[i]);
             }
 
-            LeftChannel = NormalizeAudioLevel(LL, 0, r.Length);
-            RightChannel = NormalizeAudioLevel(RR, 0, l.Length);
+            LeftChannel = NormalizeAudioLevel(leftSum, 0, leftSamples.Length);
+            RightChannel = NormalizeAudioLevel(rightSum, 0, rightSamples.Length);
         }
     }
 }

@@ -65,10 +65,10 @@ namespace ObdaDex.Wrappers
             }
 
             //RIGHT HAND
-            hasLeftHand = OVRPlugin.GetNodePresent(OVRPlugin.Node.HandRight);
+            bool hasRightHand = OVRPlugin.GetNodePresent(OVRPlugin.Node.HandRight);
             // The right Touch controller has no menu button, so index 3 is raised only for the
             // left hand.
-            if (hasLeftHand)
+            if (hasRightHand)
             {
                 //Track all buttons and triggers
                 bool RTrigger = OVRInput.GetDown(OVRInput.Button.PrimaryIndexTrigger, OVRInput.Controller.RTouch);
