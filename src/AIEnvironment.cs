@@ -554,6 +554,6 @@ public class AIEnvironment : MonoBehaviourSingleton<AIEnvironment>
     /// </summary>
     public int GetPathCalculationsLimit()
     {
-        return (int)(MaximumPathCalculationsPerFrame / _ais.Count);
+        return MaximumPathCalculationsPerFrame / _ais.Count;
     }
 }

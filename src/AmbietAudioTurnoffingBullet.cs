@@ -28,7 +28,7 @@ public class AmbietAudioTurnoffingBullet : MonoBehaviour
 
         ambient3 = GameObject.Find("audio: R_Atm_weird_wind").GetComponent<AudioSource>();
 
-        ((MonoBehaviour)ambient.gameObject.GetComponent<atmSoundFader>()).enabled = false;
+        ambient.gameObject.GetComponent<atmSoundFader>().enabled = false;
 
         foreach (Bullet b in FindObjectsOfType<Bullet>())
         {
@@ -42,7 +42,7 @@ public class AmbietAudioTurnoffingBullet : MonoBehaviour
         AudioSource a = bullet.gameObject.GetComponent<AudioSource>();
         a.Stop();
 
-        a.clip = (UnityEngine.AudioClip)AudioManager.AudioClips["Sounds/Source/R_Bullet_evil_2"];
+        a.clip = AudioManager.AudioClips["Sounds/Source/R_Bullet_evil_2"];
         a.time = 0;
         a.Play();
         started = true;

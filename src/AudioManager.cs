@@ -878,7 +878,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 	}
 
 	GameObject CreateAudioSourceGameObject(GameObject prefab) {
-		var go = (GameObject)Instantiate(prefab);
+		var go = Instantiate(prefab);
 		go.name = "audio: " + prefab.name;
 		return go;
 	}

@@ -152,7 +152,7 @@ public class BreakGlass : MonoBehaviour
 		}
 		if (!isAlreadyBroken)
 		{
-			if ((bool)GetComponent<NavMeshObstacle>())
+			if (GetComponent<NavMeshObstacle>())
 			{
 				UnityEngine.Object.Destroy(base.GetComponent<NavMeshObstacle>());
 			}
@@ -357,7 +357,7 @@ public class BreakGlass : MonoBehaviour
 			size[GetSmallestDimension(boxCollider)] *= UnityEngine.Random.Range(4f, 8f);
 			boxCollider.size = size;
 		}
-		if ((bool)shardMaterial)
+		if (shardMaterial)
 		{
 			component.material = shardMaterial;
 		}

@@ -108,14 +108,14 @@ public class Explosive : MonoBehaviour {
             // next frame.
             state = ExplosiveState.Exploding;
 
-            blastwaveInstance = (GameObject)Instantiate(blastwavePrefab, this.transform.position, this.transform.rotation);
+            blastwaveInstance = Instantiate(blastwavePrefab, this.transform.position, this.transform.rotation);
             // making sure the rigidbody can't schmove
             this.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePosition;
             
             AudioManager.Instance.PlayClip(explosionSound, null, 1f, AudioManager.Instance.mixerSfxEnvironment, 128, false, false, true, true);
             if (particlesPrefab != null)
             {
-                GameObject particles = (GameObject)Instantiate(particlesPrefab, this.transform.position, this.transform.rotation);
+                GameObject particles = Instantiate(particlesPrefab, this.transform.position, this.transform.rotation);
                 if (particles != null)
                 {
                     particles.transform.parent = Folders.Particles;

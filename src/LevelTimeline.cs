@@ -1997,7 +1997,7 @@ public class LevelTimeline : MonoBehaviour
             GameObject go = GameObject.Find("audio: LevelLoadingSound");
             if (go != null)
             {
-                AudioSource floppyLoadingSound = (AudioSource)go.GetComponent<AudioSource>();
+                AudioSource floppyLoadingSound = go.GetComponent<AudioSource>();
                 Debug.Log("FloppyLoadingSound = " + floppyLoadingSound.name);
                 if (floppyLoadingSound != null)
                 {

@@ -469,7 +469,7 @@ public class MindControlWord
             // canvas face the viewer instead of showing its back.
             group.transform.LookAt(VrTrackingSystem.Avatar.Head.position, VrTrackingSystem.Avatar.Head.position + new Vector3(0, 100, 0) - point);
             group.transform.Rotate(group.transform.up, 180);
-            GlobalVRShaderValueControl.Instance.GlobalVRSciemPunchViewDir = (Vector4)vecDiff;
+            GlobalVRShaderValueControl.Instance.GlobalVRSciemPunchViewDir = vecDiff;
         }
         else
         {
@@ -535,7 +535,7 @@ public class MindControlWord
     {
         if (!this.pointAndNormalSet)
         {
-            Debug.LogWarning((object)"Ustawiłeś tryb na World, ale nie podałeś punktu i kierunku. Będziesz się dziwił, że się pojawia w dziwnym miejscu");
+            Debug.LogWarning("Ustawiłeś tryb na World, ale nie podałeś punktu i kierunku. Będziesz się dziwił, że się pojawia w dziwnym miejscu");
         }
 
         for (int j = 0; j < 1; j++)
@@ -619,7 +619,7 @@ public class MindControlWord
     {
         RaycastHit raycast = new RaycastHit();
 
-        Physics.Raycast(VrTrackingSystem.Avatar.Head.position, VrTrackingSystem.Avatar.Head.forward, out raycast, 10f, (int)MonoBehaviourSingleton<MindController>.Instance.raycastMask, QueryTriggerInteraction.Ignore);
+        Physics.Raycast(VrTrackingSystem.Avatar.Head.position, VrTrackingSystem.Avatar.Head.forward, out raycast, 10f, MonoBehaviourSingleton<MindController>.Instance.raycastMask, QueryTriggerInteraction.Ignore);
 
         point = VrTrackingSystem.Avatar.Head.position + VrTrackingSystem.Avatar.Head.forward * 10;
         normal = -VrTrackingSystem.Avatar.Head.forward;
@@ -648,7 +648,7 @@ public class MindControlWord
 
         Vector3 vec = UnityEngine.Random.onUnitSphere;
 
-        Physics.Raycast(VrTrackingSystem.Avatar.Head.position, vec, out raycast, 10f, (int)MonoBehaviourSingleton<MindController>.Instance.raycastMask, QueryTriggerInteraction.Ignore);
+        Physics.Raycast(VrTrackingSystem.Avatar.Head.position, vec, out raycast, 10f, MonoBehaviourSingleton<MindController>.Instance.raycastMask, QueryTriggerInteraction.Ignore);
 
         point = VrTrackingSystem.Avatar.Head.position + vec * 10;
         normal = -vec;

@@ -258,7 +258,7 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 		}
 		for (int i = 0; i < aiList.Count; i++)
 		{
-			if (deathWaveController.currEnemyTarget != null && deathWaveController.currEnemyTarget.GetInstanceID() == ((UnityEngine.Object)aiList[i]).GetInstanceID())
+			if (deathWaveController.currEnemyTarget != null && deathWaveController.currEnemyTarget.GetInstanceID() == aiList[i].GetInstanceID())
 			{
 				EvneTiaBody componentInChildren = aiList[i].GetComponentInChildren<EvneTiaBody>();
 				componentInChildren.AvailableHotswitchEffectFadeIn();
@@ -531,7 +531,7 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 		{
 			if (middleMdwSource == null)
 			{
-				middleMdwSource = MonoBehaviourSingleton<AudioManager>.Instance.PlayClip("MindWaveMiddle", VrTrackingSystem.Avatar.Head.position, 0f, (AudioMixerGroup)null, 128, false, true, true, true);
+				middleMdwSource = MonoBehaviourSingleton<AudioManager>.Instance.PlayClip("MindWaveMiddle", VrTrackingSystem.Avatar.Head.position, 0f, null, 128, false, true, true, true);
 			}
 
 
@@ -551,7 +551,7 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 				middleMdwSource.DOFade(0f, middleSoundFadeTime).OnComplete(FadeCompleteCallback);
 				// The position is read from the first controller's target before it is nulled
 				// below, so this call must stay above the reset.
-				endMdwSource = MonoBehaviourSingleton<AudioManager>.Instance.PlayClip("MindWaveEnd", deathWaveControllerFirst.currEnemyTarget.transform.position, 1f, (AudioMixerGroup)null, 128, false, false, true, true);
+				endMdwSource = MonoBehaviourSingleton<AudioManager>.Instance.PlayClip("MindWaveEnd", deathWaveControllerFirst.currEnemyTarget.transform.position, 1f, null, 128, false, false, true, true);
 
 				deathWaveController.currEnemyTarget = null;
 				deathWaveController.deathWaveActivated = false;

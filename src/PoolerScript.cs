@@ -110,7 +110,7 @@ public class PoolerScript : MonoBehaviour
 					// kept.
 					for (int i = 0; i < Capacity; i++)
 					{
-						var go		= (GameObject)MonoBehaviour.Instantiate (Prefab);
+						var go		= MonoBehaviour.Instantiate (Prefab);
 						var obj 	= go.GetComponent<PoolableObject>();
 						// Awake is called by hand so the component is set up before OnPoolEnter
 						// runs on it.
@@ -166,7 +166,7 @@ public class PoolerScript : MonoBehaviour
 				if (GameObjects.Count < MaxCapacity || MaxCapacity == 0)
 				{
 					// The new instance is added to the list below, so the pool grows by one.
-					result = (GameObject)MonoBehaviour.Instantiate(Prefab);
+					result = MonoBehaviour.Instantiate(Prefab);
 				}
 				else
 				{

@@ -235,7 +235,7 @@ public class Weapon : MonoBehaviour
     {
         // Returns a fresh instance on each call; the caller owns it and is responsible for
         // cleaning it up.
-        return throwawayModel == null ? null : (Pickup)Instantiate(throwawayModel);
+        return throwawayModel == null ? null : Instantiate(throwawayModel);
     }
 
     public virtual void Attack(Ray ray, LayerMask mask)

@@ -125,7 +125,7 @@ public class WeaponSocket : MonoBehaviour
         {
             // Once the weight reaches zero or below, it is clamped, cleanup runs once, and
             // OnDeactiveIK fires.
-            float newIKWeightValue = (float)(this.IKWeight - Time.deltaTime * dropWeaponIKWeightBlendSpeed);
+            float newIKWeightValue = this.IKWeight - Time.deltaTime * dropWeaponIKWeightBlendSpeed;
 
             if (newIKWeightValue <= 0f)
             {

@@ -152,27 +152,27 @@ public class LevelFlowControl : MonoBehaviour
 
         {
             case 1:
-				thisClip =  (AudioClip)AudioManager.AudioClips["DISCONNECTING_1"];
+				thisClip =  AudioManager.AudioClips["DISCONNECTING_1"];
                 break;
 
             case 2:
-				thisClip =  (AudioClip)AudioManager.AudioClips["DISCONNECTING_2"];
+				thisClip =  AudioManager.AudioClips["DISCONNECTING_2"];
                 break;
 
             case 3:
-				thisClip =  (AudioClip)AudioManager.AudioClips["DISCONNECTING_SHORT"];
+				thisClip =  AudioManager.AudioClips["DISCONNECTING_SHORT"];
                 break;
 
             case 4:
-				thisClip =  (AudioClip)AudioManager.AudioClips["DISCONNECTING_4"];
+				thisClip =  AudioManager.AudioClips["DISCONNECTING_4"];
                 break;
 
             case 5:
-				thisClip =  (AudioClip)AudioManager.AudioClips["DISCONNECTING_HACKER"];
+				thisClip =  AudioManager.AudioClips["DISCONNECTING_HACKER"];
                 break;
 
             default:
-				thisClip =  (AudioClip)AudioManager.AudioClips["DISCONNECTING_1"];
+				thisClip =  AudioManager.AudioClips["DISCONNECTING_1"];
                 break;
         }
 
