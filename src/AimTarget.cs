@@ -52,7 +52,6 @@ public class AimTarget : EvneTiaTarget
     {
         var tpos = (TargetPosition - Pivot.position).normalized;
         var aimPos = (transform.position - Pivot.position).normalized;
-        var angleBetweenAimAndTarget = Vector3.Angle(tpos, aimPos);
-        return angleBetweenAimAndTarget;
+        return Vector3.Angle(tpos, aimPos);
     }
 }

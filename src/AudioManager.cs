@@ -479,8 +479,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		{
 			// Converts the default dB back to 0..1, e.g. a -20 dB default returns 0.75. If no
 			// entry matched, currentDefVolume stays 0 and this returns 1.
-			float convertedVolume = (80+currentDefVolume)/80f;
-			return convertedVolume; 
+			return (80+currentDefVolume)/80f;
 		}
 		return volume;
 	}

@@ -140,8 +140,7 @@ public class BreakGlass : MonoBehaviour
 		// disabled; the array must not be null.
 		for (int i = 0; i < shatterEventReceiverList.Length; i++)
 		{
-			GlassShatterEventReceiver glassShatterEventReceiver = shatterEventReceiverList[i];
-			glassShatterEventReceiver.receiveGlassShatterEvent();
+			shatterEventReceiverList[i].receiveGlassShatterEvent();
 		}
 		// The intact pane is hidden before the checks, so with shattering turned off the glass
 		// simply disappears.
@@ -363,8 +362,7 @@ public class BreakGlass : MonoBehaviour
 		}
 		if (t.gameObject.GetComponent<AnimHDRPhase>() == null)
 		{
-			AnimHDRPhase animHDRPhase = AnimHDRPhase.AddAnimHDRPhaseComponent(t.gameObject, 0f, 5.5f, 1f, null);
-			animHDRPhase.DestroyOnAnimEnd = true;
+			AnimHDRPhase.AddAnimHDRPhaseComponent(t.gameObject, 0f, 5.5f, 1f, null).DestroyOnAnimEnd = true;
 		}
 	}
 

@@ -200,8 +200,7 @@ public class BreakGlassAfter : MonoBehaviour
 	private Vector3 GetNearestPointOnAPlane(Plane plane, Vector3 point)
 	{
 		float distanceToPoint = plane.GetDistanceToPoint(point);
-		Vector3 result = point - plane.normal * distanceToPoint;
-		return result;
+		return point - plane.normal * distanceToPoint;
 	}
 
 	private void PlaneBasedScatter()

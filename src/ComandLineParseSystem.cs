@@ -5,8 +5,7 @@ public class ComandLineParseSystem : GameSystem
 	void Awake()
 	{
 		// GetCommandLineArgs includes the executable path first; it never matches "-demo".
-		string[] commandLines = Environment.GetCommandLineArgs();
-		CheckIfDemoModeEnabled(commandLines);
+		CheckIfDemoModeEnabled(Environment.GetCommandLineArgs());
 	}
 
 	static bool CheckIfDemoModeEnabled(string[] args)
@@ -26,7 +25,6 @@ public class ComandLineParseSystem : GameSystem
 
 	public static void ParseCommandLines()
 	{
-		string[] commandLines = Environment.GetCommandLineArgs();
-		CheckIfDemoModeEnabled(commandLines);
+		CheckIfDemoModeEnabled(Environment.GetCommandLineArgs());
 	}
 }

@@ -20,8 +20,7 @@ public class DelayedBulletSlice : MonoBehaviour {
             this.gameObject.GetComponent<Rigidbody>().velocity.x * ratio,
             this.gameObject.GetComponent<Rigidbody>().velocity.y * ratio,
             this.gameObject.GetComponent<Rigidbody>().velocity.z * ratio);
-        Bullet bulletScript = this.gameObject.GetComponent<Bullet>();
-        bulletScript.enabled = false;
+        this.gameObject.GetComponent<Bullet>().enabled = false;
     }
 
     void Update()
@@ -29,8 +28,7 @@ public class DelayedBulletSlice : MonoBehaviour {
         // Scaled Time.time, so the delay stretches while game time is slowed.
         if (Time.time - startTime > delayTime)
         {
-            Bullet bullet = this.gameObject.GetComponent<Bullet>();
-            bullet.SliceInHalf(tangent, null);
+            this.gameObject.GetComponent<Bullet>().SliceInHalf(tangent, null);
             MonoBehaviourSingleton<PlayerActionsBase>.Instance.ShakeGlowReaction();
             // Removing this component makes the slice happen only once.
             Destroy(this);

@@ -66,7 +66,7 @@ public class EndlessChallenge : Challenge
 		// The "R" prefix marks whichever line is still unmet. The BEAT line gets it until the best
 		// passes the target, and then the BEST line gets it.
 		bool flag = this.KillsToBeat < this.currentLevel.BestKillCount;
-		string arg = string.Concat(new object[]
+		return string.Concat(new object[]
 		{
 			(!flag) ? "R" : string.Empty,
 			"H>  BEAT: ",
@@ -76,7 +76,6 @@ public class EndlessChallenge : Challenge
 			"H>BEST: ",
 			this.currentLevel.BestKillCount
 		});
-		return arg;
 	}
 
 	/// <summary>

@@ -217,10 +217,9 @@ public class EvneTiaBody : MonoBehaviour {
 	public void ResetVelocities()	{
 		for (int i = 0; i < this.LimbRigidbodies.Count; i++) {
 			Rigidbody rigidbody = this.LimbRigidbodies[i];
-			Rigidbody rigidbody2 = rigidbody;
-			if (!rigidbody2.isKinematic) {
-				rigidbody2.velocity = Vector3.zero;
-				rigidbody2.angularVelocity = Vector3.zero;
+			if (!rigidbody.isKinematic) {
+				rigidbody.velocity = Vector3.zero;
+				rigidbody.angularVelocity = Vector3.zero;
 			}
 		}
 	}

@@ -2916,9 +2916,7 @@ public class EvneTiaController : MonoBehaviour
 				DropWeapon(true, true, true);
 			}
             
-			float timerMod = 1.0f;
-                
-			StunTimer = StunTime * timerMod;
+			StunTimer = StunTime;
 
 			AnalProbe.ActionListBuilder.Append("s");
 		}

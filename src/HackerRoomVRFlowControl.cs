@@ -525,7 +525,7 @@ public class HackerRoomVRFlowControl : LevelTimeline
         LevelPhase t = NewPhase();
         // The phase ends only when the pistol has fired while aimed at the player. A shot aimed
         // elsewhere does not advance the flow.
-        t.EndCondition(() => { bool isTrue = true; return (pistolScript.HasBeenShot == true && pistolScript.IsAimingAtPlayer == isTrue); });
+        t.EndCondition(() => pistolScript.HasBeenShot && pistolScript.IsAimingAtPlayer);
 
         ExecuteFunction(() =>
         {
@@ -747,7 +747,6 @@ public class HackerRoomVRFlowControl : LevelTimeline
         EndlessSelectActivator.Undroppable = true;
         this.NewPhase().EndCondition(() =>
         {
-            bool isTrue = true;
             // In a challenge without level selection, this phase ends at once. The step after it
             // then returns early, so no reload of this room happens from here.
             if (ChallengeManager.InChallenge && !VRModifiers.Instance.LevelSelection())
@@ -755,9 +754,9 @@ public class HackerRoomVRFlowControl : LevelTimeline
 
             bool shot = false;
             if (VRModifiers.Instance.Endless)
-                shot = (pistolEndlessScript.HasBeenShot == true && pistolEndlessScript.IsAimingAtPlayer == isTrue);
+                shot = pistolEndlessScript.HasBeenShot && pistolEndlessScript.IsAimingAtPlayer;
             else
-                shot = (pistolScript.HasBeenShot == true && pistolScript.IsAimingAtPlayer == isTrue);
+                shot = pistolScript.HasBeenShot && pistolScript.IsAimingAtPlayer;
 
             // Shooting yourself ends any challenge and resets VisitedHackerRoom, so the reloaded
             // room runs the first-visit sequence again.
@@ -856,7 +855,7 @@ public class HackerRoomVRFlowControl : LevelTimeline
         LevelPhase p = NewPhase();
         // The phase ends only after a shot aimed at the player. Any other shot just triggers the
         // aim-for-the-head hint through OnPlayerNotAimingAtHead.
-        p.EndCondition(() => { bool isTrue = true; return (pistolScript.HasBeenShot == true && pistolScript.IsAimingAtPlayer == isTrue); });
+        p.EndCondition(() => pistolScript.HasBeenShot && pistolScript.IsAimingAtPlayer);
         ExecuteFunction(() =>
         {
             // Both time scales are forced back to 1 before the pickups are shattered and the

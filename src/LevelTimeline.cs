@@ -242,8 +242,7 @@ public class LevelTimeline : MonoBehaviour
         }).
         EndCondition(delegate
         {
-            var condition = true;
-            return activeHeadset.HasFinishedAttachingTween == condition;
+            return activeHeadset.HasFinishedAttachingTween;
         });
 
         ExecuteFunction(() => 
@@ -311,8 +310,7 @@ public class LevelTimeline : MonoBehaviour
         }).
         EndCondition(delegate
         {
-            var condition = true;
-            return activeHeadset.HasFinishedAttachingTween == condition;
+            return activeHeadset.HasFinishedAttachingTween;
         });
 
         ExecuteFunction(() => {
@@ -347,8 +345,7 @@ public class LevelTimeline : MonoBehaviour
                     
             }).
             EndCondition(delegate {
-                var condition = true;
-                return activeHeadset.HasFinishedAttachingTween == condition;
+                return activeHeadset.HasFinishedAttachingTween;
             });
         ExecuteFunction(() => {
             string newIfName = (levelName == "HackerRoomVR") ? (levelName) : (string.Empty);

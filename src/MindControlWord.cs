@@ -235,10 +235,6 @@ public class MindControlWord
 
     private void DisplayFullFrontal()
     {
-        float flyInTime = MindControlWord.flyInTime;
-        float flyOutTime = MindControlWord.flyOutTime;
-        float singleTextTime = 2f;
-        float delayBetweenLines = MindControlWord.delayBetweenLines;
         MonoBehaviourSingleton<MindController>.Instance.SwitchCurrentRenderCamera(this.RenderCameraID);
 
         Vector3 originalPoint = this.point;

@@ -260,13 +260,11 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 		{
 			if (deathWaveController.currEnemyTarget != null && deathWaveController.currEnemyTarget.GetInstanceID() == aiList[i].GetInstanceID())
 			{
-				EvneTiaBody componentInChildren = aiList[i].GetComponentInChildren<EvneTiaBody>();
-				componentInChildren.AvailableHotswitchEffectFadeIn();
+				aiList[i].GetComponentInChildren<EvneTiaBody>().AvailableHotswitchEffectFadeIn();
 			}
 			else
 			{
-				EvneTiaBody componentInChildren2 = aiList[i].GetComponentInChildren<EvneTiaBody>();
-				componentInChildren2.AvailableHotswitchEffectFadeOut();
+				aiList[i].GetComponentInChildren<EvneTiaBody>().AvailableHotswitchEffectFadeOut();
 			}
 		}
 	}

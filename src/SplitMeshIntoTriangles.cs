@@ -59,8 +59,7 @@ public class SplitMeshIntoTriangles : MonoBehaviour
                 go.transform.rotation = transform.rotation;
 
                 // The Debris layer is what PlayerDebrisReaction checks on trigger enter.
-                int lay = LayerMask.NameToLayer("Debris");
-                go.layer = lay;
+                go.layer = LayerMask.NameToLayer("Debris");
 
                 // Dodanie odzwierciedlenia
                 go.AddComponent<MeshRenderer>().material = renderer.materials[subMeshIndex];

@@ -71,9 +71,7 @@ public class StaticParticles : MonoBehaviourSingleton<StaticParticles>
 	/// </summary>
 	public static GameObject InstantiateParticles(GameObject ParticlesPrefab, Vector3 Position, Quaternion Rotation, Transform Parent = null, int maxParticle = 0)
 	{
-		GameObject gameObject;
-		gameObject = InstantiateParticlesInternal(ParticlesPrefab, Position, Rotation, Parent);
-		return gameObject;
+		return InstantiateParticlesInternal(ParticlesPrefab, Position, Rotation, Parent);
 	}
 
 	public static GameObject InstantiateParticlesInternal(GameObject ParticlesPrefab, Vector3 Position, Quaternion Rotation, Transform Parent = null)

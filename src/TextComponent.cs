@@ -165,8 +165,7 @@ public class TextComponent : MonoBehaviour
         _text.Clear();
         // '|' separates lines shown one after another, and ';' in SetText separates rows shown
         // together.
-        var split = _textToDisplay.Split('|').ToList();
-        this._text = split;
+        this._text = _textToDisplay.Split('|').ToList();
     }
 
     public void SetText(string text,  float duration, Color color, AudioClip audioClip, bool spatializeAudio = true, bool localized = false)

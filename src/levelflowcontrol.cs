@@ -176,9 +176,7 @@ public class LevelFlowControl : MonoBehaviour
                 break;
         }
 
-        AudioSource u = MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(thisClip, null, .5f, MonoBehaviourSingleton<AudioManager>.Instance.mixerInterfaceSFX, 1, true, false, true, true);
-            
-        return u;
+        return MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(thisClip, null, .5f, MonoBehaviourSingleton<AudioManager>.Instance.mixerInterfaceSFX, 1, true, false, true, true);
 
     }
 
