@@ -39,7 +39,7 @@ public class ObjectSinner : MonoBehaviour
 			float value = this.timeElapsed % this.period / this.period;
 			// The sine is sampled before timeElapsed advances, so the first frame shows the start
 			// pose.
-			float num = Mathf.Sin(value * 2f * 3.1415927f);
+			float num = Mathf.Sin(value * 2f * Mathf.PI);
 			this.timeElapsed += ((!this.unscaledTime) ? Time.deltaTime : Time.unscaledDeltaTime);
 			base.transform.localPosition = new Vector3(this.startX + this.moveX * num, this.startY + this.moveY * num, this.startZ + this.moveZ * num);
 			// Euler angles are offset independently, so large swings on several axes can interact

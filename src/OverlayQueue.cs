@@ -78,8 +78,7 @@ public class OverlayQueue : MonoBehaviour
         CreateDummyObject();
 
         movieDisplay.drawToScreen = true;
-        // Index 2 is the Additive material in CreateDefaultMaterials.
-        movieDisplay.material = defaultMaterials[2];
+        movieDisplay.material = defaultMaterials[(int)OverlayMaterial.Add];
     }
 
     private void Update()
@@ -709,7 +708,7 @@ public class OverlayQueue : MonoBehaviour
         }
         else
         {
-            if (currentObject.material == null || (int)currentObject.materialDropdown == 0)
+            if (currentObject.material == null || currentObject.materialDropdown == OverlayMaterial.Default)
             {
                 currentObject.material = defaultMaterials[(int)OverlayMaterial.Gama];
             }
@@ -740,7 +739,7 @@ public class OverlayQueue : MonoBehaviour
         }
         else
         {
-            if (currentObject.material == null || (int)currentObject.materialDropdown == 0)
+            if (currentObject.material == null || currentObject.materialDropdown == OverlayMaterial.Default)
             {
                 movieDisplay.material = defaultMaterials[(int)OverlayMaterial.Gama];
             }

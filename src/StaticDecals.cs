@@ -68,7 +68,7 @@ public class StaticDecals : MonoBehaviour
 	{
 		// Keeps the projector count at the 1000 cap by evicting the oldest one first (FIFO). The
 		// list and the decals mesh must stay in step.
-		if ((float)decalProjectors.Count >= 1000f)
+		if (decalProjectors.Count >= decalProjectorLimit)
 		{
 			DecalProjector decalProjector = decalProjectors[0];
 			decalProjectors.RemoveAt(0);
@@ -81,7 +81,7 @@ public class StaticDecals : MonoBehaviour
 			// Backs the projector off the surface along (wallNormal - normal) by 0.2. With
 			// wallNormal (0,0,1) and normal (0,0,-1), that puts it 0.4 in front of the point along
 			// +z.
-			Vector3 pos = point - (wallNormal - normal) * 0.2f;
+			Vector3 pos = point - (wallNormal - normal) * decalProjectorOffset;
 			Quaternion quaternion = ProjectorRotationUtility.ProjectorRotation(wallNormal - normal, Vector3.up);
 			MeshCollider component = array[i].GetComponent<MeshCollider>();
 			MeshFilter component2 = array[i].GetComponent<MeshFilter>();
@@ -99,7 +99,7 @@ public class StaticDecals : MonoBehaviour
 			// An unknown material name falls back to atlas index 0. Known names pick one of their
 			// variants at random.
 			decalIndex = ((!materialTable.ContainsKey(materialName)) ? 0 : materialTable[materialName][Random.Range(0, materialTable[materialName].Count)]);
-			DecalProjector decalProjector2 = new DecalProjector(pos, quaternion, scale, 90f, 0.001f, decalIndex, decalIndex);
+			DecalProjector decalProjector2 = new DecalProjector(pos, quaternion, scale, cullingAngle, meshOffset, decalIndex, decalIndex);
 			decalProjectors.Add(decalProjector2);
 			decalsMesh.AddProjector(decalProjector2);
 			Matrix4x4 worldToLocalMatrix = array[i].transform.worldToLocalMatrix;
@@ -123,7 +123,7 @@ public class StaticDecals : MonoBehaviour
 		RaycastHit hitInfo;
 		if (Physics.Raycast(ray, out hitInfo, range, 1 << LayerMask.NameToLayer("Environment")))
 		{
-			if ((float)decalProjectors.Count >= 1000f)
+			if (decalProjectors.Count >= decalProjectorLimit)
 			{
 				DecalProjector decalProjector = decalProjectors[0];
 				decalProjectors.RemoveAt(0);
@@ -134,7 +134,7 @@ public class StaticDecals : MonoBehaviour
 			{
 				// The projector sits 0.2 back along the view ray from the hit point and faces the
 				// camera's forward direction.
-				Vector3 pos = hitInfo.point - 0.2f * ray.direction.normalized;
+				Vector3 pos = hitInfo.point - decalProjectorOffset * ray.direction.normalized;
 				Quaternion quaternion = ProjectorRotationUtility.ProjectorRotation(Camera.main.transform.forward, Vector3.up);
 				MeshCollider component = array[i].GetComponent<MeshCollider>();
 				MeshFilter component2 = array[i].GetComponent<MeshFilter>();
@@ -148,7 +148,7 @@ public class StaticDecals : MonoBehaviour
 					continue;
 				}
 				decalIndex = ((!materialTable.ContainsKey(materialName)) ? 0 : materialTable[materialName][Random.Range(0, materialTable[materialName].Count)]);
-				DecalProjector decalProjector2 = new DecalProjector(pos, quaternion, decalScale * scale, 90f, 0.001f, decalIndex, decalIndex);
+				DecalProjector decalProjector2 = new DecalProjector(pos, quaternion, decalScale * scale, cullingAngle, meshOffset, decalIndex, decalIndex);
 				decalProjectors.Add(decalProjector2);
 				decalsMesh.AddProjector(decalProjector2);
 				Matrix4x4 worldToLocalMatrix = array[i].transform.worldToLocalMatrix;

@@ -153,7 +153,7 @@ public class VRSaveManager
 		try
 		{
 			string value = JsonConvert.SerializeObject(new DictionaryTypesWrapper(SaveData));
-			using (FileStream serializationStream = File.Create(Application.persistentDataPath + "/VRsuper.hot"))
+			using (FileStream serializationStream = File.Create(Application.persistentDataPath + saveFileName))
 			using (BinaryWriter writer = new BinaryWriter(serializationStream, new UTF8Encoding(false)))
 			{
 				// stream header record: type, root id, header id, major and minor version
@@ -188,9 +188,9 @@ public class VRSaveManager
 	/// </summary>
 	public virtual void Load()
 	{
-		if (File.Exists(Application.persistentDataPath + "/VRsuper.hot"))
+		if (File.Exists(Application.persistentDataPath + saveFileName))
 		{
-			using (FileStream serializationStream = File.Open(Application.persistentDataPath + "/VRsuper.hot", FileMode.Open))
+			using (FileStream serializationStream = File.Open(Application.persistentDataPath + saveFileName, FileMode.Open))
 			using (BinaryReader reader = new BinaryReader(serializationStream, new UTF8Encoding(false)))
 			{
 				reader.ReadBytes(17);

@@ -50,7 +50,7 @@ public class VrHandController : MonoBehaviour
     /// Interaction also waits until the delay counter reaches 0.2; overuse is ignored while the
     /// death wave system says it does not apply.
     /// </summary>
-    public bool InteractionReady { get { return isActive && (!isOverused || MindDeathWaveSystem.DoesntApplyOveruse) && interactionDelayCounter >= 0.2f; } }
+    public bool InteractionReady { get { return isActive && (!isOverused || MindDeathWaveSystem.DoesntApplyOveruse) && interactionDelayCounter >= VrInteractionSystem.InteractionDelayInterval; } }
     public Controller Controller { get; private set; }
 
     /// <summary>

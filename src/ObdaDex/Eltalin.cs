@@ -85,7 +85,7 @@ namespace ObdaDex
             {
                 // This overload always passes a duration of 15 seconds; use the other overload to
                 // choose the duration.
-                Eltalin_Core._Instance.RecordMoment_Internal(Name, 15f, Eltalin_Core.Category.None, DynamicSensors, StaticSensors);
+                Eltalin_Core._Instance.RecordMoment_Internal(Name, Eltalin_Core._CONST_defaultMomentLength, Eltalin_Core.Category.None, DynamicSensors, StaticSensors);
             }
         }
 
