@@ -1023,16 +1023,16 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		Loops.Add(source);
 		return source;
 	}
-    private float lastPlaytime = 0;
+    private float lastCursorSoundTime = 0;
 		
 	public void PlayCursorSound() {
 
         // Ignores keypresses within 0.05 s of the last one so fast typing doesn't stack cursor
         // sounds.
-        if(Time.realtimeSinceStartup < this.lastPlaytime + 0.05f) {
+        if(Time.realtimeSinceStartup < this.lastCursorSoundTime + 0.05f) {
             return;
         }
-        this.lastPlaytime = Time.realtimeSinceStartup;
+        this.lastCursorSoundTime = Time.realtimeSinceStartup;
         var clip = AudioClips["Sounds/Source/terminal_cursor"];
         var channel = mixerInterfaceSFX;
 		PlayTerminalClip(clip, 0.2f, channel, 2, true, false);
@@ -1043,19 +1043,19 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 	public void PlayNewLineSound(int chance = 5, float volume = 0.5f) {
 		// Random.Range with ints excludes the upper bound, so this picks 1, 2 or 3 to match the
 		// newline_1..3 keys.
-		var randomClip = UnityEngine.Random.Range(1,4);
+		var clipNumber = UnityEngine.Random.Range(1,4);
 		int randomChance = UnityEngine.Random.Range(0, chance);
 		// Plays with a 1-in-chance probability; chance 1 or less plays every time.
 		if (randomChance < 1) {
-			PlayTerminalClip(AudioClips["Sounds/Source/R_terminal_newline_"+randomClip], volume, mixerInterfaceSFX, 2, true, false, 1);
+			PlayTerminalClip(AudioClips["Sounds/Source/R_terminal_newline_"+clipNumber], volume, mixerInterfaceSFX, 2, true, false, 1);
 		}
 	}
 
 	public void PlayEnterSound() {
-		var newLine = UnityEngine.Random.Range(1,4);
+		var newLineNumber = UnityEngine.Random.Range(1,4);
 		PlayTerminalClip(AudioClips["TERMINAL_ENTER"], 0.1f, mixerInterfaceSFX, 2, true, false, 1);
 		// The newline sound follows the enter sound after 0.1 s.
-		MonoBehaviourSingleton<DelayedInvokeMarshal>.Instance.Enqueue(() => {PlayTerminalClip(AudioClips["Sounds/Source/R_terminal_newline_"+newLine], 0.3f, mixerInterfaceSFX, 2, true, false, 1);}, 0.1f, true);
+		MonoBehaviourSingleton<DelayedInvokeMarshal>.Instance.Enqueue(() => {PlayTerminalClip(AudioClips["Sounds/Source/R_terminal_newline_"+newLineNumber], 0.3f, mixerInterfaceSFX, 2, true, false, 1);}, 0.1f, true);
 	}
 
 }

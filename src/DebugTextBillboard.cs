@@ -3,22 +3,22 @@ using UnityEngine;
 public class DebugTextBillboard : MonoBehaviour 
 {
 	GameObject player;
-	Transform t;
+	Transform label;
 	TextMesh text;
 	
 	// Use this for initialization
 	void Start () 
 	{
 		// Child at zero local offset, so the label follows this object.
-		t = new GameObject().transform;
-		t.parent = this.transform;
-		t.localPosition = Vector3.zero;
-		t.gameObject.name = "debugTextBillboard";
+		label = new GameObject().transform;
+		label.parent = this.transform;
+		label.localPosition = Vector3.zero;
+		label.gameObject.name = "debugTextBillboard";
 		
 		// Needs an object tagged "Player" and a Rigidbody on this object, both used every Update.
 		player = GameObject.FindWithTag("Player");
 		
-		text = t.gameObject.AddComponent<TextMesh>();
+		text = label.gameObject.AddComponent<TextMesh>();
 		text.alignment = TextAlignment.Center;
 		text.anchor = TextAnchor.MiddleCenter;
 		text.GetComponent<Renderer>().material = TextManager.fonts[0].material;
@@ -34,6 +34,6 @@ public class DebugTextBillboard : MonoBehaviour
 		text.text = this.gameObject.GetComponent<Rigidbody>().velocity.ToString();
 		// Looks at the player position mirrored through the label, so the text reads correctly
 		// from the player's side.
-		t.transform.LookAt((2 * t.transform.position - player.transform.position));
+		label.transform.LookAt((2 * label.transform.position - player.transform.position));
 	}
 }

@@ -265,24 +265,24 @@ public class EvneTiaBodyPart : MonoBehaviour
 					}
 				}
 
-				GunPickup component2 = col.gameObject.GetComponent<GunPickup>();
+				GunPickup thrownGun = col.gameObject.GetComponent<GunPickup>();
 				// A thrown gun must be moving above 0.1 and allowed to shatter against this body,
 				// identified by its transform instance ID.
-				if (component2 != null && component2.GetComponent<Rigidbody>() != null && component2.GetComponent<Rigidbody>().velocity.magnitude > 0.1f && !this._body.controller.IsDead && component2.stunsOnEnemyCollision && component2.CanShatterWithEvneTiaBody(_body.transform.GetInstanceID()))
+				if (thrownGun != null && thrownGun.GetComponent<Rigidbody>() != null && thrownGun.GetComponent<Rigidbody>().velocity.magnitude > 0.1f && !this._body.controller.IsDead && thrownGun.stunsOnEnemyCollision && thrownGun.CanShatterWithEvneTiaBody(_body.transform.GetInstanceID()))
 				{
 					// Cleared first so the same throw cannot count as player-thrown again.
-					component2.SetJustThrownByPlayer(false);
+					thrownGun.SetJustThrownByPlayer(false);
 					if (!this._body.controller.IsDead)
 					{
 						// Civilians and killer throws always react; otherwise a body stunned this
 						// frame is not stunned twice.
 						if (_body.controller.IsCivilian() ||
 							!_body.stunnedThisFrame ||
-							component2.isKiller)
+							thrownGun.isKiller)
 						{
 							// Each stun spends a hitpoint; once the count drops below zero the
 							// next hit kills.
-							if (_body.controller.ReduceAndGetStunHitpointCount() < 0 || component2.isKiller)
+							if (_body.controller.ReduceAndGetStunHitpointCount() < 0 || thrownGun.isKiller)
 							{
 								_body.Kill(GetComponent<Collider>(), null);
 								GetComponent<Rigidbody>().AddForceAtPosition(
@@ -294,13 +294,13 @@ public class EvneTiaBodyPart : MonoBehaviour
 							else if (!_body.stunnedThisFrame)
 							{
 								StaticParticles.InstantiateParticles(_body.stunImpactParticles, transform.position, transform.rotation);
-								_body.Stun(component2.oldVelocity);
+								_body.Stun(thrownGun.oldVelocity);
 							}
 						}
 					}
-					if (component2.shattersOnEnemyHit)
+					if (thrownGun.shattersOnEnemyHit)
 					{
-						component2.Shatter(false);
+						thrownGun.Shatter(false);
 					}
 					return;
 				}
@@ -546,15 +546,15 @@ public class EvneTiaBodyPart : MonoBehaviour
 		}
 		else
 		{
-			BodyPartMeshCutter parentRef = this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Hips);
-			if (parentRef != null)
+			BodyPartMeshCutter part = this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Hips);
+			if (part != null)
 				this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Hips).RemoveBodyPart(BodyPartMeshCutter.CutMode.Cut, true, !this._body.controller.IsCivilian());
 
-			parentRef = this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Torso);
-			if (parentRef != null)
-				parentRef.SetHDRAnimPhase();
-			parentRef = this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Head);
-			if (parentRef != null && !parentRef.IsCutOff())
+			part = this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Torso);
+			if (part != null)
+				part.SetHDRAnimPhase();
+			part = this.BodyPartMeshCutter.Parent.GetBodyPart(BodyMeshCutter.BodyPart.Head);
+			if (part != null && !part.IsCutOff())
 			{
 				ConstantForce constantForce = this._body.head.gameObject.GetComponent<ConstantForce>();
 				if (constantForce == null)

@@ -337,12 +337,12 @@ public class EvneTiaController : MonoBehaviour
 			forceChange = timeSinceLastNavTargetChange > stayInPlaceTime;
 		}
 		
-		Vector3 optimalPointNavigation = Vector3.zero;
+		Vector3 optimalPoint = Vector3.zero;
 		EnvironmentProbe prevProbe = CurrentProbe;
 		
 		// CurrentProbe is passed by ref and may be replaced here. prevProbe keeps the old
 		// reference so its IsTaken flag can be cleared below.
-		bool foundOptimalLocation = LocationPicker.PickGoodLocation(transform.position, ref CurrentProbe, out optimalPointNavigation, forceChange);
+		bool foundOptimalLocation = LocationPicker.PickGoodLocation(transform.position, ref CurrentProbe, out optimalPoint, forceChange);
 		if (foundOptimalLocation)
 		{
 			// The timer only grows while standing. A moving agent never reaches the forced change
@@ -353,7 +353,7 @@ public class EvneTiaController : MonoBehaviour
 			// probe, its utility is not higher and the destination stays as it is.
 			if (prevProbe == null || prevProbe.TacticalUtility < CurrentProbe.TacticalUtility || RefreshNavigationTarget)
 			{
-				NavigationTarget.position = optimalPointNavigation;
+				NavigationTarget.position = optimalPoint;
 				_agent.SetDestination(NavigationTarget.position);
 				
 				if (prevProbe != null)
@@ -400,18 +400,18 @@ public class EvneTiaController : MonoBehaviour
 			forceChange = timeSinceLastNavTargetChange > 0.5f;
 		}
 		
-		Vector3 optimalPointNavigation = Vector3.zero;
+		Vector3 optimalPoint = Vector3.zero;
 		EnvironmentProbe prevProbe = CurrentProbe;
 		
 		// The player's position is projected to the ground first. If no ground is within 15 m
 		// below, GetGroundPosition returns a point 1999 m down, and that point is used as it is.
-		bool foundOptimalLocation = LocationPicker.PickNearestGoodLocation(transform.position, ref CurrentProbe, minimumDistance, GetGroundPosition(EvneTiaController.Player.position), out optimalPointNavigation, forceChange);
+		bool foundOptimalLocation = LocationPicker.PickNearestGoodLocation(transform.position, ref CurrentProbe, minimumDistance, GetGroundPosition(EvneTiaController.Player.position), out optimalPoint, forceChange);
 		if (foundOptimalLocation)
 		{
 			timeSinceLastNavTargetChange += Time.deltaTime;
 			if (prevProbe == null || prevProbe.TacticalUtility < CurrentProbe.TacticalUtility)
 			{
-				NavigationTarget.position = optimalPointNavigation;
+				NavigationTarget.position = optimalPoint;
 				_agent.SetDestination(NavigationTarget.position);
 			}
 		}

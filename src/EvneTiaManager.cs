@@ -186,9 +186,9 @@ public class EvneTiaManager : MonoBehaviour {
     }
 
     public void ClearSpawnersList() {
-        List<EvneTiaSpawner> spawners2 = new List<EvneTiaSpawner>(spawners);
-        for (int i = 0; i < spawners2.Count; i++) {
-            EvneTiaSpawner s = spawners2[i];
+        List<EvneTiaSpawner> spawnersCopy = new List<EvneTiaSpawner>(spawners);
+        for (int i = 0; i < spawnersCopy.Count; i++) {
+            EvneTiaSpawner s = spawnersCopy[i];
             if (!s.gameObject.activeInHierarchy) {
                 spawners.Remove(s);
             }
@@ -196,15 +196,15 @@ public class EvneTiaManager : MonoBehaviour {
     }
 
     public List<EvneTiaDistraction> GetDistractionsInRadius(Vector3 position, float radius) {
-        List<EvneTiaDistraction> distractions2 = new List<EvneTiaDistraction>();
+        List<EvneTiaDistraction> distractionsInRadius = new List<EvneTiaDistraction>();
         for (int i = 0; i < distractions.Count; i++) {
             if (distractions[i] == null) continue;
             if (Vector3.Distance(position, distractions[i].transform.position) < radius) {
-                distractions2.Add(distractions[i]);
+                distractionsInRadius.Add(distractions[i]);
             }
         }
 
-        return distractions2;
+        return distractionsInRadius;
     }
 
     public bool IsNearEnemy(Vector3 position, float distance) {
@@ -283,10 +283,10 @@ public class EvneTiaManager : MonoBehaviour {
                 count++;
         }
 
-        int spawnerLeft = count;
+        int enemiesLeft = count;
         for (int i = 0; i < spawners.Count; i++) {
             if (spawners[i].gameObject.activeInHierarchy) {
-                spawnerLeft += spawners[i].EnemiesLeft;
+                enemiesLeft += spawners[i].EnemiesLeft;
             }
             // Any endless spawner makes the remaining count unbounded, whether active or not.
             if(spawners[i].Endless == true) {
@@ -294,7 +294,7 @@ public class EvneTiaManager : MonoBehaviour {
             }
         }
 
-        return spawnerLeft + spawnQueue.Count;
+        return enemiesLeft + spawnQueue.Count;
     }
 
     /// <summary>

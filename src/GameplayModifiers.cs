@@ -91,10 +91,10 @@ public class GameplayModifiers : MonoBehaviourSingleton<GameplayModifiers>
         // challenge's ones are set.
         if (CurrentChallenge != null)
         {
-            var ctb = memberInfosBool as System.Collections.Generic.IList<System.Reflection.FieldInfo> ?? memberInfosBool.ToList();
-            for (var i = 0; i < ctb.Count; i++)
+            var boolFields = memberInfosBool as System.Collections.Generic.IList<System.Reflection.FieldInfo> ?? memberInfosBool.ToList();
+            for (var i = 0; i < boolFields.Count; i++)
             {
-                var fieldInfo = ctb[i];
+                var fieldInfo = boolFields[i];
                 fieldInfo.SetValue(this, false);
             }
 
@@ -103,7 +103,7 @@ public class GameplayModifiers : MonoBehaviourSingleton<GameplayModifiers>
                 var m = CurrentChallenge.ModFields[index];
                 // First throws if a challenge names a field that is not a public bool here, so
                 // renaming a modifier field breaks challenges that list it.
-                ctb.First(m1 => m1.Name == m.Mod.Name).SetValue(this, true);
+                boolFields.First(m1 => m1.Name == m.Mod.Name).SetValue(this, true);
             }
             return;
         }

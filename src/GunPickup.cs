@@ -974,21 +974,21 @@ public class GunPickup : Pickup
     {
         if (rigidBodyDefinition != null)
         {
-            var rb2 = rigidBodyDefinition.AddRigidbody(gameObject);
+            var restoredBody = rigidBodyDefinition.AddRigidbody(gameObject);
 
             if (OverrideDetachVelocity)
             {
-                rb2.angularVelocity = DetachAngularVelocityOverride;
-                rb2.velocity = DetachVelocityOverride;
+                restoredBody.angularVelocity = DetachAngularVelocityOverride;
+                restoredBody.velocity = DetachVelocityOverride;
             }
             else
             {
                 // Requires a parent. Called after the parent is destroyed, this throws.
-                var rb = transform.parent.GetComponent<Rigidbody>();
-                if (rb != null)
+                var parentBody = transform.parent.GetComponent<Rigidbody>();
+                if (parentBody != null)
                 {
-                    rb2.angularVelocity = rb.angularVelocity * 10f;
-                    rb2.velocity = rb.velocity;
+                    restoredBody.angularVelocity = parentBody.angularVelocity * 10f;
+                    restoredBody.velocity = parentBody.velocity;
                 }
             }
         }

@@ -73,11 +73,11 @@ class HDRChainReaction : MonoBehaviour
 
             if (delayTime <= 0)
             {
-                var character = gameObject.GetComponent<CharacterJoint>();
+                var joint = gameObject.GetComponent<CharacterJoint>();
 
-                if (character != null && character.connectedBody != null)
+                if (joint != null && joint.connectedBody != null)
                 {
-                    var hcr = character.connectedBody.GetComponent<HDRChainReaction>();
+                    var hcr = joint.connectedBody.GetComponent<HDRChainReaction>();
                     if (hcr != null)
                     {
                         hcr.IsReady = true;

@@ -699,8 +699,8 @@ public class HackerRoomVRFlowControl : LevelTimeline
                     // A level counts as finished in speedrun mode only with a recorded best time
                     // (non-zero) strictly below the reference time. For example, BestGT 0 gives
                     // false whatever GameTime is.
-                    bool allFinished = VRModifiers.Instance.SpeedrunGT ? (li.BestGT != 0 && li.BestGT < li.GameTime) : (li.BestRT != 0 && li.BestRT < li.RealTime);
-                    select.SwitchMaterial(allFinished);
+                    bool levelFinished = VRModifiers.Instance.SpeedrunGT ? (li.BestGT != 0 && li.BestGT < li.GameTime) : (li.BestRT != 0 && li.BestRT < li.RealTime);
+                    select.SwitchMaterial(levelFinished);
                 }
             }
             else if (VRModifiers.Instance.Endless)
@@ -711,8 +711,8 @@ public class HackerRoomVRFlowControl : LevelTimeline
                     LevelSetupVR.LevelInfoVR li = MonoBehaviourSingleton<LevelSetupVR>.Instance.GetLevelByName(select.LevelName);
                     // The best kill count must be strictly greater than KillsNeeded. Equal to it
                     // does not count as finished.
-                    bool allFinished = li.BestKillCount > li.KillsNeeded;
-                    select.SwitchMaterial(allFinished);
+                    bool levelFinished = li.BestKillCount > li.KillsNeeded;
+                    select.SwitchMaterial(levelFinished);
                 }
             }
 

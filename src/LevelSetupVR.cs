@@ -28,7 +28,7 @@ public class LevelSetupVR : MonoBehaviourSingleton<LevelSetupVR>
     public static string PreviousLevelName = "none";
     private static string lastLevel = String.Empty;
     private static bool loadOnce;
-    private static Action pj;
+    private static Action resetLoadingAction;
 
     public override void Awake()
     {
@@ -188,9 +188,9 @@ public class LevelSetupVR : MonoBehaviourSingleton<LevelSetupVR>
         // This drops anything still queued from an earlier transition, so two loads do not
         // interleave their timed steps.
         MonoBehaviourSingleton<DelayedInvokeMarshal>.Instance.CancelAll();
-        // The reset action is built once and cached in pj, then reused on every later load. It
+        // The reset action is built once and cached in resetLoadingAction, then reused on every later load. It
         // captures no locals, so one instance serves every call.
-        MonoBehaviourSingleton<DelayedInvokeMarshal>.Instance.Enqueue(pj ?? (pj = () =>
+        MonoBehaviourSingleton<DelayedInvokeMarshal>.Instance.Enqueue(resetLoadingAction ?? (resetLoadingAction = () =>
         {
             GlobalVRShaderValueControl.Instance.GlobalVRLoadingProgress = 0;
             GlobalVRShaderValueControl.Instance.LoadingProgressUpdatedExternally = 0;

@@ -18,16 +18,16 @@ public class SUPERHOTFloppy : MonoBehaviour {
 
 			// DiskItself must be set in the inspector here. If that object is active, the added
 			// component's Awake runs before the fields below are copied.
-			SUPERHOTFloppy FloppyM = DiskItself.gameObject.AddComponent<SUPERHOTFloppy> ();
+			SUPERHOTFloppy diskFloppy = DiskItself.gameObject.AddComponent<SUPERHOTFloppy> ();
 
 			// If there is a respawn script we will need to copy it and run setup again on it here
 			if (RespawnScript != null) {
-				FloppyM.RespawnScript = RespawnScript;
-				FloppyM.RespawnScript.Setup (FloppyM);
+				diskFloppy.RespawnScript = RespawnScript;
+				diskFloppy.RespawnScript.Setup (diskFloppy);
 			}
 			// Other stuff that is public
-			FloppyM.ResetProgressDisc = ResetProgressDisc;
-			FloppyM.Executables = Executables;
+			diskFloppy.ResetProgressDisc = ResetProgressDisc;
+			diskFloppy.Executables = Executables;
 		}
 
 		// Set the disk itself to undroppable

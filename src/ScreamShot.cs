@@ -48,14 +48,14 @@ public class ScreamShot : MonoBehaviour
     private float GetAveragedVolume()
     {
         float[] data = new float[256];
-        float a = 0;
+        float sum = 0;
         // Reads the last 256 samples of what this AudioSource plays, channel 0 only.
         GetComponent<AudioSource>().GetOutputData(data, 0);
         foreach (float s in data)
         {
-            a += Mathf.Abs(s);
+            sum += Mathf.Abs(s);
         }
-        return a / 256;
+        return sum / 256;
     }
 
     private bool didCalmDown = true;

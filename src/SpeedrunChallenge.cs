@@ -191,8 +191,8 @@ public class SpeedrunChallenge : Challenge
 			{
 				// A level counts as done only when its recorded best is nonzero and strictly below
 				// the target for the active mode.
-				bool flag = (!VRModifiers.Instance.SpeedrunGT) ? (MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestRT != 0f && MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestRT < MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].RealTime) : (MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestGT != 0f && MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestGT < MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].GameTime);
-				this.CurrentLevelID += ((!flag) ? 0 : 1);
+				bool levelBeaten = (!VRModifiers.Instance.SpeedrunGT) ? (MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestRT != 0f && MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestRT < MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].RealTime) : (MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestGT != 0f && MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].BestGT < MonoBehaviourSingleton<LevelSetupVR>.Instance.LevelsInfo[i].GameTime);
+				this.CurrentLevelID += ((!levelBeaten) ? 0 : 1);
 			}
 		}
 	}

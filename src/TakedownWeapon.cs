@@ -207,11 +207,11 @@ public class TakedownWeapon : MeleeWeapon {
     }
 
     /// <summary>
-    /// silent2 suppresses only the hand throw animation. silent is passed to the base pickup.
+    /// skipThrowAnimation suppresses only the hand throw animation. silent is passed to the base pickup.
     /// </summary>
-    public virtual void Pickup(GunPickup pickup, bool silent = false, bool silent2 = false) {
+    public virtual void Pickup(GunPickup pickup, bool silent = false, bool skipThrowAnimation = false) {
         base.Pickup(pickup, silent);
-        if (!silent2) {
+        if (!skipThrowAnimation) {
             PlayerHand.Throw();
         }
     }

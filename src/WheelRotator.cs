@@ -88,8 +88,8 @@ public class WheelRotator : MonoBehaviour {
     {
     }
 
-    public void setSimulatedSpeed(float ss)
+    public void setSimulatedSpeed(float speed)
     {
-        simulatedSpeed = ss;
+        simulatedSpeed = speed;
     }
 }

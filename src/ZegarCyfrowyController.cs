@@ -73,9 +73,9 @@ public class ZegarCyfrowyController : MonoBehaviour
         int inSecond = (int)localTime + (baseHours * 60 * 60) + (baseMinutes * 60);
         int inMinute = inSecond / 60;
         int inHour = (inMinute / 60) % 24; // just to be sure, clock resets after 24 hours
-        int inside = inMinute % 60;
+        int minuteOfHour = inMinute % 60;
 
-        digitVector = generateDigits(inHour, inside, digitVector);
+        digitVector = generateDigits(inHour, minuteOfHour, digitVector);
         // Frame 1 shows digit 0; frames are indexed from 1.
         digitArray[0].setFrame(digitVector[0] + 1);
         digitArray[1].setFrame(digitVector[1] + 1);

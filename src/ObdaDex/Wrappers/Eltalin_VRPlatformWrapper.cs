@@ -71,11 +71,11 @@ namespace ObdaDex.Wrappers
         /// <summary>
         /// Sets the status flags, clears Input, and keeps the last position and rotation.
         /// </summary>
-        internal void SetBools(bool connected, bool tracking, bool ofRange)
+        internal void SetBools(bool connected, bool tracking, bool outOfRange)
         {
             IsConnected = connected;
             HasTracking = tracking;
-            OutOfRange = ofRange;
+            OutOfRange = outOfRange;
             Input = null;
         }
     }

@@ -29,8 +29,8 @@ namespace ObdaDex.Wrappers
             // The play area type is fixed once, here. A size of 1 by 1 after rounding to two
             // decimals (for example 1.004 by 0.996) counts as Standing. Anything else counts as
             // RoomScale, including 0 by 0 when there is no chaperone.
-            Eltalin_Vector2 playAreaSize2 = PlayAreaSize();
-            if (System.Math.Round(playAreaSize2.x, 2) == 1 && System.Math.Round(playAreaSize2.y, 2) == 1)
+            Eltalin_Vector2 playAreaSize = PlayAreaSize();
+            if (System.Math.Round(playAreaSize.x, 2) == 1 && System.Math.Round(playAreaSize.y, 2) == 1)
             {
                 playAreaType = PlayAreaType.Standing;
             }
