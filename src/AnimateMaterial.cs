@@ -4,31 +4,31 @@ public class AnimateMaterial : MonoBehaviour
 {
 	public float animatedValue;
 
-	private int field;
+	private int propertyId;
 
-	private Material m;
+	private Material material;
 
 	private void Start()
 	{
 		// Renderer.material returns a per-object instance, so only this renderer changes.
-		m = base.gameObject.GetComponent<Renderer>().material;
+		material = base.gameObject.GetComponent<Renderer>().material;
 	}
 
-	public void AnimateMaterialValue(float time, string f, float from, float to)
+	public void AnimateMaterialValue(float time, string propertyName, float from, float to)
 	{
 		animatedValue = from;
-		field = Shader.PropertyToID(f);
+		propertyId = Shader.PropertyToID(propertyName);
 	}
 
-	public void AnimateMaterialValue(string f, float time1, float from1, float to1, float time2, float to2)
+	public void AnimateMaterialValue(string propertyName, float time1, float from1, float to1, float time2, float to2)
 	{
 		animatedValue = from1;
-		field = Shader.PropertyToID(f);
+		propertyId = Shader.PropertyToID(propertyName);
 	}
 
 	private void Update()
 	{
-		// Until AnimateMaterialValue runs, field holds its default of zero.
-		m.SetFloat(field, animatedValue);
+		// Until AnimateMaterialValue runs, propertyId holds its default of zero.
+		material.SetFloat(propertyId, animatedValue);
 	}
 }

@@ -155,9 +155,9 @@ public class BeltatixVR_ReverseFallFlowControl : LevelTimeline
 				IntroInnerMonitor.transform.DOScale(new Vector3(4, 100, 100), 0.7f).SetUpdate(true).SetEase(Ease.InCubic);
 				IntroInnerMonitor.transform.GetComponentInChildren<MeshRenderer>().material.DOFloat(0, "_Visibility", 0.75f).SetUpdate(true).SetEase(Ease.InCubic);
 				MeshRenderer[] cubeMeshes = BlackCube.GetComponentsInChildren<MeshRenderer>();
-				foreach (MeshRenderer tr in cubeMeshes)
+				foreach (MeshRenderer cubeRenderer in cubeMeshes)
 				{
-					tr.material.DOFloat(1, "_CubemapFade", 0.4f).SetUpdate(true).SetEase(Ease.InCubic);
+					cubeRenderer.material.DOFloat(1, "_CubemapFade", 0.4f).SetUpdate(true).SetEase(Ease.InCubic);
 				}
 			});
 			WaitRealtime(0.7f);

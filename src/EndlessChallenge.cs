@@ -24,11 +24,11 @@ public class EndlessChallenge : Challenge
 				base.Levels.Add(levelInfoVR);
 			}
 		}
-		foreach (LevelSetupVR.LevelInfoVR levelInfoVR2 in base.Levels)
+		foreach (LevelSetupVR.LevelInfoVR level in base.Levels)
 		{
 			// Strictly greater: matching the target exactly does not count.
-			bool flag = levelInfoVR2.BestKillCount > levelInfoVR2.KillsNeeded;
-			this.CurrentLevelID += ((!flag) ? 0 : 1);
+			bool beaten = level.BestKillCount > level.KillsNeeded;
+			this.CurrentLevelID += ((!beaten) ? 0 : 1);
 		}
 	}
 
@@ -65,14 +65,14 @@ public class EndlessChallenge : Challenge
 	{
 		// The "R" prefix marks whichever line is still unmet. The BEAT line gets it until the best
 		// passes the target, and then the BEST line gets it.
-		bool flag = this.KillsToBeat < this.currentLevel.BestKillCount;
+		bool beaten = this.KillsToBeat < this.currentLevel.BestKillCount;
 		return string.Concat(new object[]
 		{
-			(!flag) ? "R" : string.Empty,
+			(!beaten) ? "R" : string.Empty,
 			"H>  BEAT: ",
 			this.KillsToBeat,
 			";",
-			(!flag) ? string.Empty : "R",
+			(!beaten) ? string.Empty : "R",
 			"H>BEST: ",
 			this.currentLevel.BestKillCount
 		});
@@ -98,8 +98,8 @@ public class EndlessChallenge : Challenge
 		{
 			if (levelInfoVR.KillsNeeded > 0)
 			{
-				bool flag = levelInfoVR.BestKillCount > levelInfoVR.KillsNeeded;
-				this.CurrentLevelID += ((!flag) ? 0 : 1);
+				bool beaten = levelInfoVR.BestKillCount > levelInfoVR.KillsNeeded;
+				this.CurrentLevelID += ((!beaten) ? 0 : 1);
 			}
 		}
 	}

@@ -1170,7 +1170,7 @@ public class EvneTiaController : MonoBehaviour
 	
 	public float BodyRotationSpeed = 90.0f;
 	
-	private Vector3 V = Vector3.forward;
+	private Vector3 lastVelocity = Vector3.forward;
 	private Vector3 frozenDirection = Vector3.forward;
 	
 	protected float AccelerationSign = 1.0f;
@@ -1286,7 +1286,7 @@ public class EvneTiaController : MonoBehaviour
 	
 	public Vector3 GetVelocity()
 	{
-		return V;
+		return lastVelocity;
 	}
 	
 	void UpdateSpeed ()
@@ -1315,18 +1315,18 @@ public class EvneTiaController : MonoBehaviour
 			
 			_agent.speed = Speed;
 			
-			// V keeps the last non-zero velocity. When stopped, facing still has a direction to
+			// lastVelocity keeps the last non-zero velocity. When stopped, facing still has a direction to
 			// use.
 			if (_agent.velocity != Vector3.zero)
 			{
-				V = _agent.velocity;
+				lastVelocity = _agent.velocity;
 			}
 		}
 		else
 		{
 			if (_rigidbody.velocity != Vector3.zero)
 			{
-				V = _rigidbody.velocity;
+				lastVelocity = _rigidbody.velocity;
 			}
 		}
 	}
@@ -1568,7 +1568,7 @@ public class EvneTiaController : MonoBehaviour
 	
 	/// <summary>
 	/// Point the body should turn toward. With no explicit focus this is 5 m ahead along the
-	/// current velocity, or along transform.forward when still. This also updates V and moves the
+	/// current velocity, or along transform.forward when still. This also updates lastVelocity and moves the
 	/// debug marker.
 	/// </summary>
 	public Vector3 GetBodyFocusPoint()
@@ -1578,21 +1578,21 @@ public class EvneTiaController : MonoBehaviour
 		{
 			if (!IsBrick)
 			{
-				// While under NavMesh control a still agent resets V to its forward. In brick mode
-				// V keeps its last non-zero value.
-				V = !(_agent.velocity != Vector3.zero) ? transform.forward : _agent.velocity;
+				// While under NavMesh control a still agent resets lastVelocity to its forward. In brick mode
+				// lastVelocity keeps its last non-zero value.
+				lastVelocity = !(_agent.velocity != Vector3.zero) ? transform.forward : _agent.velocity;
 			}
 			else
 			{
 				if (_rigidbody.velocity != Vector3.zero)
 				{
-					V = _rigidbody.velocity;
+					lastVelocity = _rigidbody.velocity;
 				}
 			}
 			
-			if (V.magnitude != 0.0f)
+			if (lastVelocity.magnitude != 0.0f)
 			{
-				t = transform.position + V.normalized * 5;
+				t = transform.position + lastVelocity.normalized * 5;
 			}
 			else
 			{

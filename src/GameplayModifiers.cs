@@ -145,9 +145,9 @@ public class GameplayModifiers : MonoBehaviourSingleton<GameplayModifiers>
         {
             if (memberInfos[i].FieldType == typeof(bool))
             {
-                var memberInfo = (bool)memberInfos[i].GetValue(Instance);
+                var isOn = (bool)memberInfos[i].GetValue(Instance);
 
-                if (memberInfo)
+                if (isOn)
                 {
                     if (activeMods != string.Empty) activeMods += ", ";
                     // Splits the field name into words before each capital, e.g.
@@ -175,9 +175,9 @@ public class GameplayModifiers : MonoBehaviourSingleton<GameplayModifiers>
         {
             if (memberInfos[i].FieldType == typeof(bool))
             {
-                var memberInfo = (bool)memberInfos[i].GetValue(Instance);
+                var isOn = (bool)memberInfos[i].GetValue(Instance);
                 var isHotswitch = memberInfos[i].Name == "Hotswitch";
-                if (memberInfo)
+                if (isOn)
                 {
                     if (includeHotswitch && isHotswitch)
                         return true;

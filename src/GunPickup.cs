@@ -95,7 +95,7 @@ public class GunPickup : Pickup
     private Quaternion lastRotation;
     private Vector3 lastPosition;
 
-    private Renderer[] mesh;
+    private Renderer[] renderers;
     protected Rigidbody body;
 
     /// <summary>
@@ -288,7 +288,7 @@ public class GunPickup : Pickup
         pickupEffectIntensity = 0;
         // The renderer list is cached once. Renderers added later won't get the highlight unless
         // AvailablePickupEffectReset finds the cache null.
-        mesh = GetComponentsInChildren<Renderer>();
+        renderers = GetComponentsInChildren<Renderer>();
         IsReserved = false;
         body = GetComponent<Rigidbody>();
         StartPosition = transform.position;
@@ -300,13 +300,13 @@ public class GunPickup : Pickup
     public void AvailablePickupEffectReset()
     {
         pickupEffectIntensity = 0f;
-        if (mesh == null)
+        if (renderers == null)
         {
-            mesh = GetComponentsInChildren<Renderer>();
+            renderers = GetComponentsInChildren<Renderer>();
         }
-        for (int i = 0; i < mesh.Length; i++)
+        for (int i = 0; i < renderers.Length; i++)
         {
-            Renderer r = mesh[i];
+            Renderer r = renderers[i];
             for (int j = 0; j < r.materials.Length; j++)
             {
                 Material m = r.materials[j];
@@ -376,9 +376,9 @@ public class GunPickup : Pickup
         // every frame.
         if (pickupEffectIntensityChanged)
         {
-            for (int i = 0; i < mesh.Length; i++)
+            for (int i = 0; i < renderers.Length; i++)
             {
-                Renderer r = mesh[i];
+                Renderer r = renderers[i];
                 for (int j = 0; j < r.materials.Length; j++)
                 {
                     Material m = r.materials[j];

@@ -51,13 +51,13 @@ public class InteractiveObject : MonoBehaviour
 			this.swapped = true;
 		}
 		// Read before SetFocus/SetHighlight below, so the shader sees last frame's values.
-		float num = this.focusEffectIntensity;
-		float num2 = this.highlightEffectIntensity;
+		float focus = this.focusEffectIntensity;
+		float highlight = this.highlightEffectIntensity;
 		if (this.HighlightStyle == InteractiveObjectHighlightStyle.Terminal)
 		{
 			// Pulses between 4 and 7 at 4 rad/s of unscaled time; summing x and y of the position
 			// offsets the phase so neighbouring objects do not blink together.
-			float num3 = 4f + 1.5f * (1f + Mathf.Cos(base.transform.position.x + base.transform.position.y + Time.unscaledTime * 4f));
+			float pulse = 4f + 1.5f * (1f + Mathf.Cos(base.transform.position.x + base.transform.position.y + Time.unscaledTime * 4f));
 			for (int i = 0; i < this.highlightedRenderers.Count; i++)
 			{
 				if (this.highlightedRenderers[i] != null)
@@ -66,16 +66,16 @@ public class InteractiveObject : MonoBehaviour
 					{
 						// With full highlight and no focus at the peak pulse: 1.5 * 7 * 1 + 0 =
 						// 10.5.
-						this.highlightedRenderers[i].materials[j].SetFloat("_HdrTexPower", 1.5f * num3 * num2 + 1f * num);
+						this.highlightedRenderers[i].materials[j].SetFloat("_HdrTexPower", 1.5f * pulse * highlight + 1f * focus);
 						this.highlightedRenderers[i].materials[j].SetFloat("_Phase", Time.unscaledTime + UnityEngine.Random.Range(0f, 0.1f));
-						this.highlightedRenderers[i].materials[j].SetColor("_Color", new Color(0.75f + num * 2f * num3, 0.75f + num * 2f, 0.75f + num * 2f, 1f));
+						this.highlightedRenderers[i].materials[j].SetColor("_Color", new Color(0.75f + focus * 2f * pulse, 0.75f + focus * 2f, 0.75f + focus * 2f, 1f));
 					}
 				}
 			}
 		}
 		else if (this.HighlightStyle == InteractiveObjectHighlightStyle.Gold)
 		{
-			float num4 = 4f + 1.5f * (1f + Mathf.Cos(base.transform.position.x + base.transform.position.y + Time.unscaledTime * 4f));
+			float pulse = 4f + 1.5f * (1f + Mathf.Cos(base.transform.position.x + base.transform.position.y + Time.unscaledTime * 4f));
 			for (int k = 0; k < this.highlightedRenderers.Count; k++)
 			{
 				if (this.highlightedRenderers[k] != null)
@@ -83,7 +83,7 @@ public class InteractiveObject : MonoBehaviour
 					for (int l = 0; l < this.highlightedRenderers[k].materials.Length; l++)
 					{
 						this.highlightedRenderers[k].materials[l].SetFloat("_GoldPhase", 1f);
-						this.highlightedRenderers[k].materials[l].SetColor("_Color", new Color(0.5f + num * 25f, 0.5f + num * 25f, 0.5f + num * 25f, 1f));
+						this.highlightedRenderers[k].materials[l].SetColor("_Color", new Color(0.5f + focus * 25f, 0.5f + focus * 25f, 0.5f + focus * 25f, 1f));
 					}
 				}
 			}

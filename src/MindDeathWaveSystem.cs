@@ -275,17 +275,17 @@ public class MindDeathWaveSystem : PlayerSystem<MindDeathWaveSystem>
 	/// </summary>
 	private void UpdateDeadEnemies()
 	{
-		for (int num = destroyedBodies.Count - 1; num >= 0; num--)
+		for (int i = destroyedBodies.Count - 1; i >= 0; i--)
 		{
 			// Null entries and bodies whose hotswitch is already off are left in the list.
-			if (destroyedBodies[num] != null && destroyedBodies[num].IsHotswitchOn)
+			if (destroyedBodies[i] != null && destroyedBodies[i].IsHotswitchOn)
 			{
-				destroyedBodies[num].enabled = true;
-				destroyedBodies[num].AvailableHotswitchEffectFadeOut();
-				if (!destroyedBodies[num].IsHotswitchOn)
+				destroyedBodies[i].enabled = true;
+				destroyedBodies[i].AvailableHotswitchEffectFadeOut();
+				if (!destroyedBodies[i].IsHotswitchOn)
 				{
-					destroyedBodies[num].enabled = false;
-					destroyedBodies.Remove(destroyedBodies[num]);
+					destroyedBodies[i].enabled = false;
+					destroyedBodies.Remove(destroyedBodies[i]);
 				}
 			}
 		}

@@ -49,24 +49,24 @@ public class MovieTrigger : MonoBehaviour
 			return;
 		}
 		// Playback progress as a 0..1 fraction of the movie's length.
-		float num = moviePlayer.videoTime / moviePlayer.lengthSeconds;
-		if (num < movieFadeIn)
+		float progress = moviePlayer.videoTime / moviePlayer.lengthSeconds;
+		if (progress < movieFadeIn)
 		{
 			// During fade-in, alpha and volume scale with progress. With fadeIn 0.1 and
 			// transparency 0.6, at 0.05 alpha is 0.3 and volume 0.5.
-			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * num / movieFadeIn));
-			audioSource.volume = num / movieFadeIn;
+			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * progress / movieFadeIn));
+			audioSource.volume = progress / movieFadeIn;
 		}
-		else if (num > movieFadeOut)
+		else if (progress > movieFadeOut)
 		{
 			// During fade-out, both ramp down to 0 at the end. Between fadeIn and fadeOut, the
 			// last values are kept.
-			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * (1f - num) / (1f - movieFadeOut)));
-			audioSource.volume = (1f - num) / (1f - movieFadeOut);
+			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * (1f - progress) / (1f - movieFadeOut)));
+			audioSource.volume = (1f - progress) / (1f - movieFadeOut);
 		}
 		// Once playback passes its length, the movie is hidden and the whole trigger object is
 		// destroyed.
-		if (num > 1f)
+		if (progress > 1f)
 		{
 			material.SetColor("_TintColor", new Color(1f, 1f, 1f, 0f));
 			Object.Destroy(base.gameObject);

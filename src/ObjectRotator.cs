@@ -37,9 +37,9 @@ public class ObjectRotator : MonoBehaviour
 			return;
 		}
 		// In unscaled mode the step is per frame, not per second, so speed depends on frame rate.
-		float num = (!this.unscaledTime) ? Time.deltaTime : 1f;
+		float timeStep = (!this.unscaledTime) ? Time.deltaTime : 1f;
 		// The default zero axis gives no rotation until an axis is set.
-		this.target.transform.Rotate(this.rotationAxis, this.rotationAmount * this.rotationSpeed * num, this.rotateSpace);
+		this.target.transform.Rotate(this.rotationAxis, this.rotationAmount * this.rotationSpeed * timeStep, this.rotateSpace);
 	}
 
 	public Vector3 rotationAxis = Vector3.zero;

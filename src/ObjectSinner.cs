@@ -36,15 +36,15 @@ public class ObjectSinner : MonoBehaviour
 		if (this.animate)
 		{
 			// period must be nonzero, or the division yields NaN and the transform is corrupted.
-			float value = this.timeElapsed % this.period / this.period;
+			float phase = this.timeElapsed % this.period / this.period;
 			// The sine is sampled before timeElapsed advances, so the first frame shows the start
 			// pose.
-			float num = Mathf.Sin(value * 2f * Mathf.PI);
+			float wave = Mathf.Sin(phase * 2f * Mathf.PI);
 			this.timeElapsed += ((!this.unscaledTime) ? Time.deltaTime : Time.unscaledDeltaTime);
-			base.transform.localPosition = new Vector3(this.startX + this.moveX * num, this.startY + this.moveY * num, this.startZ + this.moveZ * num);
+			base.transform.localPosition = new Vector3(this.startX + this.moveX * wave, this.startY + this.moveY * wave, this.startZ + this.moveZ * wave);
 			// Euler angles are offset independently, so large swings on several axes can interact
 			// oddly.
-			base.transform.localEulerAngles = new Vector3(this.startRotX + this.rotateX * num, this.startRotY + this.rotateY * num, this.startRotZ + this.rotateZ * num);
+			base.transform.localEulerAngles = new Vector3(this.startRotX + this.rotateX * wave, this.startRotY + this.rotateY * wave, this.startRotZ + this.rotateZ * wave);
 		}
 	}
 

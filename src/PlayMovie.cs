@@ -21,24 +21,24 @@ public class PlayMovie : MonoBehaviour
 		{
 			this.timeElapsed += Time.unscaledDeltaTime;
 			// Fraction of the movie played; with a 10 s movie at 1 s it is 0.1.
-			float num = this.timeElapsed / this.movie.duration;
-			if (num < this.movieFadeIn)
+			float progress = this.timeElapsed / this.movie.duration;
+			if (progress < this.movieFadeIn)
 			{
 				// Alpha climbs to movieTransparency by the movieFadeIn fraction; a fade-in of 0
 				// skips this branch.
-				this.material.SetColor("_TintColor", new Color(1f, 1f, 1f, this.movieTransparency * num / this.movieFadeIn));
-				this.audioSource.volume = num / this.movieFadeIn;
+				this.material.SetColor("_TintColor", new Color(1f, 1f, 1f, this.movieTransparency * progress / this.movieFadeIn));
+				this.audioSource.volume = progress / this.movieFadeIn;
 			}
-			else if (num > this.movieFadeOut)
+			else if (progress > this.movieFadeOut)
 			{
 				// Between movieFadeOut and 1 alpha falls linearly; at 0.95 with fade-out 0.9 and
 				// transparency 0.5 it is 0.25.
-				this.material.SetColor("_TintColor", new Color(1f, 1f, 1f, this.movieTransparency * (1f - num) / (1f - this.movieFadeOut)));
-				this.audioSource.volume = (1f - num) / (1f - this.movieFadeOut);
+				this.material.SetColor("_TintColor", new Color(1f, 1f, 1f, this.movieTransparency * (1f - progress) / (1f - this.movieFadeOut)));
+				this.audioSource.volume = (1f - progress) / (1f - this.movieFadeOut);
 			}
 			// Past the end the fade formula goes negative, so alpha is forced to 0; volume keeps
 			// its last value.
-			if (num > 1f)
+			if (progress > 1f)
 			{
 				this.material.SetColor("_TintColor", new Color(1f, 1f, 1f, 0f));
 			}

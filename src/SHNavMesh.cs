@@ -110,28 +110,28 @@ public class SHNavMesh : ScriptableObject
 
         // CalculatePath can succeed with a partial path. The path must also end within 0.02 units
         // of the target.
-        bool b = NavMesh.CalculatePath(playerPosition, position, NavMesh.AllAreas, path)
+        bool reachable = NavMesh.CalculatePath(playerPosition, position, NavMesh.AllAreas, path)
             && Vector3.Distance(path.corners[path.corners.Length - 1], position) < 0.02f;
 
-        if (b)
+        if (reachable)
         {
             return true;
         }
         for (int i = 0; i < spawnPoints.Count; i++)
         {
             GameObject go = spawnPoints[i];
-            var v2 = NavMesh.CalculatePath(go.transform.position, position, NavMesh.AllAreas, path)
+            var reachableFromSpawn = NavMesh.CalculatePath(go.transform.position, position, NavMesh.AllAreas, path)
             && Vector3.Distance(path.corners[path.corners.Length - 1], position) < 0.02f;
 
-            b = b || v2;
+            reachable = reachable || reachableFromSpawn;
 
-            if (b)
+            if (reachable)
             {
                 break;
             }
         }
 
-        return b;
+        return reachable;
 
     }
 
