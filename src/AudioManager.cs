@@ -596,17 +596,17 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
         if (prefab == null) {
             return ErrorProofEmptyAudioSource();
         }
-        GameObject gameObject;
+        GameObject soundObject;
         // A prefab with this exact name is used in place rather than copied, so it gets moved and
         // may be destroyed itself.
         if (prefab.name != "audio: SfxrSynth") {
-            gameObject = CreateAudioSourceGameObject(prefab);
+            soundObject = CreateAudioSourceGameObject(prefab);
         } else {
-            gameObject = prefab;
+            soundObject = prefab;
         }
-		var source = gameObject.GetComponent<AudioSource>();
+		var source = soundObject.GetComponent<AudioSource>();
 
-		gameObject.transform.position = position;
+		soundObject.transform.position = position;
 		source.spatialBlend = 1;
 		// Adds a uniform offset in [-r, r] to the prefab's pitch, e.g. r = 0.1 on pitch 1 gives
 		// 0.9..1.1.
@@ -621,11 +621,11 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
         }
 		// Destroys half a second after the clip's length at normal pitch.
 		if (!dontDestroy) {
-			Destroy(gameObject, source.clip.length + 0.5f);
+			Destroy(soundObject, source.clip.length + 0.5f);
 		} else {
 			AudioSourcePlaying.Remove(source);
 		}
-		return gameObject.GetComponent<AudioSource>();
+		return soundObject.GetComponent<AudioSource>();
 	}
 	
 	public AudioSource PlaySound(GameObject prefab, Vector3 position, float pitchRandomization, AudioFlag flag, bool dontDestroy = false) {
@@ -650,8 +650,8 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		if (clip == null) {
 			return ErrorProofEmptyAudioSource();
 		}
-		var gameObject = CreateAudioSourceGameObject(clip, volume);
-		var source = gameObject.GetComponent<AudioSource>();
+		var soundObject = CreateAudioSourceGameObject(clip, volume);
+		var source = soundObject.GetComponent<AudioSource>();
 		
 		// Interface channels always skip effects, listener effects and reverb zones, whatever
 		// bypassEffects says.
@@ -665,7 +665,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		}
 		// With a position the sound is fully 3D; without one it is 2D.
 		if (position != null) {
-			gameObject.transform.position = (Vector3)position; 
+			soundObject.transform.position = (Vector3)position; 
 			source.spatialBlend = 1;
 		}
 		else {
@@ -691,7 +691,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		// Nothing here destroys these sources on a timer, so non-looping ones rely on Update once
 		// they stop.
 		if (!destroyOnLoad) {
-			DontDestroyOnLoad(gameObject);
+			DontDestroyOnLoad(soundObject);
 		}
 
 		return source;
@@ -711,9 +711,9 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager> {
 		if (clip == null) {
 			return ErrorProofEmptyAudioSource();
 		}
-		var gameObject = CreateAudioSourceGameObject(clip, volume);
-		var source = gameObject.GetComponent<AudioSource>();
-		gameObject.name = "audio: " + clip.name;
+		var soundObject = CreateAudioSourceGameObject(clip, volume);
+		var source = soundObject.GetComponent<AudioSource>();
+		soundObject.name = "audio: " + clip.name;
 		source.loop = true;
 		// Clips with "Mus" in their name get priority 1, near the highest, so Unity's voice limit
 		// culls them last.

@@ -82,29 +82,29 @@ public class BreakGlass : MonoBehaviour
 		}
 		// Only another BreakGlass hit by this object is broken; the break speed is mirrored from
 		// the relative velocity.
-		BreakGlass component = col.gameObject.GetComponent<BreakGlass>();
-		if (component != null)
+		BreakGlass otherGlass = col.gameObject.GetComponent<BreakGlass>();
+		if (otherGlass != null)
 		{
-			Vector3 vector = col.relativeVelocity * -1f;
+			Vector3 breakVelocity = col.relativeVelocity * -1f;
 			// Speeds under 8 are raised to exactly 8 along the same direction, so 3 becomes 8. A
 			// zero velocity stays zero, and then the own Rigidbody's direction is used instead.
-			if (vector.magnitude < 8f)
+			if (breakVelocity.magnitude < 8f)
 			{
-				vector = vector.normalized * 8f;
-				if (vector.magnitude < 1f && GetComponent<Rigidbody>() != null)
+				breakVelocity = breakVelocity.normalized * 8f;
+				if (breakVelocity.magnitude < 1f && GetComponent<Rigidbody>() != null)
 				{
-					vector = GetComponent<Rigidbody>().velocity.normalized * 8f;
+					breakVelocity = GetComponent<Rigidbody>().velocity.normalized * 8f;
 				}
 			}
 			// If the result is still zero, as when nothing was moving, the break is refused.
-			if (vector.magnitude > 1f)
+			if (breakVelocity.magnitude > 1f)
 			{
-				component.Break();
-				component.InitRadialScattering(col.contacts[0].point, vector);
+				otherGlass.Break();
+				otherGlass.InitRadialScattering(col.contacts[0].point, breakVelocity);
 			}
 			else
 			{
-				Debug.Log("tried breaking glass with low break velocity: " + vector + ". aborted");
+				Debug.Log("tried breaking glass with low break velocity: " + breakVelocity + ". aborted");
 			}
 		}
 	}
@@ -158,13 +158,13 @@ public class BreakGlass : MonoBehaviour
 			MonoBehaviourSingleton<AudioManager>.Instance.PlayClip(AudioManager.AudioClips["Sounds/Source/glass_break"], base.transform.position, 1f, MonoBehaviourSingleton<AudioManager>.Instance.mixerSfxEnvironment, 128, false, false, true, true);
 			if (windSoundOnBreak)
 			{
-				GameObject gameObject = GameObject.Find("ATM: Wind Noise");
-				if (gameObject != null)
+				GameObject windNoise = GameObject.Find("ATM: Wind Noise");
+				if (windNoise != null)
 				{
-					AudioSource component = gameObject.GetComponent<AudioSource>();
-					if (!component.isPlaying)
+					AudioSource windNoiseSource = windNoise.GetComponent<AudioSource>();
+					if (!windNoiseSource.isPlaying)
 					{
-						component.Play();
+						windNoiseSource.Play();
 					}
 				}
 				else if (windSound != null && !windSound.isPlaying)
@@ -297,18 +297,18 @@ public class BreakGlass : MonoBehaviour
 	{
 		// The sphere sits one radius ahead of the hit point along dir, so only bodies on the far
 		// side are caught.
-		Collider[] array = Physics.OverlapSphere(point + dir.normalized * radius, radius);
-		List<EvneTiaBody> list = new List<EvneTiaBody>();
-		for (int i = 0; i < array.Length; i++)
+		Collider[] hits = Physics.OverlapSphere(point + dir.normalized * radius, radius);
+		List<EvneTiaBody> stunnedBodies = new List<EvneTiaBody>();
+		for (int i = 0; i < hits.Length; i++)
 		{
-			EvneTiaBodyPart component = array[i].gameObject.GetComponent<EvneTiaBodyPart>();
+			EvneTiaBodyPart bodyPart = hits[i].gameObject.GetComponent<EvneTiaBodyPart>();
 			// A body with several overlapping parts is stunned only once.
-			if (!(component != null) || list.Contains(component.GetBody()))
+			if (!(bodyPart != null) || stunnedBodies.Contains(bodyPart.GetBody()))
 			{
 				continue;
 			}
-			component.GetBody().Stun(dir);
-			list.Add(component.GetBody());
+			bodyPart.GetBody().Stun(dir);
+			stunnedBodies.Add(bodyPart.GetBody());
 		}
 	}
 
@@ -335,9 +335,9 @@ public class BreakGlass : MonoBehaviour
 		rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
 		rigidbody.velocity = Vector3.zero;
 		rigidbody.angularVelocity = Vector3.zero;
-		Renderer component = t.gameObject.GetComponent<Renderer>();
-		component.receiveShadows = false;
-		component.castShadows = false;
+		Renderer shardRenderer = t.gameObject.GetComponent<Renderer>();
+		shardRenderer.receiveShadows = false;
+		shardRenderer.castShadows = false;
 		// An existing collider of another type fails the cast, so a BoxCollider is added alongside
 		// it.
 		BoxCollider boxCollider = t.gameObject.GetComponent<Collider>() as BoxCollider;
@@ -358,7 +358,7 @@ public class BreakGlass : MonoBehaviour
 		}
 		if (shardMaterial)
 		{
-			component.material = shardMaterial;
+			shardRenderer.material = shardMaterial;
 		}
 		if (t.gameObject.GetComponent<AnimHDRPhase>() == null)
 		{
@@ -408,17 +408,17 @@ public class BreakGlass : MonoBehaviour
 		particlesPrefab = MonoBehaviourSingleton<StaticParticles>.Instance.GlassShatterParticles;
 		if (particlesPrefab != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(particlesPrefab, t.gameObject.transform.position, rotation);
-			if (gameObject != null)
+			GameObject particles = UnityEngine.Object.Instantiate(particlesPrefab, t.gameObject.transform.position, rotation);
+			if (particles != null)
 			{
-				gameObject.transform.parent = t.gameObject.transform;
+				particles.transform.parent = t.gameObject.transform;
 				BoxCollider boxCollider = t.gameObject.GetComponent<Collider>() as BoxCollider;
 				if (boxCollider != null)
 				{
-					gameObject.transform.localPosition = boxCollider.center;
+					particles.transform.localPosition = boxCollider.center;
 				}
 				// Particles are destroyed after 10 seconds even if their shard lives longer.
-				UnityEngine.Object.Destroy(gameObject, 10f);
+				UnityEngine.Object.Destroy(particles, 10f);
 			}
 		}
 	}

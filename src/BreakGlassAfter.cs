@@ -159,16 +159,16 @@ public class BreakGlassAfter : MonoBehaviour
 		// scatter types.
 		for (int i = 0; i < idleShards.Count; i++)
 		{
-			Transform transform = idleShards[i];
-			if (transform == null || transform.GetComponent<Rigidbody>() == null || transform.GetComponent<Rigidbody>().isKinematic)
+			Transform shard = idleShards[i];
+			if (shard == null || shard.GetComponent<Rigidbody>() == null || shard.GetComponent<Rigidbody>().isKinematic)
 			{
 				continue;
 			}
-			Vector3 vector = pointOfContact - transform.transform.position;
+			Vector3 vector = pointOfContact - shard.position;
 			float num = 0.00025f;
 			Vector3 vector2 = new Vector3(UnityEngine.Random.Range(0f - num, num), UnityEngine.Random.Range(0f - num, num), UnityEngine.Random.Range(0f - num, num));
-			Vector3 position = transform.transform.position + vector * Mathf.Cos(vector.magnitude);
-			transform.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
+			Vector3 position = shard.position + vector * Mathf.Cos(vector.magnitude);
+			shard.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
 		}
 		idleShards.Clear();
 	}
@@ -179,18 +179,18 @@ public class BreakGlassAfter : MonoBehaviour
 		{
 			for (int i = 0; i < idleShards.Count; i++)
 			{
-				Transform transform = idleShards[i];
-				if (!(transform == null) && !(transform.GetComponent<Rigidbody>() == null) && transform.gameObject.CompareTag("Special"))
+				Transform shard = idleShards[i];
+				if (!(shard == null) && !(shard.GetComponent<Rigidbody>() == null) && shard.gameObject.CompareTag("Special"))
 				{
 					// About 30% of "Special" shards are frozen as kinematic and stay in place as
 					// frame edges.
 					if (UnityEngine.Random.value > 0.7f)
 					{
-						transform.gameObject.GetComponent<Rigidbody>().isKinematic = true;
+						shard.gameObject.GetComponent<Rigidbody>().isKinematic = true;
 					}
 					else
 					{
-						transform.gameObject.GetComponent<Rigidbody>().isKinematic = false;
+						shard.gameObject.GetComponent<Rigidbody>().isKinematic = false;
 					}
 				}
 			}
@@ -208,14 +208,14 @@ public class BreakGlassAfter : MonoBehaviour
 		Plane plane = new Plane(scatterNormal, scatterPoint);
 		for (int i = 0; i < idleShards.Count; i++)
 		{
-			Transform transform = idleShards[i];
-			if (transform == null || transform.GetComponent<Rigidbody>() == null)
+			Transform shard = idleShards[i];
+			if (shard == null || shard.GetComponent<Rigidbody>() == null)
 			{
 				continue;
 			}
-			Vector3 nearestPointOnAPlane = GetNearestPointOnAPlane(plane, transform.transform.position);
-			Vector3 vector = nearestPointOnAPlane - transform.transform.position;
-			float num = ((!plane.GetSide(transform.position)) ? (-1) : 1);
+			Vector3 nearestPointOnAPlane = GetNearestPointOnAPlane(plane, shard.position);
+			Vector3 vector = nearestPointOnAPlane - shard.position;
+			float num = ((!plane.GetSide(shard.position)) ? (-1) : 1);
 			num = 1f;
 			if (!(vector.magnitude < 0.5f))
 			{
@@ -225,8 +225,8 @@ public class BreakGlassAfter : MonoBehaviour
 			// 0.0028.
 			Vector3 vector2 = scatterForward * 0.0002325f * (0.5f - vector.magnitude) * 30f;
 			vector2 += scatterNormal * 0.0002325f * (0.5f - vector.magnitude) * num * 10f;
-			Vector3 position = transform.GetComponent<Rigidbody>().position + vector * Mathf.Abs(Mathf.Sin(vector.magnitude / 0.5f * (float)Math.PI / 2f)) * num * 1.3f;
-			transform.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
+			Vector3 position = shard.GetComponent<Rigidbody>().position + vector * Mathf.Abs(Mathf.Sin(vector.magnitude / 0.5f * (float)Math.PI / 2f)) * num * 1.3f;
+			shard.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
 			// Pushed shards leave the idle list; the index steps back so the next one is not
 			// skipped.
 			idleShards.RemoveAt(i);
@@ -238,26 +238,26 @@ public class BreakGlassAfter : MonoBehaviour
 	{
 		for (int i = 0; i < idleShards.Count; i++)
 		{
-			Transform transform = idleShards[i];
-			if (transform == null || transform.GetComponent<Rigidbody>() == null)
+			Transform shard = idleShards[i];
+			if (shard == null || shard.GetComponent<Rigidbody>() == null)
 			{
 				continue;
 			}
-			Vector3 vector = scatterPoint - transform.transform.position;
+			Vector3 vector = scatterPoint - shard.position;
 			// Only shards within 0.8 of the hit point get the first burst, stronger the closer
 			// they are; the others wait for the finish.
 			if (vector.magnitude < 0.8f)
 			{
 				Vector3 vector2 = scatterNormal * 0.00031f * (0.8f - vector.magnitude);
 				vector2 += vector * -1f * vector2.magnitude * 0.2f;
-				Vector3 position = transform.GetComponent<Rigidbody>().position + vector * Mathf.Abs(Mathf.Sin(vector.magnitude / 0.8f * (float)Math.PI / 2f)) * 1.3f;
-				transform.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
+				Vector3 position = shard.GetComponent<Rigidbody>().position + vector * Mathf.Abs(Mathf.Sin(vector.magnitude / 0.8f * (float)Math.PI / 2f)) * 1.3f;
+				shard.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
 				idleShards.RemoveAt(i);
 				i--;
-				GameObject gameObject = UnityEngine.Object.Instantiate(AudioManager.AudioClipsGameObjects["Sounds/glass_bziu"], Vector3.zero, Quaternion.identity);
-				gameObject.transform.parent = transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				PlaySoundOnCollision playSoundOnCollision = transform.gameObject.AddComponent<PlaySoundOnCollision>();
+				GameObject hitSound = UnityEngine.Object.Instantiate(AudioManager.AudioClipsGameObjects["Sounds/glass_bziu"], Vector3.zero, Quaternion.identity);
+				hitSound.transform.parent = shard;
+				hitSound.transform.localPosition = Vector3.zero;
+				PlaySoundOnCollision playSoundOnCollision = shard.gameObject.AddComponent<PlaySoundOnCollision>();
 				playSoundOnCollision.minimumVelocity = 3f;
 				playSoundOnCollision.hitSound = AudioManager.AudioClipsGameObjects["Sounds/glass_piece"];
 			}
@@ -270,24 +270,24 @@ public class BreakGlassAfter : MonoBehaviour
 		float num2 = 0.0023f;
 		for (int i = 0; i < idleShards.Count; i++)
 		{
-			Transform transform = idleShards[i];
-			if (transform == null || transform.GetComponent<Rigidbody>() == null)
+			Transform shard = idleShards[i];
+			if (shard == null || shard.GetComponent<Rigidbody>() == null)
 			{
 				continue;
 			}
-			Vector3 vector = scatterPoint - transform.transform.position;
+			Vector3 vector = scatterPoint - shard.position;
 			// The push grows with the impact speed and shrinks with distance: at distance 1 the
 			// factor is clamp(0.5), giving 0.00005 per unit of speed.
 			float num3 = scatterNormal.magnitude * num * Mathf.Clamp(1.5f - vector.magnitude, 0.2f, 1.5f);
 			Vector3 vector2 = scatterNormal.normalized + vector * -1f * Mathf.Clamp(vector.magnitude / 1.5f, 0f, 1f) * 0.3f + Vector3.up * 0.2f;
 			Vector3 vector3 = Vector3.zero;
-			vector3 = ((!(vector.magnitude < 1.5f)) ? transform.position : (transform.position + vector * 0.1f));
+			vector3 = ((!(vector.magnitude < 1.5f)) ? shard.position : (shard.position + vector * 0.1f));
 			Vector3 vector4 = num3 * vector2;
 			vector4 += UnityEngine.Random.insideUnitSphere * num2;
 			Debug.DrawRay(vector3, vector4 * 100f, Color.magenta, 5f);
-			Debug.DrawLine(transform.position, vector3, Color.red, 6f);
-			transform.GetComponent<Rigidbody>().AddForceAtPosition(vector4, vector3, ForceMode.Impulse);
-			transform.GetComponent<Rigidbody>().AddTorque(UnityEngine.Random.insideUnitSphere * num2 / 5f, ForceMode.Impulse);
+			Debug.DrawLine(shard.position, vector3, Color.red, 6f);
+			shard.GetComponent<Rigidbody>().AddForceAtPosition(vector4, vector3, ForceMode.Impulse);
+			shard.GetComponent<Rigidbody>().AddTorque(UnityEngine.Random.insideUnitSphere * num2 / 5f, ForceMode.Impulse);
 			idleShards.RemoveAt(i);
 			i--;
 		}
@@ -300,13 +300,13 @@ public class BreakGlassAfter : MonoBehaviour
 		Plane plane = new Plane(scatterNormal, scatterPoint);
 		for (int i = 0; i < idleShards.Count; i++)
 		{
-			Transform transform = idleShards[i];
-			if (transform == null)
+			Transform shard = idleShards[i];
+			if (shard == null)
 			{
 				continue;
 			}
-			Vector3 nearestPointOnAPlane = GetNearestPointOnAPlane(plane, transform.transform.position);
-			Vector3 vector = nearestPointOnAPlane - transform.transform.position;
+			Vector3 nearestPointOnAPlane = GetNearestPointOnAPlane(plane, shard.position);
+			Vector3 vector = nearestPointOnAPlane - shard.position;
 			if (!(vector.magnitude > 0.5f))
 			{
 				continue;
@@ -322,12 +322,12 @@ public class BreakGlassAfter : MonoBehaviour
 			// base.
 			Vector3 vector2 = scatterForward * num * Mathf.Clamp(1f / num2, 0f, 10f) * -1f * 30f;
 			vector2 += scatterNormal * num * (0.5f - vector.magnitude) * 1f * 10f;
-			if (!(transform.GetComponent<Rigidbody>() != null))
+			if (!(shard.GetComponent<Rigidbody>() != null))
 			{
 				continue;
 			}
-			Vector3 position = transform.GetComponent<Rigidbody>().position + vector * Mathf.Abs(Mathf.Sin(vector.magnitude / 0.5f * (float)Math.PI / 2f)) * 1f * 1.3f;
-			transform.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
+			Vector3 position = shard.GetComponent<Rigidbody>().position + vector * Mathf.Abs(Mathf.Sin(vector.magnitude / 0.5f * (float)Math.PI / 2f)) * 1f * 1.3f;
+			shard.GetComponent<Rigidbody>().AddForceAtPosition(vector2, position, ForceMode.Impulse);
 			idleShards.RemoveAt(i);
 			i--;
 		}

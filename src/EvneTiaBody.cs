@@ -336,20 +336,20 @@ public class EvneTiaBody : MonoBehaviour {
 	}
 
 	public void ReplaceHead(GameObject headPrefab)	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(headPrefab);
-		gameObject.transform.SetParent(this.head.transform);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		CustomEnemyHead component = gameObject.GetComponent<CustomEnemyHead>();
-		this.head.CustomHead = component;
+		GameObject headObject = UnityEngine.Object.Instantiate<GameObject>(headPrefab);
+		headObject.transform.SetParent(this.head.transform);
+		headObject.transform.localPosition = Vector3.zero;
+		headObject.transform.localRotation = Quaternion.identity;
+		CustomEnemyHead customHead = headObject.GetComponent<CustomEnemyHead>();
+		this.head.CustomHead = customHead;
 		// A custom head turns off the original head collider, the same as Start does when
 		// CustomHead is already set.
 		this.head.GetComponent<Collider>().enabled = false;
-		this.head.BodyPartMeshCutter.CustomEnemyHead = component;
-		component.Head = this.head;
+		this.head.BodyPartMeshCutter.CustomEnemyHead = customHead;
+		customHead.Head = this.head;
 		// Adding the custom head's renderer means the highlight, stun and kill material updates
 		// reach it too.
-		this.meshRenderers.Add(component.Renderer);
+		this.meshRenderers.Add(customHead.Renderer);
 	}
 
 	public void Hide()

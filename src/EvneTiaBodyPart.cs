@@ -138,7 +138,7 @@ public class EvneTiaBodyPart : MonoBehaviour
 
 		// Captured before any kill below so impact particles only spawn for a target that was
 		// alive when hit.
-		bool flag = this._body.controller.IsDead;
+		bool wasDead = this._body.controller.IsDead;
 		if (col.collider == null)
 		{
 			return;
@@ -161,10 +161,10 @@ public class EvneTiaBodyPart : MonoBehaviour
 		}
 		else
 		{
-			Bullet component = col.gameObject.GetComponent<Bullet>();
-			if (component != null)
+			Bullet bullet = col.gameObject.GetComponent<Bullet>();
+			if (bullet != null)
 			{
-				Vector3 velocity = component.GetPreservedVelocity();
+				Vector3 velocity = bullet.GetPreservedVelocity();
 				// Bullet push is 650 along the flight direction; debris gets a hundredth, 6.5.
 				Vector3 forceValue = velocity.normalized * 650f;
 				// Armor absorbs the bullet: it breaks the armor and stuns instead of killing.
@@ -176,8 +176,8 @@ public class EvneTiaBodyPart : MonoBehaviour
 						// Assumes the colliding bullet object carries a Rigidbody.
 						this._body.Stun(col.gameObject.GetComponent<Rigidbody>().velocity.normalized);
 					}
-					Quaternion quaternion = Quaternion.FromToRotation(Vector3.up, (component).transform.forward * -1f);
-					GameObject hitParticle = StaticParticles.InstantiateParticles(component.enemyImpactParticlesPrefab, col.contacts[0].point, quaternion, transform);
+					Quaternion quaternion = Quaternion.FromToRotation(Vector3.up, (bullet).transform.forward * -1f);
+					GameObject hitParticle = StaticParticles.InstantiateParticles(bullet.enemyImpactParticlesPrefab, col.contacts[0].point, quaternion, transform);
 					CopyTransform copyTransform = hitParticle.AddComponent<CopyTransform>();
 					copyTransform.Parent = this.gameObject;
 				}
@@ -207,7 +207,7 @@ public class EvneTiaBodyPart : MonoBehaviour
 					}
 					constantForce.force = forceValue;
 					Destroy(constantForce, 1f);
-					this._body.Kill(GetComponent<Collider>(), component);
+					this._body.Kill(GetComponent<Collider>(), bullet);
 					this._body.ResetVelocities();
 					if(isHead)
 					{
@@ -215,16 +215,16 @@ public class EvneTiaBodyPart : MonoBehaviour
 					}
 				}
 				// col.contacts[0] assumes the collision reports at least one contact point.
-				if (component.enemyImpactParticlesPrefab != null && !flag && !this._body.controller.IsCivilian())
+				if (bullet.enemyImpactParticlesPrefab != null && !wasDead && !this._body.controller.IsCivilian())
 				{
-					Quaternion quaternion2 = Quaternion.FromToRotation(Vector3.up, (component).transform.forward * -1f);
-					GameObject hitParticle2 = StaticParticles.InstantiateParticles(component.enemyImpactParticlesPrefab, col.contacts[0].point, quaternion2, transform);
+					Quaternion quaternion2 = Quaternion.FromToRotation(Vector3.up, (bullet).transform.forward * -1f);
+					GameObject hitParticle2 = StaticParticles.InstantiateParticles(bullet.enemyImpactParticlesPrefab, col.contacts[0].point, quaternion2, transform);
 					CopyTransform copyTransform2 = hitParticle2.AddComponent<CopyTransform>();
 					copyTransform2.Parent = this.gameObject;
 					// Particles follow the part for only 0.25 s, then stay where they are.
 					Destroy(copyTransform2, 0.25f);
 				}
-				component.DestroyBullet();
+				bullet.DestroyBullet();
 			}
 			else
 			{
@@ -258,9 +258,9 @@ public class EvneTiaBodyPart : MonoBehaviour
 						}
 						constantForce2.force = forceValue;
 						Destroy(constantForce2, 1f);
-						// component is null here because this branch is only reached when no
+						// bullet is null here because this branch is only reached when no
 						// Bullet was found.
-						this._body.Kill(GetComponent<Collider>(), component);
+						this._body.Kill(GetComponent<Collider>(), bullet);
 						this._body.ResetVelocities();
 					}
 				}
@@ -540,9 +540,9 @@ public class EvneTiaBodyPart : MonoBehaviour
 		if (isHead)
 		{
 			this.BodyPartMeshCutter.RemoveBodyPart(BodyPartMeshCutter.CutMode.Cut, true, !this._body.controller.IsCivilian());
-			Rigidbody component = this.gameObject.GetComponent<Rigidbody>();
-			component.AddTorque(UnityEngine.Random.insideUnitSphere * 50f);
-			component.AddForce(pushDirection * 10f, ForceMode.Impulse);
+			Rigidbody headRigidbody = this.gameObject.GetComponent<Rigidbody>();
+			headRigidbody.AddTorque(UnityEngine.Random.insideUnitSphere * 50f);
+			headRigidbody.AddForce(pushDirection * 10f, ForceMode.Impulse);
 		}
 		else
 		{
