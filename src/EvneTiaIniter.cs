@@ -72,84 +72,84 @@ public class EvneTiaIniter : MonoBehaviour {
 
     public float minimumMeleeDistanceToPlayer = 3f;
 
-    public void Apply(EvneTiaController p) {
-        p.Body.GetComponent<EvneTiaBody>().VisibleOnMove = VisibleOnMove;
-        p.IsAware = StartAware;
+    public void Apply(EvneTiaController controller) {
+        controller.Body.GetComponent<EvneTiaBody>().VisibleOnMove = VisibleOnMove;
+        controller.IsAware = StartAware;
 
         // A random choice must resolve before GiveWeapon, which has no branch for the random
         // selectors. It also writes the result back into Weapon, so an Initer shared by several
         // factories keeps the first roll for every later spawn.
-        TryRandomizeWeapon(p);
+        TryRandomizeWeapon(controller);
 
-        p.gameObject.name = SpawnedEnemyName;
-        if (overrideWeaponSpeedMultiplier) p.weaponSpeedMultiplier = weaponSpeedMultiplier;
+        controller.gameObject.name = SpawnedEnemyName;
+        if (overrideWeaponSpeedMultiplier) controller.weaponSpeedMultiplier = weaponSpeedMultiplier;
 
         // Set before GiveWeapon so that a Civilian weapon can still replace this material with
         // CivilianMaterial.
         if (CustomMaterial != null) {
-            p.Body.GetComponent<BodyMeshCutter>().BaseMaterial = CustomMaterial;
+            controller.Body.GetComponent<BodyMeshCutter>().BaseMaterial = CustomMaterial;
         }
 
-        GiveWeapon(p);
+        GiveWeapon(controller);
 
-        if (overrideSightDistance) p.sightDistance = sightDistance;
-        if (overrideStunWalkSpeed) p.StunWalkSpeed = stunWalkSpeed;
-        if (overrideMinimumDistanceToPlayer) p.MinimumDistanceToPlayer = minimumDistanceToPlayer;
-        if (overrideMinimumMeleeDistanceToPlayer) p.MinimumMeleeDistanceToPlayer = minimumMeleeDistanceToPlayer;
-        if (overrideCanSeeAfterGlow) p.canSeeAfterGlowTime = canSeeAfterGlow;
-        if (standStillWhileShooting) p.standsStillWhileShooting = true;
-        if (DontAllowWeaponPickup) p.canPickupWeapons = false;
-        if (overrideSpread) p.Spread = spread;
-        if (alwaysAlert) p.AlwaysAlert = true;
-        if (dropsEmptyWeapon) p.dropsEmptyWeapon = true;
-        if (MakeCivilianOnStun) p.MakeCivilianOnStun = true;
-        if (!string.IsNullOrEmpty(ArmorPreset)) p.SetArmorPreset(ArmorPreset);
+        if (overrideSightDistance) controller.sightDistance = sightDistance;
+        if (overrideStunWalkSpeed) controller.StunWalkSpeed = stunWalkSpeed;
+        if (overrideMinimumDistanceToPlayer) controller.MinimumDistanceToPlayer = minimumDistanceToPlayer;
+        if (overrideMinimumMeleeDistanceToPlayer) controller.MinimumMeleeDistanceToPlayer = minimumMeleeDistanceToPlayer;
+        if (overrideCanSeeAfterGlow) controller.canSeeAfterGlowTime = canSeeAfterGlow;
+        if (standStillWhileShooting) controller.standsStillWhileShooting = true;
+        if (DontAllowWeaponPickup) controller.canPickupWeapons = false;
+        if (overrideSpread) controller.Spread = spread;
+        if (alwaysAlert) controller.AlwaysAlert = true;
+        if (dropsEmptyWeapon) controller.dropsEmptyWeapon = true;
+        if (MakeCivilianOnStun) controller.MakeCivilianOnStun = true;
+        if (!string.IsNullOrEmpty(ArmorPreset)) controller.SetArmorPreset(ArmorPreset);
 
 
-        if (OverrideIdlePose) p._animator.OverrideIdlePose = IdlePose;
-        if (OverridePistolAimPose) p._animator.OverridePistolAimPose = PistolAimPose;
-        if (OverridePunchAnim) p._animator.OverridePunchAnim = PunchAnim;
+        if (OverrideIdlePose) controller._animator.OverrideIdlePose = IdlePose;
+        if (OverridePistolAimPose) controller._animator.OverridePistolAimPose = PistolAimPose;
+        if (OverridePunchAnim) controller._animator.OverridePunchAnim = PunchAnim;
 
-        p.SetAIArchetype(AIArchetype);
+        controller.SetAIArchetype(AIArchetype);
 
         // For example, predictiveChance 40 gives an aiming chance of 0.4.
-        if (overridePredictiveChance) p.predictiveAimingChance = predictiveChance / 100f;
+        if (overridePredictiveChance) controller.predictiveAimingChance = predictiveChance / 100f;
         // Always copied, not only when true, unlike standsStillWhileShooting above, which is only
         // ever set to true.
-        p.standStillWhileShooting = standStillWhileShooting;
+        controller.standStillWhileShooting = standStillWhileShooting;
     }
 
-    private void GiveWeapon(EvneTiaController p) {
+    private void GiveWeapon(EvneTiaController controller) {
         if (Weapon == WeaponSelector.Civilian) {
-            p.PickupWeapon(p.CivilianWeaponPrefab, null, SkipBodySpawnEffect);
-            p.Body.GetComponent<BodyMeshCutter>().BaseMaterial = p.CivilianMaterial;
+            controller.PickupWeapon(controller.CivilianWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.Body.GetComponent<BodyMeshCutter>().BaseMaterial = controller.CivilianMaterial;
         } else
         if (Weapon == WeaponSelector.Pistol) {
-            p.PickupWeapon(p.PistolWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.PickupWeapon(controller.PistolWeaponPrefab, null, SkipBodySpawnEffect);
         } else
         if (Weapon == WeaponSelector.Shotgun) {
-            p.PickupWeapon(p.ShotGunWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.PickupWeapon(controller.ShotGunWeaponPrefab, null, SkipBodySpawnEffect);
         } else
         if (Weapon == WeaponSelector.MachineGun) {
-            p.PickupWeapon(p.MachineGunWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.PickupWeapon(controller.MachineGunWeaponPrefab, null, SkipBodySpawnEffect);
         } else
         if (Weapon == WeaponSelector.Melee) {
-            p.PickupWeapon(p.MeleeWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.PickupWeapon(controller.MeleeWeaponPrefab, null, SkipBodySpawnEffect);
         } else
         if (Weapon == WeaponSelector.MeleeWeapon) {
             // Only this branch passes the configured MeleeWeapon pickup and the extra true
             // argument.
-            p.PickupWeapon(p.MeleeWWeaponPrefab, MeleeWeapon, SkipBodySpawnEffect, true);
+            controller.PickupWeapon(controller.MeleeWWeaponPrefab, MeleeWeapon, SkipBodySpawnEffect, true);
         } else
         if (Weapon == WeaponSelector.Katana) {
-            p.PickupWeapon(p.KatanaWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.PickupWeapon(controller.KatanaWeaponPrefab, null, SkipBodySpawnEffect);
         } else
         if (Weapon == WeaponSelector.Uzi) {
-            p.PickupWeapon(p.UziWeaponPrefab, null, SkipBodySpawnEffect);
+            controller.PickupWeapon(controller.UziWeaponPrefab, null, SkipBodySpawnEffect);
         }
     }
 
-    private void TryRandomizeWeapon(EvneTiaController p) {
+    private void TryRandomizeWeapon(EvneTiaController controller) {
         if (Weapon == WeaponSelector.RandomAny) {
             var random = new[] { WeaponSelector.Civilian, WeaponSelector.Shotgun, WeaponSelector.Pistol, WeaponSelector.Uzi, WeaponSelector.Melee };
             Weapon = random[UnityEngine.Random.Range(0, random.Length)];

@@ -100,10 +100,10 @@ public class GameplayModifiers : MonoBehaviourSingleton<GameplayModifiers>
 
             for (var index = 0; index < CurrentChallenge.ModFields.Count; index++)
             {
-                var m = CurrentChallenge.ModFields[index];
+                var mod = CurrentChallenge.ModFields[index];
                 // First throws if a challenge names a field that is not a public bool here, so
                 // renaming a modifier field breaks challenges that list it.
-                boolFields.First(m1 => m1.Name == m.Mod.Name).SetValue(this, true);
+                boolFields.First(field => field.Name == mod.Mod.Name).SetValue(this, true);
             }
             return;
         }

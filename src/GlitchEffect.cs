@@ -3,18 +3,18 @@ using UnityEngine;
 
 public class GlitchEffect : MonoBehaviour {
 
-	Material[] m;
-	Tweener t;
+	Material[] materials;
+	Tweener distortionTween;
 	public float distortion;
 	
 	void Start ()
 	{
-		// `m` ends up holding the materials of the last child that has a renderer.
+		// `materials` ends up holding the materials of the last child that has a renderer.
 		foreach (Transform child in transform)
 		{
 			if (child.gameObject.GetComponent<Renderer>() != null && child.gameObject.GetComponent<Renderer>().material != null)
 			{
-				m = child.gameObject.GetComponent<Renderer> ().materials;
+				materials = child.gameObject.GetComponent<Renderer> ().materials;
 			}
 		}
 	}
@@ -22,11 +22,11 @@ public class GlitchEffect : MonoBehaviour {
 	void Update () {
 		// Nothing is written until Hit has created a tween. After that, the current value is
 		// written every frame.
-		if (t != null && m != null)
+		if (distortionTween != null && materials != null)
 		{
-			for(int slot = 0; slot < m.Length; slot++)
+			for(int slot = 0; slot < materials.Length; slot++)
 			{
-				m[slot].SetFloat("_Distortion", distortion);
+				materials[slot].SetFloat("_Distortion", distortion);
 			}
 		}
 	}
@@ -34,13 +34,13 @@ public class GlitchEffect : MonoBehaviour {
 	public void Hit()
 	{
 		// The old tween is killed so two tweens never drive `distortion` at once.
-		if (t != null)
-			t.Kill();
+		if (distortionTween != null)
+			distortionTween.Kill();
 
 		// Jumps to between 0.1 and 0.2, then eases linearly back to 0 over 0.2 s.
 		distortion = Random.Range(0.1f, 0.2f);
 
-		t = DOTween.To(
+		distortionTween = DOTween.To(
 			() => { return distortion; },
 			x => { distortion = x; },
 			0, 0.2f).SetEase(Ease.Linear);
