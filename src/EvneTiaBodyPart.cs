@@ -92,8 +92,9 @@ public class EvneTiaBodyPart : MonoBehaviour
 			collisionToBeHandled = col;
 		}
 
-		// While dying, striking the environment removes the part: always for the head, otherwise
-		// on a 20% roll. Torso and shins never shatter and are removed without the crystal effect.
+		// While dying, striking the environment removes the part. The head, and any other part on a
+		// 20% roll, shatters with the crystal sound; torso and shins never shatter and come off
+		// whole, as every part does when the roll fails.
 		if (_body.beingKilled)
 		{
 			if (col.gameObject.layer == LayerMask.NameToLayer("Environment"))
