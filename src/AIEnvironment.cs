@@ -341,7 +341,7 @@ public class AIEnvironment : MonoBehaviourSingleton<AIEnvironment>
 
     /// <summary>
     /// Returns the closest scored, reachable probe farther than minimumDistance from
-    /// targetPosition, and also writes it to probe.
+    /// targetPosition, and also writes it to probe; with none, returns startLocation and a null probe.
     /// </summary>
     public Vector3 PickNearestGoodLocation(Vector3 startLocation, ref EnvironmentProbe probe, float minimumDistance, Vector3 targetPosition)
     {
@@ -357,7 +357,12 @@ public class AIEnvironment : MonoBehaviourSingleton<AIEnvironment>
         }
         // Orders candidates by straight-line distance from startLocation, nearest first.
         eligiblePoints.Sort((environmentProbe, probe1) => Vector3.Distance(environmentProbe.Position, startLocation).CompareTo(Vector3.Distance(probe1.Position, startLocation)));
-        // Throws when no probe qualifies, since the list is empty.
+        // With no probe qualifying, falls back to startLocation with a null probe, as PickGoodLocation does.
+        if (eligiblePoints.Count == 0)
+        {
+            probe = null;
+            return startLocation;
+        }
         probe = eligiblePoints[0];
 
         return probe.Position;
