@@ -17,8 +17,11 @@ public class OverlayTrigger : MonoBehaviour {
 
 	void OnTriggerEnter(Collider col) {
 		if (col.gameObject.CompareTag("Player")) {
+			for (int i = 0; i < objects.Length; i++) {
+				objects[i].duration *= generalDurationScale;
+			}
 			OverlayQueue.Load(objects);
-			// Removing the zone makes it fire once only.
+			// Removing the zone makes it fire once only, so the durations are scaled once.
 			Destroy(gameObject);
 		}
 	}

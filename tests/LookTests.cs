@@ -220,6 +220,21 @@ public class LookTests : GameTest
         Assert.Equal(TextManager.fonts[(int)TextOverlayFonts.RobotoBold], again.font);
         Seconds(0.6f);
         Assert.True(again == null);
+
+        // A trigger's general duration scale stretches what it queues: half a second doubled.
+        player.transform.position = new Vector3(0, 0, 10);
+        var slow = TriggerVolume<OverlayTrigger>();
+        slow.objects = new[] { new OverlayObject().SetText("slow").SetDuration(0.5f) };
+        slow.generalDurationScale = 2f;
+        slow.gameObject.SetActive(true);
+        Frames(2);
+        player.transform.position = Vector3.zero;
+        Frames(2);
+        GUIText slowLine = queueObject.GetComponentsInChildren<GUIText>().Single(t => t.gameObject != queueObject);
+        Seconds(0.7f);
+        Assert.False(slowLine == null);
+        Seconds(0.4f);
+        Assert.True(slowLine == null);
         NoErrors();
     }
 
