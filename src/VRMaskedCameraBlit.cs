@@ -15,7 +15,7 @@ public class VRMaskedCameraBlit : MonoBehaviour
 	private void OnEnable()
 	{
 		// The material is static and shared by every blit; if the shader is missing it stays null
-		// and any blend between 0 and 1 will fail.
+		// and any weight but 0 will fail.
 		if (blitMaterial == null)
 		{
 			Shader maskedBlitShader = Shader.Find("Custom/SteamVR_MaskedBlit");
@@ -42,14 +42,11 @@ public class VRMaskedCameraBlit : MonoBehaviour
 			}
 		}
 
-		// Weight 0 copies the image unchanged and weight 1 writes nothing to dest; only values in
-		// between use the shader.
+		// Weight 0 copies the image unchanged; any other weight, full strength 1 included, uses the
+		// shader.
 		if (Weight == 0f)
 		{
 			Graphics.Blit(src, dest);
-		}
-		else if (Weight == 1f)
-		{
 		}
 		else
 		{
