@@ -360,11 +360,11 @@ public class EvneTiaBodyPart : MonoBehaviour
 			{
 				constantForce = objectToMove.AddComponent<ConstantForce>();
 			}
-			// Mostly forward in local-free world Z with small random sideways and vertical jitter,
+			// Mostly along the push direction with small random sideways and vertical jitter,
 			// 2500 for a tenth of a second.
 			Vector3 finalDirection = new Vector3(UnityEngine.Random.Range(-0.15f, 0.15f), UnityEngine.Random.Range(-0.25f, 0.25f), 1);
 			finalDirection.Normalize();
-			constantForce.force = finalDirection * 2500;
+			constantForce.force = Quaternion.LookRotation(pushDirection) * finalDirection * 2500;
 			Destroy(constantForce, 0.1f);
 			
 			GameObject hitParticle = StaticParticles.InstantiateParticles(

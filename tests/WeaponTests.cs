@@ -455,4 +455,25 @@ public class WeaponTests : GameTest
         Assert.True(head.IsCutOff());
         NoErrors();
     }
+
+    [Fact]
+    public void J10_ATakedownStunsThenKillsAndPushesTheBodyAlongTheStrike()
+    {
+        EnemyFixture.Level();
+        GameObject prefab = EnemyFixture.EnemyPrefab();
+        prefab.GetComponentInChildren<EvneTiaBody>().stunImpactParticles = Pooled("StunImpact");
+        prefab.GetComponentInChildren<BodyMeshCutter>().Particles = Pooled("TakedownHit");
+        EnemyFixture.Factory(prefab, new Vector3(0f, 0f, 1.2f), EnemyFixture.Initer(WeaponSelector.Melee));
+        Frames(2);
+        EvneTiaController enemy = EvneTiaManager.CURRENT.controllers.Single();
+        EvneTiaBodyPart torso = enemy.enemyBody.transform.Find("Hips/Torso").GetComponent<EvneTiaBodyPart>();
+
+        // Struck toward world -Z, as a player facing back strikes: first a stun, then the kill shoves the torso that way.
+        torso.TakeDownAttackReaction(Vector3.back);
+        Assert.True(enemy.IsStunned());
+        torso.TakeDownAttackReaction(Vector3.back);
+        Assert.True(enemy == null || enemy.IsDead);
+        Assert.True(torso.GetComponent<ConstantForce>().force.z < -2000f);
+        NoErrors();
+    }
 }
