@@ -54,8 +54,8 @@ public class UziGun : Gun
         {
             ammoCount = bulletsInSeries;
         }
-        // startingAmmo divides the spread in ShootUziBullets, so it must not be zero whenever a
-        // bullet is actually fired.
+        // startingAmmo divides the spread in ShootUziBullets, which counts it as at least one, so
+        // an infinite-ammo Uzi given none still fires straight.
         startingAmmo = ammoCount;
         
     }
@@ -163,7 +163,7 @@ public class UziGun : Gun
         // Spread grows linearly with the shot index: the first bullet has no offset, and with
         // maxBulletSpread 0.3 and startingAmmo 30 the fifth bullet gets a radius of 4 * 0.3 / 30 =
         // 0.04.
-        var randomOffset = UnityEngine.Random.insideUnitCircle * ((currentBulletInSerie - 1) * maxBulletSpread / startingAmmo);
+        var randomOffset = UnityEngine.Random.insideUnitCircle * ((currentBulletInSerie - 1) * maxBulletSpread / Mathf.Max(startingAmmo, 1));
         // The offset is added to the world-space x and y of the muzzle direction, so its effect
         // depends on how the gun is facing.
         Vector3 newForward = new Vector3(muzzle.forward.x + randomOffset.x, muzzle.forward.y + randomOffset.y, muzzle.forward.z);

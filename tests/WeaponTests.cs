@@ -55,8 +55,8 @@ public class WeaponTests : GameTest
         return Level(withAudio: false);
     }
 
-    /// <summary>A pistol as a level holds it: pickup, gun, muzzle, its bullet and muzzle flash prefabs.</summary>
-    private static PistolGun Pistol(Vector3 position, int ammo)
+    /// <summary>A pistol or other gun as a level holds it: pickup, gun, muzzle, its bullet and muzzle flash prefabs.</summary>
+    private static T Firearm<T>(Vector3 position, int ammo) where T : Gun
     {
         GameObject go = Thing("Pistol", position, new Vector3(0.05f, 0.15f, 0.25f));
         go.AddComponent<Rigidbody>().isKinematic = true; // resting where it lies
@@ -66,7 +66,7 @@ public class WeaponTests : GameTest
         }
         go.transform.Find("Muzzle").localPosition = new Vector3(0, 0.05f, 0.15f);
         PlayerRig.Set(go.AddComponent<GunPickup>(), "_attachmentPoint", go.transform.Find("AttachmentPoint"));
-        var gun = go.AddComponent<PistolGun>();
+        var gun = go.AddComponent<T>();
         gun.ammoMin = ammo;
         gun.ammoMax = ammo + 1;
         PlayerRig.Set(gun, "SFXAttack", AudioClip.Create("gunshot", 4410, 1, 44100, false));
@@ -280,7 +280,7 @@ public class WeaponTests : GameTest
     {
         Player();
         Thing("Wall", new Vector3(0, 1, 4), new Vector3(10, 10, 0.2f)).SetActive(true);
-        PistolGun gun = Pistol(PlayerRig.RightTouch.transform.position, ammo: 2);
+        PistolGun gun = Firearm<PistolGun>(PlayerRig.RightTouch.transform.position, ammo: 2);
         Seconds(0.3f);
         Press(OVRInput.Axis1D.PrimaryHandTrigger, 1f, 2);
         Assert.Equal(gun.gameObject, PlayerRig.Right.CurrentPickup.GameObject);
@@ -308,6 +308,22 @@ public class WeaponTests : GameTest
         Assert.Empty(Object.FindObjectsOfType<Bullet>());
         Press(OVRInput.Axis1D.PrimaryIndexTrigger, 1f);
         Assert.Empty(Object.FindObjectsOfType<Bullet>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void J11_AnInfiniteAmmoUziRolledNoRoundsStillFiresAlongItsMuzzle()
+    {
+        Player();
+        new GameObject("AI").AddComponent<EvneTiaManager>(); // the Uzi alerts the enemies around
+        UziGun uzi = Firearm<UziGun>(PlayerRig.RightTouch.transform.position, ammo: 0);
+        uzi.InfiniteAmmo = true;
+        Seconds(0.3f);
+        Press(OVRInput.Axis1D.PrimaryHandTrigger, 1f, 2);
+        Seconds(0.5f);
+        Press(OVRInput.Axis1D.PrimaryIndexTrigger, 1f, 60); // held past the attack delay, when the series starts
+        Bullet bullet = Object.FindObjectOfType<Bullet>();
+        Assert.Equal(uzi.muzzle.forward.normalized, bullet.BulletRigidbody.velocity.normalized);
         NoErrors();
     }
 
