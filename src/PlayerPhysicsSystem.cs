@@ -70,12 +70,17 @@ public class PlayerPhysicsSystem : PlayerSystem<PlayerPhysicsSystem>
 
     /// <summary>
     /// Angle comes out in degrees from ToAngleAxis, so the result is degrees per second around the
-    /// axis, not radians.
+    /// axis, not radians. An angle past 180 is the same turn the short way round, so it is taken as
+    /// a negative one.
     /// </summary>
     Vector3 CalculateAngularVelocity(ControllerPhysicsVariables physics)
     {
         Quaternion deltaRotation = physics.currentRotation * Quaternion.Inverse(physics.lastRotation);
         deltaRotation.ToAngleAxis(out physics.currentAngularVelocityAngle, out physics.currentAngularVelocityAxis);
+        if (physics.currentAngularVelocityAngle > 180f)
+        {
+            physics.currentAngularVelocityAngle -= 360f;
+        }
         // Unscaled time keeps the estimate tied to real hand motion while time scale is changed; a
         // zero delta would give infinite or NaN values.
         Vector3 angularVelocity = physics.currentAngularVelocityAxis * physics.currentAngularVelocityAngle / Time.unscaledDeltaTime;

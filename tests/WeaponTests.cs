@@ -378,6 +378,13 @@ public class WeaponTests : GameTest
         Assert.Null(PlayerRig.Right.CurrentPickup);
         Assert.True(Vector3.Angle(swing, item.Rigidbody.velocity) < 5f && item.Rigidbody.velocity.magnitude > swing.magnitude);
 
+        // A two-degree turn of the hand across the half-turn mark reads as two degrees, not the long way round.
+        hand.rotation = Quaternion.Euler(0f, 179f, 0f);
+        Frames(2);
+        hand.rotation = Quaternion.Euler(0f, -179f, 0f);
+        Frames(1);
+        Assert.InRange(PlayerRig.RightTouch.physics.angularVelocity.magnitude * Time.unscaledDeltaTime, 1.9f, 2.1f);
+
         // An enemy's pistol grabbed from its hand: the enemy is stunned and disarmed, the gun is the player's.
         Seconds(1f);
         EnemyFixture.Factory(EnemyFixture.EnemyPrefab(), new Vector3(0.3f, 0f, 1.1f), EnemyFixture.Initer(WeaponSelector.Pistol));
